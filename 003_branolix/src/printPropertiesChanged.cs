@@ -1,0 +1,4 @@
+/// <summary>
+/// Parameterless notification that print properties changed; handlers receive no details.
+/// </summary>
+public delegate void printPropertiesChanged();

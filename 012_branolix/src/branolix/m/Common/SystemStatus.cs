@@ -1,0 +1,82 @@
+namespace branolix.m.Common
+{
+    using System;
+    using System.Windows.Forms;
+
+    public class SystemStatus
+    {
+        public SystemStatus()
+        {
+        }
+
+        public static float GetRemainingBatteryLifeInPercent()
+        {
+            // BatteryLifePercent is a fraction from 0 to 1; scaling gives 0 to 100.
+            var result = SystemInformation.PowerStatus.BatteryLifePercent * 100f;
+
+            return result;
+        }
+
+        public static int GetRemainingBatteryLifeInBars(int maxBars)
+        {
+            var percentage = GetRemainingBatteryLifeInPercent();
+
+            // Integer division: maxBars 3 gives 33, so 100 percent yields ceil(3.03) = 4 bars;
+            // maxBars over 100 gives 0 and divides by zero.
+            var onePercent = 100 / maxBars;
+
+            var bars = percentage / onePercent;
+
+            return (int)Math.Ceiling(bars);
+        }
+
+        public static int GetRemainingBatteryLifeInMinutes()
+        {
+            // BatteryLifeRemaining is in seconds and is -1 when unknown, which becomes 0 here by
+            // integer division.
+            var result = SystemInformation.PowerStatus.BatteryLifeRemaining / 60;
+
+            return result;
+        }
+
+        public static bool IsPenWindows()
+        {
+            return SystemInformation.PenWindows;
+        }
+
+        public static float GetWifiSignalStrengthInPercent()
+        {
+            var client = new NativeWifi.WlanClient();
+
+            // Only the first interface is read; with no interfaces the result is 0.
+            foreach (var wlanIface in client.Interfaces)
+            {
+                var networks = wlanIface.GetAvailableNetworkList(0);
+
+                var connection = wlanIface.CurrentConnection;
+
+                // wlanSignalQuality is already a 0 to 100 value, so it is returned as the
+                // percentage unchanged.
+                var signalQuality =
+                    connection.wlanAssociationAttributes.wlanSignalQuality;
+
+                return signalQuality;
+            }
+
+            return 0f;
+        }
+
+        public static int GetWifiSignalStrengthInBars(int maxBars)
+        {
+            var percentage = GetWifiSignalStrengthInPercent();
+
+            var onePercent = 100 / maxBars;
+
+            // Any nonzero strength rounds up to at least one bar, e.g. 10 percent with 5 bars
+            // gives ceil(0.5) = 1.
+            var bars = percentage / onePercent;
+
+            return (int)Math.Ceiling(bars);
+        }
+    }
+}

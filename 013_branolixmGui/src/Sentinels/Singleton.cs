@@ -1,0 +1,8 @@
+namespace Sentinels {
+	/// <summary>
+	/// Sealed, so no other type can derive from this class.
+	/// </summary>
+	internal sealed class Singleton {
+		protected internal static readonly Singleton Instance;
+	}
+}
