@@ -89,6 +89,21 @@ namespace branolix.m.Gui
         }
 
         /// <summary>
+        /// The number of widget area cells the container spans; at least one.
+        /// </summary>
+        public int ColSpan
+        {
+            get { return Grid.GetColumnSpan(this); }
+            set { Grid.SetColumnSpan(this, Math.Max(1, value)); }
+        }
+
+        public int RowSpan
+        {
+            get { return Grid.GetRowSpan(this); }
+            set { Grid.SetRowSpan(this, Math.Max(1, value)); }
+        }
+
+        /// <summary>
         /// The setter only stores the flag; nothing becomes visible until EditMode is next set.
         /// </summary>
         public bool HasSettingsButton

@@ -1,5 +1,3 @@
-using Common;
-using Common.Ui;
 using System;
 using System.CodeDom.Compiler;
 using System.Diagnostics;
@@ -9,7 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using System.IO;
-using branolix.m.Native.Interop;
+using static branolix.m.Native.Interop;
 using System.Windows.Interop;
 using System.Windows.Forms;
 using System.Windows.Media;
@@ -149,8 +147,8 @@ namespace branolix.m.Gui
                 }
             }
 
-            // The handle is read once. It stays IntPtr.Zero if the native window does not exist
-            // yet, and while it is zero the reparenting in CheckWindowAppbarHitpoints is skipped.
+            // The handle is IntPtr.Zero while the native window does not exist yet; it is read again
+            // on Loaded. While it is zero the reparenting in CheckWindowAppbarHitpoints is skipped.
             this.hWnd = new WindowInteropHelper(window).Handle;
             if (this.window.IsLoaded)
             {
@@ -176,6 +174,7 @@ namespace branolix.m.Gui
         /// <param name="e">The <see cref="RoutedEventArgs"/> instance containing the event data.</param>
         void window_Loaded(object sender, RoutedEventArgs e)
         {
+            this.hWnd = new WindowInteropHelper(window).Handle;
             this.Type = windowTypeOld;
         }
 
@@ -372,7 +371,7 @@ namespace branolix.m.Gui
 
                     WallpaperWindow = new WallpaperWindow(useSystemWallPapers);
 
-                    ((Window)WallpaperWindow).Show();
+                    WallpaperWindow.Show();
                 }
             }
             else
@@ -578,6 +577,7 @@ namespace branolix.m.Gui
                 WallpaperWindow.Close();
 
                 ((IDisposable)WallpaperWindow).Dispose();
+                WallpaperWindow = null;
             }
 
             ProcessStartInfo start = new ProcessStartInfo();

@@ -1,7 +1,6 @@
 using branolix.m.Common;
 using branolix.m.Gui;
 using branolix.m.Gui.Controls;
-using branolix.m.Gui.Controls.Interaction;
 using branolix.m.Messages;
 using System;
 using System.Collections.Generic;
@@ -32,8 +31,9 @@ namespace branolix.m.Sdk
         private string _AppCompany;
         private string _AppID;
         private string _AppInstance;
-        private ApplicationSettings _settings;
+        private ApplicationSetting _settings;
         private Autostart _autostart;
+        private Window _waitWindow;
 
         public App()
         {
@@ -58,7 +58,17 @@ namespace branolix.m.Sdk
 
             this.isInitialized = true;
 
-            // Message types registrieren
+            // Settings des Agent laden
+            this.Settings = ApplicationSetting.GetApplicationSettingsFromXML(this._appInfo.WorkingDir);
+
+            // Autostart laden
+            this.Autostart = Autostart.LoadAutostart(this._appInfo.WorkingDir);
+
+            this.ApplicationName = ApiInformation.GetApplicationName(this);
+
+            this.ApplicationID = this.Settings.AppID;
+
+            // Message types registrieren (after the name, which is their receiver)
             this.RegisterMessageType("AppInterCom", AppInterComMessage);
             this.RegisterMessageType("Common", CommonMessage);
             this.RegisterMessageType("ReturnMessage", ReturnMessage);
@@ -66,17 +76,6 @@ namespace branolix.m.Sdk
             this.RegisterMessageType("QueryResult", ReceiveQueryResult);
             this.RegisterMessageType("SettingChanged", ReceiveSettingChanged);
             this.RegisterMessageType("HandleUserNotification", ReceiveUserNotification);
-
-            // Settings des Agent laden
-            this.Settings = ApplicationSettings.GetApplicationSettingsFromXML(this._appInfo.AppDataFolder);
-
-            // Autostart laden
-            this.Autostart = Autostart.LoadAutostart(this._appInfo.AppDataFolder);
-
-            this.ApplicationName = ApiInformation.GetApplicationName();
-
-            this.ApplicationID = this.Settings.ApplicationID;
-
         }
 
         public virtual void Main(object args)
@@ -197,7 +196,7 @@ namespace branolix.m.Sdk
             }
         }
 
-        public ApplicationSettings Settings {
+        public ApplicationSetting Settings {
             get
             {
                 return this._settings;
@@ -229,7 +228,7 @@ namespace branolix.m.Sdk
             UserNotificationEventArgs e = new UserNotificationEventArgs();
             // The "as" cast yields a null Notification when DataContent is not a UserNotification,
             // and handlers must allow for that.
-            e.Notification = msg.DataContent as UserNotification;
+            e.UserNotification = msg.DataContent as UserNotification;
             app.OnHandleUserNotification(e);
         }
 
@@ -237,8 +236,8 @@ namespace branolix.m.Sdk
         {
             App app = this;
             SettingChangedEventArgs e = new SettingChangedEventArgs();
-            e.Key = msg.Key;
-            e.Value = msg.Content;
+            e.Setting = msg.Content;
+            e.Value = msg.DataContent;
             app.OnSettingChanged(e);
         }
 
@@ -268,7 +267,7 @@ namespace branolix.m.Sdk
             App app = this;
             QueryEventArgs e = new QueryEventArgs();
             e.Query = msg.Content;
-            e.ResultValue = msg.DataContent;
+            e.Result = msg.DataContent;
             app.OnResult(e);
         }
 
@@ -281,7 +280,7 @@ namespace branolix.m.Sdk
         }
 
         /// <summary>
-        /// The core identifies this app by its AppDataFolder, so Init or AppInfo must have supplied
+        /// The core identifies this app by its folder (AppInfo.WorkingDir), so AppInfo must have supplied
         /// it before Close, Hide or Show is called.
         /// </summary>
         public void Close()
@@ -289,7 +288,7 @@ namespace branolix.m.Sdk
             Message msg = new Message();
             msg.Receiver = "branolix.FrontFace.Core";
             msg.Type = "CloseApp";
-            msg.Content = this.AppInfo.AppDataFolder;
+            msg.Content = this.AppInfo.WorkingDir;
             this.SendMessage(msg);
         }
 
@@ -298,7 +297,7 @@ namespace branolix.m.Sdk
             Message msg = new Message();
             msg.Receiver = "branolix.FrontFace.Core";
             msg.Type = "HideApp";
-            msg.Content = this.AppInfo.AppDataFolder;
+            msg.Content = this.AppInfo.WorkingDir;
             this.SendMessage(msg);
         }
 
@@ -310,7 +309,7 @@ namespace branolix.m.Sdk
             Message msg = new Message();
             msg.Receiver = "branolix.FrontFace.Core";
             msg.Type = "ShowApp";
-            msg.Content = this.AppInfo.AppDataFolder;
+            msg.Content = this.AppInfo.WorkingDir;
             this.SendMessage(msg);
         }
 
@@ -692,7 +691,7 @@ namespace branolix.m.Sdk
                     MessageEventArgs e = new MessageEventArgs();
                     e.Message = message;
                     e.Sender = this.ApplicationName;
-                    this.MessageSent(this, e);
+                    this.MessageSent(e);
                 }
             }));
 
@@ -779,7 +778,7 @@ namespace branolix.m.Sdk
         {
             // MessageTypes change notification is raised only when MessageType.Create reports
             // success.
-            if (MessageType.Create(messageTypeName, this.ApplicationName, messageWorker, this.ApplicationID, this.ApplicationInstance))
+            if (MessageType.Create(messageTypeName, this.ApplicationName, messageWorker, this.ApplicationID, this.ApplicationInstance, this._messageTypes))
                 if (this.PropertyChanged != null)
                     this.PropertyChanged(this, new PropertyChangedEventArgs("MessageTypes"));
         }

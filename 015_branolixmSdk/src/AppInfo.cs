@@ -13,7 +13,6 @@ namespace branolix.m.Sdk
     using System.Xml;
     using System.Xml.Linq;
     using System.Xml.Serialization;
-    using App.Holders;
 
     /// <summary>
     /// Represents an application with its information and settings
@@ -315,7 +314,7 @@ namespace branolix.m.Sdk
                         {
                             string webPath = Path.GetDirectoryName(this.File);
                             string htmlFile = Path.GetFileName(this.File);
-                            return @"file:///" + System.Uri.EscapeUriString(Path.Combine(Path.Combine(webPath, webPath, this.WorkingDir), htmlFile)).Replace(@"\", "/");
+                            return @"file:///" + System.Uri.EscapeUriString(Path.Combine(this.WorkingDir, webPath, htmlFile)).Replace(@"\", "/");
                         }
                         catch
                         {
@@ -733,7 +732,7 @@ namespace branolix.m.Sdk
 
                         appInfo.XMLFilePath = infoFile;
 
-                        appInfo.Settings = LoadSettings(info.Element("Settings"), info.Element("AppId").Value);
+                        appInfo.Settings = branolix.m.Sdk.Settings.GetSettings(info.Element("Settings"), info.Element("AppId").Value);
 
                         return appInfo;
                     }
@@ -821,15 +820,15 @@ namespace branolix.m.Sdk
                     {
                         el.Add(new XElement("Setting", new XAttribute("key", setting.Key), new XAttribute("type", setting.Type), setting.Value));
                     }
-                    else if (!string.IsNullOrEmpty(setting.Values))
+                    else if (!string.IsNullOrEmpty(setting.EnumValue))
                     {
                         el.Add(new XElement(
                             "Setting",
                             new XAttribute("key", setting.Key),
                             new XAttribute("type", setting.Type),
                             setting.Value,
-                            new XAttribute("scope", setting.SettingScope),
-                            new XAttribute("values", setting.Values)));
+                            new XAttribute("scope", setting.Scope),
+                            new XAttribute("values", setting.EnumValue)));
                     }
                     else
                     {
@@ -838,7 +837,7 @@ namespace branolix.m.Sdk
                             new XAttribute("key", setting.Key),
                             new XAttribute("type", setting.Type),
                             setting.Value,
-                            new XAttribute("scope", setting.SettingScope)));
+                            new XAttribute("scope", setting.Scope)));
                     }
                 }
 

@@ -18,6 +18,16 @@ namespace branolix.m.Sdk {
     /// never replace them; only UserSettings is public to assign.
     /// </summary>
     public SettingsList DefaultSettings { get => defaultSettings; internal set => defaultSettings = value; }
+
+    /// <summary>
+    /// The settings of the app whose manifest (m.Application.xml) is in the folder, with the
+    /// manifest's defaults applied to the settings store.
+    /// </summary>
+    public static ApplicationSetting GetApplicationSettingsFromXML(string folder) {
+      AppInfo info = AppInfo.Load(System.IO.Path.Combine(folder, "m.Application.xml"));
+      Settings.ApplySettings(info);
+      return Settings.Applications[info.ApplicationId];
+    }
   }
 
   public class SettingChangedEventArgs : EventArgs {
@@ -26,7 +36,13 @@ namespace branolix.m.Sdk {
 
     public SettingChangedEventArgs() { }
 
+    public SettingChangedEventArgs(string setting, object value) {
+      this.setting = setting;
+      Value = value;
+    }
+
     public string AppID { get => appID; set => appID = value; }
     public string Setting { get => setting; set => setting = value; }
+    public object Value { get; set; }
   }
 }

@@ -3,12 +3,19 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using branolix.m.Common;
-using branolix.m.Common.Properties;
 
 namespace branolix.m.Sdk
 {
     public class ApplicationsList : List<ApplicationSetting>
     {
+        /// <summary>
+        /// The language that setting texts are shown in: the user interface's.
+        /// </summary>
+        public string GetDefaultLanguage()
+        {
+            return System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+        }
+
         /// <summary>
         /// The getter never returns null. An unknown id adds a new entry with empty Settings and
         /// DefaultSettings keyed by that id, so a plain lookup grows the list. The setter replaces
@@ -18,12 +25,12 @@ namespace branolix.m.Sdk
         {
             get
             {
-                var listView = this.FirstOrDefault(item => item.Id == index);
+                var listView = this.FirstOrDefault(item => item.AppID == index);
                 if (listView == null)
                 {
                     listView = new ApplicationSetting();
-                    listView.Id = index;
-                    listView.Settings = new SettingsList(index);
+                    listView.AppID = index;
+                    listView.UserSettings = new SettingsList(index);
                     listView.DefaultSettings = new SettingsList(index);
                     Add(listView);
                 }
@@ -31,7 +38,7 @@ namespace branolix.m.Sdk
             }
             set
             {
-                var app = this.FirstOrDefault(item => item.Id == index);
+                var app = this.FirstOrDefault(item => item.AppID == index);
                 if (app != null)
                     Remove(app);
                 Add(value);
@@ -144,8 +151,8 @@ namespace branolix.m.Sdk
                     foreach (var val in vals)
                     {
                         EnumValue enumValue = new EnumValue();
-                        enumValue.Id = val;
-                        enumValue.Name = localizationSetting.Value(val);
+                        enumValue.Value = val;
+                        enumValue.Localization = localizationSetting.Value(val);
                         item.EnumValues.Add(enumValue);
                     }
                 }
@@ -194,7 +201,7 @@ namespace branolix.m.Sdk
                         {
                             SetPropertyOfSetting(app.DefaultSettings[key.Value], item, localization, force);
                         }
-                        SetPropertyOfSetting(app.Settings[key.Value], item, localization, force);
+                        SetPropertyOfSetting(app.UserSettings[key.Value], item, localization, force);
                     }
                 }
                 return true;
@@ -251,7 +258,7 @@ namespace branolix.m.Sdk
                         {
                             SetPropertyOfSetting(app.DefaultSettings[key.Value], item, localization, force);
                         }
-                        SetPropertyOfSetting(app.Settings[key.Value], item, localization, force);
+                        SetPropertyOfSetting(app.UserSettings[key.Value], item, localization, force);
                     }
                 }
                 return true;
@@ -278,13 +285,13 @@ namespace branolix.m.Sdk
                 var apps = new XElement("Applications");
                 foreach (var application in applications)
                 {
-                    var app = new XElement("Application", new XAttribute("appID", application.Id));
+                    var app = new XElement("Application", new XAttribute("appID", application.AppID));
                     if (saveAllAttributes)
                     {
                         app.Add(application.DefaultSettings.Localization);
                     }
                     if (userSettings)
-                        foreach (var item in application.Settings)
+                        foreach (var item in application.UserSettings)
                         {
                             if (item.Value == null) continue;
                             if (item.Key == null) continue;
@@ -378,13 +385,13 @@ namespace branolix.m.Sdk
                 var wdgts = new XElement("Widgets");
                 foreach (var application in widgets)
                 {
-                    var app = new XElement("Widget", new XAttribute("widgetID", application.Id));
+                    var app = new XElement("Widget", new XAttribute("widgetID", application.AppID));
                     if (saveAllAttributes)
                     {
                         app.Add(application.DefaultSettings.Localization);
                     }
                     if (userSettings)
-                        foreach (var item in application.Settings)
+                        foreach (var item in application.UserSettings)
                         {
                             if (item.Value == null) continue;
                             if (item.Key == null) continue;

@@ -18,6 +18,13 @@ namespace branolix.m.Sdk {
             _productId = productId; 
         }
 
+        /// <summary>
+        /// The autostart entry of the app in that folder, under the folder's name.
+        /// </summary>
+        internal static Autostart LoadAutostart(string appFolder) {
+            return new Autostart(Path.GetFileName(appFolder));
+        }
+
         public void Add() {
             // The lock is taken on whatever GetAndCreateIf returns, so calls exclude each other
             // only if it hands back the same object each time.

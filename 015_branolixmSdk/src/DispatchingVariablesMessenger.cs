@@ -3,7 +3,6 @@ using System.Windows.Markup;
 using System.Windows;
 
 using branolix.m.Common;
-using branolix.m.Interop;
 using branolix.m.Messages;
 
 namespace branolix.m.Sdk

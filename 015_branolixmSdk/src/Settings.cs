@@ -63,7 +63,7 @@ namespace branolix.m.Sdk
         private static bool loadxml(string fileName, bool defaultSettings = false, bool force = false)
         {
 
-            return Applications.LoadXmlDocument(fileName, defaultSettings, force);
+            return ApplicationsList.LoadAppSettings(Applications, fileName, defaultSettings, force);
 
 
         }
@@ -71,7 +71,7 @@ namespace branolix.m.Sdk
         private static bool loadxmldef(string fileName, bool defaultSettings = false, bool force = false)
         {
 
-            return Widgets.LoadXmlDefinition(fileName, defaultSettings, force);
+            return ApplicationsList.LoadWidgetSettings(Widgets, fileName, defaultSettings, force);
 
 
         }
@@ -144,12 +144,11 @@ namespace branolix.m.Sdk
             if (!AllowSaving)
                 return false;
 
-            // This checks the stored FileName, while the write below uses the fileName parameter.
-            if (string.IsNullOrWhiteSpace(FileName))
+            if (string.IsNullOrWhiteSpace(fileName))
                 throw new Exception("FileName is null or empty");
 
             _saving = true;
-            var result = Applications.SaveXmlDocument(_sWidgets, fileName, true, false);
+            var result = ApplicationsList.Save(Applications, _sWidgets, fileName, true, false);
             _saving = false;
 
             return result;
@@ -182,8 +181,8 @@ namespace branolix.m.Sdk
             setting.Type = entry.Type;
 
 
-            setting.Widget = entry.Widget;
-            setting.Localization = entry.Localization;
+            setting.Name = entry.Name;
+            setting.DisplayGroup = entry.DisplayGroup;
             setting.Group = entry.Group;
 
             setting.Scope = entry.Scope;
@@ -217,11 +216,11 @@ namespace branolix.m.Sdk
                     {
                         //Local settings (appid+settingid as key)
                         updateSetting(Applications
-                            .GetApplicationById((appInfo as AppInfo).Id).Settings.GetById(setting.Id),
+                            [(appInfo as AppInfo).ApplicationId].UserSettings[setting.Key],
                             setting, force);
                         //Global settings
                         updateSetting(Applications
-                            .GetApplicationById((appInfo as AppInfo).Id).GlobalSettings.GetById(setting.Id),
+                            [(appInfo as AppInfo).ApplicationId].DefaultSettings[setting.Key],
                             setting, force);
                     }
                 }
@@ -236,11 +235,11 @@ namespace branolix.m.Sdk
                     {
                         //Local settings (appid+settingid as key)
                         updateSetting(
-                            Widgets.GetApplicationById((appInfo as WidgetInfo).Id).Settings.GetById(setting.Id),
+                            Widgets[(appInfo as WidgetInfo).WidgetId].UserSettings[setting.Key],
                             setting, force);
                         //Global settings
                         updateSetting(
-                            Widgets.GetApplicationById((appInfo as WidgetInfo).Id).GlobalSettings.GetById(setting.Id),
+                            Widgets[(appInfo as WidgetInfo).WidgetId].DefaultSettings[setting.Key],
                             setting, force);
                     }
                 }
@@ -273,26 +272,26 @@ namespace branolix.m.Sdk
                     {
 
                         // Child nodes are joined by their ToString form, so any markup inside the
-                        // setting stays in the value as XML text before URL decoding.
+                        // setting stays in the value as XML text; text is unescaped.
                         var val = setting.Nodes().Select(n => n.ToString()).ToArray();
                         var stripedVal = string.Join("", val);
 
 
-                        ret.GetById(key.Value).Value = HttpUtility.UrlDecode(stripedVal);
+                        ret[key.Value].Value = stripedVal.Deserialize<string>();
 
 
                         if (setting.Attribute("type") != null)
                         {
-                            ret.GetById(key.Value).Type = (setting.Attribute("type").Value);
+                            ret[key.Value].Type = (setting.Attribute("type").Value);
                         }
                         if (setting.Attribute("group") != null)
                         {
-                            ret.GetById(key.Value).Group = (setting.Attribute("group").Value);
-                            ret.GetById(key.Value).Localization = GetLocalizedString(localization, setting.Attribute("group").Value);
+                            ret[key.Value].Group = (setting.Attribute("group").Value);
+                            ret[key.Value].DisplayGroup = GetLocalizedString(localization, setting.Attribute("group").Value);
                         }
                         if (setting.Attribute("instance") != null)
                         {
-                            ret.GetById(key.Value).Instance = (setting.Attribute("instance").Value);
+                            ret[key.Value].Instance = (setting.Attribute("instance").Value);
                         }
 
                         // When the attribute is missing, the scope is left as it was. An empty or
@@ -302,20 +301,20 @@ namespace branolix.m.Sdk
                         {
                             var scope = setting.Attribute("scope").Value;
                             if (string.IsNullOrWhiteSpace(scope))
-                            { ret.GetById(key.Value).Scope = SettingScope.Internal; }
+                            { ret[key.Value].Scope = SettingScope.Internal; }
                             else
                             {
                                 scope = scope.ToLower();
                                 if (scope == "admin")
                                 {
-                                    ret.GetById(key.Value).Scope = SettingScope.Admin;
+                                    ret[key.Value].Scope = SettingScope.Admin;
                                 }
                                 else if (scope == "user")
                                 {
-                                    ret.GetById(key.Value).Scope = SettingScope.User;
+                                    ret[key.Value].Scope = SettingScope.User;
                                 }
                                 else
-                                { ret.GetById(key.Value).Scope = SettingScope.Internal; }
+                                { ret[key.Value].Scope = SettingScope.Internal; }
 
                             }
                             
@@ -323,7 +322,7 @@ namespace branolix.m.Sdk
                         
                         // The widget text is the localized label for the key itself. When no
                         // localization exists, it is the key.
-                        ret.GetById(key.Value).Widget = GetLocalizedString(localization, key.Value);
+                        ret[key.Value].Name = GetLocalizedString(localization, key.Value);
 
                         if (setting.Attribute("values") != null)
                         {
@@ -331,8 +330,8 @@ namespace branolix.m.Sdk
                             // is cleared even when the attribute is empty, so values="" removes
                             // all choices.
                             var values = setting.Attribute("values").Value;
-                            ret.GetById(key.Value).RestialValues = values;
-                            ret.GetById(key.Value).EnumValues.Clear();
+                            ret[key.Value].EnumValue = values;
+                            ret[key.Value].EnumValues.Clear();
                             if (!string.IsNullOrWhiteSpace(values))
                             {
                                 // Items are not trimmed. "a, b" yields "a" and " b", and " b" is
@@ -343,7 +342,7 @@ namespace branolix.m.Sdk
                                     var valuetoadd = new EnumValue();
                                     valuetoadd.Value = value;
                                     valuetoadd.Localization = GetLocalizedString(localization, value);
-                                    ret.GetById(key.Value).EnumValues.Add(valuetoadd);
+                                    ret[key.Value].EnumValues.Add(valuetoadd);
                                 }
                             }
 

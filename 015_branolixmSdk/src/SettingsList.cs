@@ -24,35 +24,31 @@ namespace branolix.m.Sdk
         }
 
         /// <summary>
-        /// This Dictionary contains the localisation data. The first key represents the language identifier, 
-        /// like "en" for english. The second dictionary contains the key-value pairs.
+        /// The Localization element of the settings file or manifest the list was read from: per
+        /// language ("en", ...) the texts of keys, groups and values.
         /// </summary>
-        public Dictionary<string, Dictionary<string, string>> Localization
-        {
-            get { return _localization; }
-            set { _localization = value; }
-        }
+        public XElement Localization { get; set; }
 
 
         /// <summary>
-        /// Gets or sets the setting defined by name and instance.
+        /// Gets or sets the setting defined by key and instance.
         /// </summary>
-        /// <param name="index">The name of the setting.</param>
+        /// <param name="index">The key of the setting.</param>
         /// <param name="instance">The instance index.</param>
-        /// <returns>Returns the setting based on name and instance. If the setting could not be found, a new one is created and added.</returns>
+        /// <returns>Returns the setting based on key and instance. If the setting could not be found, a new one is created and added.</returns>
         public Setting this[string index, string instance]
         {
             get
             {
-                // Reading has a side effect: a miss adds a new setting with this name, instance
+                // Reading has a side effect: a miss adds a new setting with this key, instance
                 // and the list's AppID, so lookups alone grow the list.
-                Setting item = this.Where(s => s.Name == index && s.Instance == instance).FirstOrDefault();
+                Setting item = this.Where(s => s.Key == index && s.Instance == instance).FirstOrDefault();
 
                 if (item == null)
                 {
                     // if the setting does not exist yet it will be created at this point.
                     item = new Setting();
-                    item.Name = index;
+                    item.Key = index;
                     item.Instance = instance;
                     item.AppID = _appID;
 
@@ -64,37 +60,37 @@ namespace branolix.m.Sdk
             set
             {
                 // Only the first match is removed, so if the list already holds duplicates for
-                // this name and instance, the others stay.
-                Setting item = this.Where(s => s.Name == index && s.Instance == instance).FirstOrDefault();
+                // this key and instance, the others stay.
+                Setting item = this.Where(s => s.Key == index && s.Instance == instance).FirstOrDefault();
 
                 if (item != null)
                     this.Remove(item);
 
-                // The new setting is appended to the end and its Name, Instance and AppID are
-                // taken as given, so a value whose Name differs will not be found by the same
+                // The new setting is appended to the end and its Key, Instance and AppID are
+                // taken as given, so a value whose Key differs will not be found by the same
                 // indexer afterwards.
                 this.Add(value);
             }
         }
 
         /// <summary>
-        /// Gets or sets the setting defined by name that has no instance.
+        /// Gets or sets the setting defined by key that has no instance.
         /// </summary>
-        /// <param name="index">The name of the setting.</param>
-        /// <returns>Returns the setting based on name. If the setting could not be found, a new one is created and added.</returns>
+        /// <param name="index">The key of the setting.</param>
+        /// <returns>Returns the setting based on key. If the setting could not be found, a new one is created and added.</returns>
         public Setting this[string index]
         {
             get
             {
                 // A null or empty Instance both count as "no instance", so settings created by the
                 // two-argument indexer with an empty instance are found here too.
-                Setting item = this.Where(s => s.Name == index && string.IsNullOrEmpty(s.Instance)).FirstOrDefault();
+                Setting item = this.Where(s => s.Key == index && string.IsNullOrEmpty(s.Instance)).FirstOrDefault();
 
                 if (item == null)
                 {
                     // if the setting does not exist yet it will be created at this point.
                     item = new Setting();
-                    item.Name = index;
+                    item.Key = index;
                     item.AppID = _appID;
 
                     this.Add(item); // add this new item to the list
@@ -104,7 +100,7 @@ namespace branolix.m.Sdk
             }
             set
             {
-                Setting item = this.Where(s => s.Name == index && string.IsNullOrEmpty(s.Instance)).FirstOrDefault();
+                Setting item = this.Where(s => s.Key == index && string.IsNullOrEmpty(s.Instance)).FirstOrDefault();
 
                 if (item != null)
                     this.Remove(item);

@@ -191,7 +191,7 @@ namespace branolix.m.Sdk
             set { myHasSettingsDialog = value; }
         }
 
-        public WidgetSettings Settings { get; internal set; }
+        public ApplicationSetting Settings { get; internal set; }
         
         public void Init()
         {
@@ -203,6 +203,12 @@ namespace branolix.m.Sdk
             }
             initialized = true;
 
+            //Widget-Instanz beim WidgetManager registrieren (rufen); its id is the receiver of the
+            //message types below
+            this.GetPlatform().RegisterWidget(WidgetInfo.WidgetId);
+            this.Settings = branolix.m.Sdk.Settings.Widgets[WidgetInfo.WidgetId];
+            branolix.m.Sdk.Settings.ApplySettings(WidgetInfo);
+
             //Message-Typen für Widgets registrieren:
             this.RegisterMessageType("WidgetInterCom", WidgetInterComMessage);
 
@@ -213,9 +219,6 @@ namespace branolix.m.Sdk
             this.RegisterMessageType("QueryResult", QueryResultMessage);
             this.RegisterMessageType("SettingChanged", SettingChangedMessage);
             this.RegisterMessageType("HandleUserNotification", HandleUserNotificationMessage);
-            
-            //Widget-Instanz beim WidgetManager registrieren (rufen)
-            this.GetPlatform().RegisterWidget(WidgetInfo.WidgetID);
         }
 
         public virtual void Main(object args)
@@ -417,7 +420,7 @@ namespace branolix.m.Sdk
             {
 				// Sender fields are overwritten here, so values set by the caller before sending
 				// are always replaced by this widget's ID and instance.
-				message.Sender_Platform = "Widget";
+				message.SenderType = "Widget";
 				message.Sender = this.WidgetID;
                 message.SenderInstance = WidgetInstance;
 
@@ -427,7 +430,7 @@ namespace branolix.m.Sdk
                 MessageEventArgs eArgs = new MessageEventArgs();
                 eArgs.Message = message;
                 eArgs.Sender = this.WidgetID;
-                eventHandler(this, eArgs);
+                eventHandler(eArgs);
             }
         }
 
@@ -605,9 +608,9 @@ namespace branolix.m.Sdk
 		public event QueryEventHandler Result;
         internal void QueryResultMessage(Message m)
         {
-            // The message type is passed along with the data so handlers can tell which query this
-            // result belongs to.
-            OnResult(new QueryEventArgs(m.DataContent, m.Type));
+            // The echoed query arrives in Content and the result in DataContent, so handlers can
+            // tell which query this result belongs to.
+            OnResult(new QueryEventArgs { Result = m.DataContent, Query = m.Content });
         }
 
         public void OnResult(QueryEventArgs e)

@@ -11,7 +11,6 @@ namespace branolix.m.Sdk {
     using System.Windows.Media.Imaging;
     using System.Xml;
     using System.Xml.Linq;
-    using App.Holders;
     
     
     /// <summary>
@@ -216,6 +215,11 @@ namespace branolix.m.Sdk {
                 }
             }
         }
+        
+        /// <summary>
+        /// Whether the widget service has started the widget.
+        /// </summary>
+        public bool IsRunning { get; set; }
         
         public SettingsList Settings {
             get {
@@ -673,7 +677,7 @@ namespace branolix.m.Sdk {
                                         bool.Parse(element.Element("NotRemovable").Value) 
                                         : false;
                             widget.XMLFilePath = infoFile;
-                            widget.Settings = new SettingsList(element.Element("Settings"),
+                            widget.Settings = branolix.m.Sdk.Settings.GetSettings(element.Element("Settings"),
                                         element.Element("WidgetId").Value);
                             return widget;
                         });
@@ -753,13 +757,13 @@ namespace branolix.m.Sdk {
                                 setting.Value));
                 }
                 else {
-                    if (!string.IsNullOrEmpty(setting.Values)) {
+                    if (!string.IsNullOrEmpty(setting.EnumValue)) {
                         settingsElement.Add(new XElement("Setting",
                                     new XAttribute("key", setting.Key),
                                     new XAttribute("type", setting.Type),
                                     setting.Value,
                                     new XAttribute("scope", setting.Scope),
-                                    new XAttribute("values", setting.Values)));
+                                    new XAttribute("values", setting.EnumValue)));
                     }
                     else {
                         settingsElement.Add(new XElement("Setting",

@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Windows.Ink;
 
-namespace App.Holders {
+namespace branolix.m.Sdk {
 	class ShellNative
 	{
 		/// <summary>
@@ -44,6 +44,19 @@ namespace App.Holders {
 		[DllImport("Kernel32.dll")]
 		public static extern Boolean CloseHandle(IntPtr hPixmap);
 
+
+		/// <summary>
+		/// The shell's icon of a file, at size by size pixels.
+		/// </summary>
+		public static ImageSource GetFileIcon(string path, int size) {
+			var info = new ShellFileInfo();
+			GetFileInfo(path, 0, ref info, (uint)Marshal.SizeOf(info), FlagIcon | (size <= 16 ? FlagSmallIcon : FlagNone));
+			try {
+				return System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(info.IconHandle, Int32Rect.Empty, BitmapSizeOptions.FromWidthAndHeight(size, size));
+			} finally {
+				DestroyIcon(info.IconHandle);
+			}
+		}
 
 		public static Boolean IsValidPath(String path) {
 			// Accepts a drive letter or a leading backslash, then either one backslash or
