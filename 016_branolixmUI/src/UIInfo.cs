@@ -19,8 +19,10 @@ namespace branolix.m.UI
         public string Directory { get; set; }
         public string PreviewImagePath { get; set; }
         /// <summary>
-        /// This stays null until assigned, so check it before use.
+        /// This stays null until assigned, so check it before use. SettingsList is not
+        /// serializable, so it does not cross from UISearcher's domain.
         /// </summary>
+        [field: NonSerialized]
         public SettingsList Settings { get; set; }
     }
 }

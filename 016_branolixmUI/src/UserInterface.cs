@@ -74,6 +74,11 @@ namespace branolix.m.UI
         public string ID { get; set; }
 
         /// <summary>
+        /// Name from the assembly's UserInterfaceAttribute; set by UILoader.
+        /// </summary>
+        public string Name { get; internal set; }
+
+        /// <summary>
         /// Text der im InfoWindow ausgegeben wird  
         /// </summary>
         public string Info { get; set; }
@@ -177,6 +182,22 @@ namespace branolix.m.UI
         /// </summary>
         public bool IsLicensed { get; set; }
 
+        /// <summary>
+        /// Product and licence data the shell hands to the licence manager. The interface fills it
+        /// in ApplyLicenseInfo, which UILoader calls right after creating it.
+        /// </summary>
+        public ApplicationInfo ApplicationInfo { get; } = new ApplicationInfo();
+
+        /// <summary>
+        /// Window of the Windows shell, handed over by the shell after its shell integration.
+        /// </summary>
+        public IntPtr ShellHandle { get; private set; }
+
+        public void SetShellHandle(IntPtr handle)
+        {
+            ShellHandle = handle;
+        }
+
 
         public string AssemblyPath { get; internal set; }
 
@@ -238,28 +259,29 @@ namespace branolix.m.UI
         public event EventHandler Loaded;
         public event EventHandler LicenseLoaded;
         public event EventHandler Closed;
+        public event EventHandler Shown;
 
-        internal void QueryResultWorker(branolix.m.Sdk.Message msg)
+        public void QueryResultWorker(branolix.m.Sdk.Message msg)
         {
             // The query type and the result are both read from the same incoming message.
             QueryEventArgs queryEventArgs = new branolix.m.Messages.QueryEventArgs();
-            queryEventArgs.Query = Queries.GetQueryType(msg);
-            queryEventArgs.Result = QueryResult.Get(msg);
+            queryEventArgs.Query = msg.Content;
+            queryEventArgs.Result = msg.DataContent;
 
             OnResult(queryEventArgs);
         }
 
-        internal void SettingChangedWorker(branolix.m.Sdk.Message msg)
+        public void SettingChangedWorker(branolix.m.Sdk.Message msg)
         {
             SettingChangedEventArgs settingChangedEvenArgs = new branolix.m.Sdk.SettingChangedEventArgs();
-            settingChangedEvenArgs.SettingName = branolix.m.Messages.SettingChanged.GetSetting(msg);
+            settingChangedEvenArgs.Setting = msg.Content;
             // A setting's new value is read with the same reader used for query results.
-            settingChangedEvenArgs.Value = QueryResult.Get(msg);
+            settingChangedEvenArgs.Value = msg.DataContent;
 
             OnSettingChanged(settingChangedEvenArgs);
         }
 
-        internal void MessageReceivedWorker(branolix.m.Sdk.Message msg)
+        public void MessageReceivedWorker(branolix.m.Sdk.Message msg)
         {
             MessageEventArgs messageEventArgs = new MessageEventArgs();
             messageEventArgs.Message = msg;
@@ -327,6 +349,44 @@ namespace branolix.m.UI
         internal void OnLicenseLoaded()
         {
             if (LicenseLoaded != null) LicenseLoaded(this, new EventArgs());
+        }
+
+        /// <summary>
+        /// Builds the interface through LoadUI. Like construction in UILoader.Load, this runs with
+        /// initializing set, so HandleNativeApps is refused here too.
+        /// </summary>
+        public void Initialize()
+        {
+            initializing = true;
+            try
+            {
+                LoadUI();
+            }
+            finally
+            {
+                initializing = false;
+            }
+        }
+
+        /// <summary>
+        /// Called by the shell once the interface's workers are subscribed: the interface is loaded.
+        /// </summary>
+        public void Activate()
+        {
+            OnLoaded();
+        }
+
+        /// <summary>
+        /// Called by the shell once its window is loaded.
+        /// </summary>
+        public void Show()
+        {
+            if (Shown != null) Shown(this, new EventArgs());
+        }
+
+        public void Close()
+        {
+            OnClosed();
         }
 
 
@@ -450,7 +510,7 @@ namespace branolix.m.UI
             msg.Content = url;
             // The host tells the two modes apart by this text: "webapp" when asWebApp is true,
             // "browser" otherwise.
-            if (asWebApp) msg.GenericData = "webapp"; else msg.GenericData = "browser";
+            if (asWebApp) msg.DataContent = "webapp"; else msg.DataContent = "browser";
 
             SendMessage(msg);
         }
@@ -469,7 +529,7 @@ namespace branolix.m.UI
             Message msg = new Message();
             msg.Type = type.ToString();
             msg.Content = content;
-            msg.GenericData = dataContent;
+            msg.DataContent = dataContent;
             msg.IsAsync = isAsync;
             msg.Receiver = receiver;
 
@@ -481,7 +541,7 @@ namespace branolix.m.UI
             Message msg = new Message();
             msg.Type = type;
             msg.Content = content;
-            msg.GenericData = dataContent;
+            msg.DataContent = dataContent;
             msg.IsAsync = isAsync;
             msg.Receiver = receiver;
 
@@ -519,6 +579,16 @@ namespace branolix.m.UI
         /// </summary>
         public virtual void ApplyLicenseInfo()
         {
+        }
+
+        /// <summary>
+        /// Asked by the shell before a licence is activated through an external handler
+        /// (e is the licence manager's ExternalLicenseActivationEventArgs). Default: denied, like
+        /// ActivateLicenseOffline below.
+        /// </summary>
+        public virtual bool IsExternalLicenseActivationDenied(EventArgs e)
+        {
+            return true;
         }
 
         /// <summary>
