@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Windows.Media;
 using branolix.m.Native;
+using branolix.m.Sdk;
 
 namespace branolix.Dev.AppStarter
 {
@@ -28,7 +29,7 @@ namespace branolix.Dev.AppStarter
                 {
                     try
                     {
-                        icon = Interop.GetFileIcon(folderPath, 48);
+                        icon = ShellNative.GetFileIcon(folderPath, 48);
                         if (icon.CanFreeze)
                         {
                             icon.Freeze();

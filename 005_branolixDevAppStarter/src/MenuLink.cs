@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Windows.Media;
 using branolix.m.Native;
+using branolix.m.Sdk;
 
 namespace branolix.Dev.AppStarter
 {
@@ -36,7 +37,7 @@ namespace branolix.Dev.AppStarter
                 {
                     try
                     {
-                        icon = Interop.GetFileIcon(filePath, 48);
+                        icon = ShellNative.GetFileIcon(filePath, 48);
                         // Only freezable images are frozen, so they can be used across threads.
                         if (icon.CanFreeze)
                         {
@@ -59,6 +60,19 @@ namespace branolix.Dev.AppStarter
             {
                 return filePath;
             }
+        }
+
+        /// <summary>
+        /// Links to the same file are the same favourite, though each menu listing makes new ones.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            return obj is MenuLink && ((MenuLink)obj).filePath == filePath;
+        }
+
+        public override int GetHashCode()
+        {
+            return filePath == null ? 0 : filePath.GetHashCode();
         }
     }
 }

@@ -35,7 +35,7 @@ namespace branolix.Dev.AppStarter
 
             // The scheduler must be captured on the STA thread, so its tasks run there. Invoke
             // blocks until taskScheduler is set.
-            var y = staWindow.Dispatcher.Invoke(
+            staWindow.Dispatcher.Invoke(
                 new Action(() =>
                 {
                     taskScheduler = System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext();

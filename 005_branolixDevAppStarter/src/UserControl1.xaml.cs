@@ -20,6 +20,7 @@ using branolix.m.Sdk;
 using branolix.m.Messages;
 using System.Runtime.InteropServices;
 using branolix.m.Native;
+using branolix.m.Common;
 
 namespace branolix.Dev.AppStarter
 {
@@ -211,7 +212,7 @@ namespace branolix.Dev.AppStarter
 		{
 			var result = path;
 			// The localized-name lookup is skipped on Windows XP, where the on-disk name is used.
-			if (Windows.Version > Windows.WindowsVersion.WindowsXP)
+			if (Windows.Version > Windows.WindowsVersion.WinXP)
 			{
 				// The size is counted in characters and is passed by reference, so the call may
 				// change it.
@@ -628,7 +629,7 @@ namespace branolix.Dev.AppStarter
 						bool selected = false;
 						foreach (var app in cat.Apps)
 						{
-							if (app == btn.DataContext)
+							if (Equals(app, btn.DataContext))
 							{
 								foreach (var c3 in cbCategories.Items)
 								{
@@ -747,8 +748,8 @@ namespace branolix.Dev.AppStarter
 				{
 					foreach (var app in cat.Apps)
 					{
-						// Apps are matched by reference, so only the same object counts as found.
-						if (app == fav)
+						// Apps are matched by reference, links by their file.
+						if (Equals(app, fav))
 						{
 							foundApp = app;
 							foundIndex = AppStarter.CategorizedApps.IndexOf(cat);
@@ -870,14 +871,14 @@ namespace branolix.Dev.AppStarter
 				try
 				{
 					appStarter.Hide();
-					// Links whose name contains "Port" or "Remote", or whose target path contains
-					// "remote", start mstsc instead. On XP nothing is started.
-					if ((menu as MenuLink).Name.Contains("Port") || ((menu as MenuLink).Name.Contains("Remote") || (((menu as MenuLink).ShellShortcut != null) && (menu as MenuLink).ShellShortcut.Path.Contains("remote"))))
+					// Links whose name contains "Remote", or whose target path contains "remote",
+					// start mstsc instead. On XP nothing is started.
+					if (((menu as MenuLink).Name.Contains("Remote") || (((menu as MenuLink).ShellShortcut != null) && (menu as MenuLink).ShellShortcut.Path.Contains("remote"))))
 					{
-						if (Windows.Version != Windows.WindowsVersion.WindowsXP)
+						if (Windows.Version != Windows.WindowsVersion.WinXP)
 						{
 							string p = System.Environment.ExpandEnvironmentVariables(@"%SystemRoot%\system32\mstsc.exe");
-							appStarter.StartProcess("remote", "\"" + p + "\"", "", false, false);
+							appStarter.StartProcess(p, "", "", false, false);
 						}
 					}
 					else
@@ -982,13 +983,5 @@ namespace branolix.Dev.AppStarter
 		bool displayDesktop;
         bool displaMyDocumentsForWin8;
     }
-
-	#region PathInfo
-	class PathInfo
-	{
-		public string Path;
-		public string LocalizedPath;
-	}
-	#endregion
 
 }

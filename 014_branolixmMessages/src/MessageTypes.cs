@@ -30,6 +30,8 @@ namespace branolix.m.Messages
 
         HandleUserNotification,
 
-        OpenURL
+        OpenURL,
+
+        ExecuteApplication
     }
 }

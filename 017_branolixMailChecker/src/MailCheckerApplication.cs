@@ -8,7 +8,7 @@ using branolix.m.Messages;
 
 namespace branolix.MailChecker
 {
-	public class MailCheckerApplication : App
+	public class MailCheckerApplication : branolix.m.Sdk.App
 	{
 		private MailCheckerSettings settingsView;
 
@@ -47,7 +47,7 @@ namespace branolix.MailChecker
 		{
 			try
 			{
-				notificationIcon = new BitmapImage(new System.Uri("images/m.png"));
+				notificationIcon = new BitmapImage(new System.Uri("pack://application:,,,/branolix.MailChecker;component/images/m.png"));
 			}
 			catch
 			{

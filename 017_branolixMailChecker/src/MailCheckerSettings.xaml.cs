@@ -12,18 +12,18 @@ namespace branolix.MailChecker
         public MailCheckerSettings(MailCheckerApplication app)
         {
             InitializeComponent();
-            userNameTextBox.Text = app.Settings.UserSettings["Host"].Value;
-            portTextBox.Text = app.Settings.UserSettings["Port"].Value;
-            // Setting IsChecked to true raises Checked, which replaces the port loaded just above
-            // with 993.
-            useSslCheckBox.IsChecked = app.Settings.UserSettings["Ssl"].GetValue<bool>(true);
+            userNameTextBox.Text = app.Settings.UserSettings["ServerSetting"].Value;
+            // Setting IsChecked raises Checked or Unchecked, which set the default port; the
+            // stored port is loaded after it.
+            useSslCheckBox.IsChecked = app.Settings.UserSettings["ServerSSLSetting"].GetValue<bool>(true);
+            portTextBox.Text = app.Settings.UserSettings["ServerPortSetting"].Value;
 
-            serverTextBox.Text = app.Settings.UserSettings["UserUrl"].Value;
-            passwordBox.Password = Helper.Decrypt(app.Settings.UserSettings["Password"].GetValue<string>(string.Empty), MailCheckerApplication.EncryptionPassword, MailCheckerApplication.EncryptionIv);
+            serverTextBox.Text = app.Settings.UserSettings["ServerUserSetting"].Value;
+            passwordBox.Password = Helper.Decrypt(app.Settings.UserSettings["ServerPasswordSetting"].GetValue<string>(string.Empty), MailCheckerApplication.EncryptionPassword, MailCheckerApplication.EncryptionIv);
 
             // The interval is stored in milliseconds and shown in whole minutes, so 300000 shows
             // as 5 and anything under 60000 rounds to 0 before the clamp below.
-            int r = app.Settings.UserSettings["RefreshInterval"].GetValue<int>(60000) / 60000;
+            int r = app.Settings.UserSettings["ServerRefreshIntervalSetting"].GetValue<int>(60000) / 60000;
 
             if (r <= 0) r = 1;
 
@@ -36,18 +36,18 @@ namespace branolix.MailChecker
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
-            app.Settings.UserSettings["Host"].SetValue(userNameTextBox.Text);
+            app.Settings.UserSettings["ServerSetting"].SetValue(userNameTextBox.Text);
 
             int p = 0;
             // Unparsable port text is saved as 0.
             int.TryParse(portTextBox.Text, out p);
-            app.Settings.UserSettings["Port"].SetValue(p);
+            app.Settings.UserSettings["ServerPortSetting"].SetValue(p);
 
-            app.Settings.UserSettings["Ssl"].SetValue(useSslCheckBox.IsChecked.Value);
+            app.Settings.UserSettings["ServerSSLSetting"].SetValue(useSslCheckBox.IsChecked.Value);
 
-            app.Settings.UserSettings["UserUrl"].SetValue(serverTextBox.Text);
+            app.Settings.UserSettings["ServerUserSetting"].SetValue(serverTextBox.Text);
 
-            app.Settings.UserSettings["Password"].SetValue(Helper.Encrypt(passwordBox.Password, MailCheckerApplication.EncryptionPassword, MailCheckerApplication.EncryptionIv));
+            app.Settings.UserSettings["ServerPasswordSetting"].SetValue(Helper.Encrypt(passwordBox.Password, MailCheckerApplication.EncryptionPassword, MailCheckerApplication.EncryptionIv));
 
             int r = 1;
 
@@ -60,7 +60,7 @@ namespace branolix.MailChecker
             // For example, 5 minutes is stored as 300000.
             r = r * 60000;
 
-            app.Settings.UserSettings["RefreshInterval"].SetValue(r);
+            app.Settings.UserSettings["ServerRefreshIntervalSetting"].SetValue(r);
 
             app.Settings.UserSettings["InboxFolder"].SetValue(folderTextBox.Text);
 
@@ -73,11 +73,11 @@ namespace branolix.MailChecker
 
         private void cbUseSSL_Checked(object sender, RoutedEventArgs e)
         {
-            portTextBox.Text = "993";
+            portTextBox.Text = "995";
         } 
         
         private void cbUseSSL_Unchecked(object sender, RoutedEventArgs e) {
-            portTextBox.Text = "143";
+            portTextBox.Text = "110";
         } 
     }
 }

@@ -96,9 +96,8 @@ namespace branolix.FeedReader
 
       try
       {
-        // Unboxing needs a boxed double; a boxed int or null throws, and the catch rethrows it
-        // unchanged.
-        returnValue = (double)value;
+        // The period is an int (App.BackgroundServicePeriod).
+        returnValue = System.Convert.ToDouble(value);
         // Example: 300000 ms gives 5.0 minutes.
         return returnValue / (1000 * 60); //Millisekunden nach Minuten
       }
@@ -123,9 +122,8 @@ namespace branolix.FeedReader
 
       try
       {
-        // Unboxing needs a boxed int, so a double from the binding throws; targetType is not
-        // consulted.
-        returnValue = (int)value;
+        // A slider gives a double, rounded to whole minutes; targetType is not consulted.
+        returnValue = System.Convert.ToInt32(value);
         // Example: 5 minutes gives 300000 ms. Above 35791 minutes the product exceeds int range
         // and wraps unless overflow checking is on.
         return returnValue * 60 * 1000; //Minuten nach Millisekunden

@@ -7,7 +7,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Ink;
 
 namespace branolix.m.Sdk {
-	class ShellNative
+	public class ShellNative
 	{
 		/// <summary>
 		/// Field order and the 260 and 80 character sizes set the layout passed to SHGetFileInfo,
