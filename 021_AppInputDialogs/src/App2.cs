@@ -127,6 +127,7 @@ namespace App.InputDialogs {
                 if (parsedArgs["--first-instance"] != null) {
                     if (!SingleInstance<App2>.InitializeAsFirstInstance("WebBrowserApp")) {
                         Application.Current.Shutdown();
+                        return;
                     }
                 }
 
@@ -316,8 +317,8 @@ namespace App.InputDialogs {
                     // This ensures the foreground window will be restored, and puts it in
                     // front of the other application's windows.
 
-                    Interop.GetWindowThreadProcessId(Interop.GetForegroundWindow(), out ForegroundThread);
-                    Interop.GetWindowThreadProcessId(handle, out AppThread);
+                    ForegroundThread = Interop.GetWindowThreadProcessId(Interop.GetForegroundWindow(), out _);
+                    AppThread = Interop.GetWindowThreadProcessId(handle, out _);
 
                     if (ForegroundThread != AppThread) {
                         bool bAttached = Interop.AttachThreadInput(ForegroundThread, AppThread, true);

@@ -36,6 +36,59 @@ namespace App.InputDialogs
         public System.Collections.ObjectModel.ObservableCollection<string> RecentUrls;
         public string CustomTitle;
         public string InitialUrl;
+        public string PersistenceFilePath;
+        private bool usePersistence;
+        private string lastUrl;
+        private string exceptionSite;
+
+        /// <summary>
+        /// A browser shown in ownerWindow, searching through searchUrlFormat ({0} takes the escaped
+        /// text); it opens url unless that is empty, as for a pop-up that the browser fills itself.
+        /// </summary>
+        public BrowserControl(string url, ViewMode viewMode, System.Windows.Window ownerWindow, string searchUrlFormat, bool option, string customTitle, string initialUrl) {
+            InitializeComponent();
+            this.viewMode = viewMode;
+            this.ownerWindow = ownerWindow;
+            this.searchUrlFormat = searchUrlFormat;
+            this.option = option;
+            CustomTitle = customTitle;
+            InitialUrl = initialUrl;
+            RecentUrls = new ObservableCollection<string>();
+            AddressBox.ItemsSource = RecentUrls;
+            Loaded += WebBrowserControl_Loaded;
+            WebView.Navigating += wfWebBrowser_Navigating;
+            WebView.Navigated += wfWebBrowser_Navigated;
+            WebView.ProgressChanged += wfWebBrowser_ProgressChanged;
+            WebView.DocumentTitleChanged += wfWebBrowser_DocumentTitleChanged;
+            WebView.CanGoBackChanged += wfWebBrowser_CanGoBackChanged;
+            WebView.CanGoForwardChanged += wfWebBrowser_CanGoForwardChanged;
+            WebView.DocumentCompleted += wfWebBrowser_DocumentCompleted;
+            WebView.StatusTextChanged += wfWebBrowser_StatusTextChanged;
+            WebView.FileDownload += wfWebBrowser_FileDownload;
+            WebView.PreviewKeyDown += wfWebBrowser_PreviewKeyDown;
+            // The native browser exists once the host is in a shown window.
+            BrowserHost.Loaded += (sender, e) => {
+                var activeX = (SHDocVw.WebBrowser)WebView.ActiveXInstance;
+                activeX.NewWindow2 += WebView_NewWindow2;
+                activeX.WindowClosing += WebView_WindowClosing;
+            };
+            if (url != string.Empty)
+            {
+                WebView.Navigate(url);
+            }
+        }
+
+        /// <summary>
+        /// The program's browser: the standard view, searching through the program's
+        /// SearchUrlFormat setting, with bookmarks kept in persistenceFilePath.
+        /// </summary>
+        public BrowserControl(string url, BrowseMode browseMode, System.Windows.Window ownerWindow, string persistenceFilePath, bool usePersistence, string lastUrl, string exceptionSite)
+            : this(url, ViewMode.Standard, ownerWindow, App2.AppInfo.Settings["SearchUrlFormat"].Value, false, string.Empty, url) {
+            PersistenceFilePath = persistenceFilePath;
+            this.usePersistence = usePersistence;
+            this.lastUrl = lastUrl;
+            this.exceptionSite = exceptionSite;
+        }
 
         private void wfWebBrowser_PreviewKeyDown(object sender, System.Windows.Forms.PreviewKeyDownEventArgs e) {
             if (e.KeyCode == System.Windows.Forms.Keys.S)

@@ -399,7 +399,7 @@ namespace App
                 {
                     if (IsElementVisible(itemContainer, container))
                     {
-                        thumbnailItem.LoadThumb();
+                        thumbnailItem.LoadThumbnail();
                     }
                 }
             }

@@ -17,7 +17,8 @@ namespace branolix.m.Native
         public enum ShowWindowStyles
         {
             SW_HIDE = 0,
-            SW_SHOW = 5
+            SW_SHOW = 5,
+            SW_RESTORE = 9
         }
 
         public enum SPI

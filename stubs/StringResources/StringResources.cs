@@ -1,0 +1,21 @@
+// Stand-in for the hidden-string accessor StringResources that 028 calls under two names, Get and
+// GetString (in the namespace its callers resolve). It does not decode: for id n it returns the
+// token "s" + n (DECISIONS.md section 3), so the same id always gives the same token. It is
+// compiled into 028 itself (stubs.csproj leaves it out): a namespace App in stubs, which every
+// project sees through 012, would make the name App mean that namespace instead of
+// branolix.m.Sdk.App.
+namespace App
+{
+    internal static class StringResources
+    {
+        public static string Get(int n)
+        {
+            return "s" + n;
+        }
+
+        public static string GetString(int n)
+        {
+            return Get(n);
+        }
+    }
+}
