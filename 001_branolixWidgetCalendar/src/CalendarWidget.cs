@@ -1,5 +1,7 @@
 using branolix.m.Sdk;
 
+[assembly: AppType("CalendarWidget")]
+
 namespace branolix.Widget.Calendar
 {
     /// <summary>

@@ -1,3 +1,5 @@
+[assembly: branolix.m.Sdk.AppType("AnalogClockWidget")]
+
 namespace branolix.Widget.AnalogClock {
     using System.Windows.Controls;
     using System.Windows;

@@ -5,7 +5,7 @@ namespace branolix.Widget.AnalogClock {
     using System.Windows;
     
     
-    [ValueConversion(typeof(DateTime), typeof(int))]
+    [ValueConversion(typeof(DateTime), typeof(double))]
     public class SecondsConverter : IValueConverter {
         public SecondsConverter() {
         }
@@ -14,7 +14,7 @@ namespace branolix.Widget.AnalogClock {
             // Casting assumes the binding always supplies a DateTime; any other value throws.
             DateTime t = ((DateTime)(value));
             // Six degrees per second, so 0..59 gives 0..354 and the hand jumps rather than sweeps.
-            return (t.Second * 6);
+            return (double)(t.Second * 6);
         }
         
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) {
@@ -22,7 +22,7 @@ namespace branolix.Widget.AnalogClock {
         }
     }
     
-    [ValueConversion(typeof(DateTime), typeof(int))]
+    [ValueConversion(typeof(DateTime), typeof(double))]
     public class MinutesConverter : IValueConverter {
         public MinutesConverter() {
         }
@@ -30,7 +30,7 @@ namespace branolix.Widget.AnalogClock {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture) {
             DateTime t = ((DateTime)(value));
             // Six degrees per minute; seconds are ignored, so the hand only moves on the minute.
-            return (t.Minute * 6);
+            return (double)(t.Minute * 6);
         }
         
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) {
@@ -38,7 +38,7 @@ namespace branolix.Widget.AnalogClock {
         }
     }
     
-    [ValueConversion(typeof(DateTime), typeof(int))]
+    [ValueConversion(typeof(DateTime), typeof(double))]
     public class HoursConverter : IValueConverter {
         public HoursConverter() {
         }
@@ -48,7 +48,7 @@ namespace branolix.Widget.AnalogClock {
             // Each hour is 30 degrees and the hand moves a further half degree per minute, so 3:30
             // gives 90 + 15 = 105. Integer division drops odd minutes, making the hand step once
             // every two minutes.
-            return ((t.Hour * 30) + (t.Minute / 2));
+            return (double)((t.Hour * 30) + (t.Minute / 2));
         }
         
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) {

@@ -7,6 +7,7 @@ namespace branolix.Widget.App
 
     using System.IO;
     using branolix.m.Common;
+    using branolix.m.Native;
 
     /// <summary>
     /// Interaction logic for UserControl1.xaml

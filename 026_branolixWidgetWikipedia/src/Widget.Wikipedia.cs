@@ -1,6 +1,8 @@
 using System.Windows.Controls;
 using branolix.m.Sdk;
 
+[assembly: AppType("WikipediaWidget")]
+
 namespace branolix.Widget.Wikipedia
 {
     public class WikipediaWidget : branolix.m.Sdk.Widget

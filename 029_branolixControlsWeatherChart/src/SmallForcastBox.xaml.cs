@@ -1,7 +1,8 @@
 using System.Windows;
 using System.Windows.Media.Animation;
 using System.Windows.Controls;
-using WeatherApi;
+using System.Windows.Media;
+using static branolix.Controls.WeatherChart.WeatherApi;
 
 namespace branolix.Controls.WeatherChart
 {
@@ -11,8 +12,12 @@ namespace branolix.Controls.WeatherChart
             InitializeComponent();
         }
 
+        /// <summary>
+        /// Shows the day's name and the image of its condition.
+        /// </summary>
         public void UpdateForecastData(Forecast forecast) {
-          
+            lblDay.Text = forecast.Weekday;
+            display.Background = TryFindResource(WeatherChartControl.GetConditionImageResourceName(forecast.Condition)) as Brush;
         }
     }
 }

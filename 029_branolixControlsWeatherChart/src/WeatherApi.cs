@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
@@ -7,6 +8,7 @@ using System.IO.IsolatedStorage;
 using System.Net;
 using System.Text;
 using System.Xml;
+using System.Web.Script.Serialization;
 using System.ComponentModel;
 using branolix.Controls.WeatherChart.Properties;
 
@@ -213,6 +215,42 @@ namespace branolix.Controls.WeatherChart
             set { _showNoErrors = value; }
         }
 
+        /// <summary>
+        /// The weather service's address; the key, the query and the location follow it.
+        /// </summary>
+        public static string ServiceUrl { get; set; } = "http://api.wunderground.com/api/";
+
+        /// <summary>
+        /// The service's place search; the escaped search text follows it.
+        /// </summary>
+        public static string LocationServiceUrl { get; set; } = "http://autocomplete.wunderground.com/aq?query=";
+
+        /// <summary>
+        /// The places whose names match the text, each with the location the service takes in
+        /// its query (e.g. "zmw:00000.1.07156").
+        /// </summary>
+        public static List<LocationInfo> QueryLocation(string query)
+        {
+            List<LocationInfo> locations = new List<LocationInfo>();
+            using (WebClient client = new WebClient())
+            {
+                client.Encoding = Encoding.UTF8;
+                var reply = (Dictionary<string, object>)new JavaScriptSerializer().DeserializeObject(client.DownloadString(LocationServiceUrl + Uri.EscapeDataString(query)));
+                foreach (Dictionary<string, object> place in (IEnumerable)reply["RESULTS"])
+                    locations.Add(new LocationInfo { Name = (string)place["name"], Location = ((string)place["l"]).Replace("/q/", string.Empty) });
+            }
+            return locations;
+        }
+
+        /// <summary>
+        /// Tells the user of a storage error, unless ShowNoErrors is set.
+        /// </summary>
+        static void ShowError(Exception ex)
+        {
+            if (!ShowNoErrors)
+                System.Windows.MessageBox.Show(ex.Message, Resources.strError, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
+        }
+
         static int failCounter = 0;
         public static int ErrorCount { get { return failCounter; } }
 
@@ -315,7 +353,7 @@ namespace branolix.Controls.WeatherChart
                 LocationSettings ls = new LocationSettings(location, language);
 
                 // Download weather data.
-                downloader.DownloadDataAsync(new Uri("http://api.wunderground.com/api/" + ApiKey + "/conditions/forecast/lang:" + language + "/q/" + location + ".xml"), ls);
+                downloader.DownloadDataAsync(new Uri(ServiceUrl + ApiKey + "/conditions/forecast/lang:" + language + "/q/" + location + ".xml"), ls);
                 Debug.WriteLine("# Downloading Weather Data...");
             }
         }
@@ -507,8 +545,7 @@ namespace branolix.Controls.WeatherChart
             }
             catch (Exception ex)
             {
-                if (!ShowNoErrors)
-                    System.Windows.MessageBox.Show(ex.Message, Resources.strError, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
+                ShowError(ex);
                 return false;
             }
             finally
@@ -576,8 +613,7 @@ namespace branolix.Controls.WeatherChart
                 }
                 catch (Exception ex)
                 {
-                    if (!ShowNoErrors)
-                        System.Windows.MessageBox.Show(ex.Message, Resources.strError, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
+                    ShowError(ex);
                     return DateTime.MinValue;
                 }
                 finally

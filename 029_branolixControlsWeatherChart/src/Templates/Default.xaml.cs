@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Resources;
-using WeatherApi;
+using static branolix.Controls.WeatherChart.WeatherApi;
 
 namespace branolix.Controls.WeatherChart.Templates
 {

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using WeatherApi;
+using static branolix.Controls.WeatherChart.WeatherApi;
 using branolix.Controls.WeatherChart;
 
 
@@ -18,8 +18,14 @@ namespace branolix.Controls.WeatherChart.Templates
 
         public bool UseAnimation { get; set; } = false;
 
+        /// <summary>
+        /// Each box shows one of the first days of the forecast of the WeatherApi in DataContext.
+        /// </summary>
         public void OnWeatherUpdated(EventArgs e) {
-
+            WeatherApi api = DataContext as WeatherApi;
+            SmallForcastBox[] boxes = { fbDay0, fbDay1, fbDay2 };
+            for (int i = 0; api != null && i < boxes.Length && i < api.Forecasts.Count; i++)
+                boxes[i].UpdateForecastData(api.Forecasts[i]);
         }
 
         /// <summary>

@@ -49,13 +49,7 @@ namespace branolix.m.Sdk {
 		/// The shell's icon of a file, at size by size pixels.
 		/// </summary>
 		public static ImageSource GetFileIcon(string path, int size) {
-			var info = new ShellFileInfo();
-			GetFileInfo(path, 0, ref info, (uint)Marshal.SizeOf(info), FlagIcon | (size <= 16 ? FlagSmallIcon : FlagNone));
-			try {
-				return System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(info.IconHandle, Int32Rect.Empty, BitmapSizeOptions.FromWidthAndHeight(size, size));
-			} finally {
-				DestroyIcon(info.IconHandle);
-			}
+			return branolix.m.Native.Interop.GetFileIcon(path, size);
 		}
 
 		public static Boolean IsValidPath(String path) {

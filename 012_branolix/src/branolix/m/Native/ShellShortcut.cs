@@ -7,9 +7,10 @@ namespace branolix.m.Native
 {
     /// <summary>
     /// A Windows shortcut (.lnk) read through the shell's ShellLink object: its target, arguments,
-    /// working folder and icon file. The constructor throws when the file is no shortcut.
+    /// working folder and icon file. The constructor throws when the file is no shortcut; it
+    /// reads everything and releases the shell object, so Dispose has nothing left to free.
     /// </summary>
-    public class ShellShortcut
+    public class ShellShortcut : IDisposable
     {
         private const int MaxPath = 260;
 
@@ -46,6 +47,10 @@ namespace branolix.m.Native
         public string WorkingDirectory { get; }
 
         public string IconPath { get; }
+
+        public void Dispose()
+        {
+        }
 
         [ComImport, Guid("00021401-0000-0000-C000-000000000046")]
         private class ShellLink

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using branolix.m.Widget;
 using Aviad.WPF.Controls;
 
 

@@ -43,7 +43,9 @@ namespace branolix.Widget.Weather {
         }
         
         private void WeatherChartControl_LogoClicked(object sender, System.EventArgs e) {
-            this.hostWidget.OpenURL(StringLookup.Get(495));
+            // The event is static, so only a click on this control's own chart is answered.
+            if (this.ChartHost.Children.Contains(sender as UIElement))
+                this.hostWidget.OpenURL(StringLookup.Get(495));
         }
         
         /// <summary>
@@ -59,6 +61,7 @@ namespace branolix.Widget.Weather {
                     (container as WeatherChartControl).ApiKey = this.apiKey;
                     (container as WeatherChartControl).Location = location;
                     (container as WeatherChartControl).UseMetricSystem = useMetricSystem;
+                    (container as WeatherChartControl).MouseUp -= new System.Windows.Input.MouseButtonEventHandler(this.weatherControl_MouseUp);
                     (container as WeatherChartControl).MouseUp += new System.Windows.Input.MouseButtonEventHandler(this.weatherControl_MouseUp);
                 }
 

@@ -4,6 +4,8 @@ using branolix.m.Sdk;
 using System.Xml.Serialization;
 using Events;
 
+[assembly: AppType("Widget")]
+
 namespace branolix.Widget.Weather
 {
     /// <summary>
@@ -66,11 +68,11 @@ namespace branolix.Widget.Weather
 
                     SettingsDialogResult += SettingsInterface_SettingsDialogResult;
 
-                    settingsGui.SingleDayCheckbox.IsChecked = SingleDay;
+                    settingsGui.checkBox.IsChecked = SingleDay;
                     l = new Controls.WeatherChart.LocationInfo();
                     l.Location = this.Location;
                     l.Name = LocationName;
-                    settingsGui.HostedControl.Value = l;
+                    settingsGui.cachebox.Value = l;
                 }
 
             return settingsGui;
@@ -104,16 +106,16 @@ namespace branolix.Widget.Weather
             try
             {
                 // Cancel or any other result leaves the held values and saved settings unchanged.
-                if (e.Result == SettingsDialogResultEnum.Ok)
+                if (e.Result == SettingsDialogResultEnum.Apply)
 	            {
-                    bValue = settingsGui.SingleDayCheckbox.IsChecked;
+                    bValue = settingsGui.checkBox.IsChecked;
 		            // Casting a null IsChecked throws; bValue is kept so the report shows it.
 		            SingleDay = (bool)bValue; 
                     // If the picker holds no LocationInfo, the previous place is kept.
-                    if (settingsGui.HostedControl.Value is branolix.Controls.WeatherChart.LocationInfo)
+                    if (settingsGui.cachebox.Value is branolix.Controls.WeatherChart.LocationInfo)
                     {
-                        Location = (settingsGui.HostedControl.Value as branolix.Controls.WeatherChart.LocationInfo).Location;
-                        LocationName = (settingsGui.HostedControl.Value as branolix.Controls.WeatherChart.LocationInfo).Name;
+                        Location = (settingsGui.cachebox.Value as branolix.Controls.WeatherChart.LocationInfo).Location;
+                        LocationName = (settingsGui.cachebox.Value as branolix.Controls.WeatherChart.LocationInfo).Name;
                     }
                     // The chart is redrawn before saving, so a failure here leaves the settings
                     // unsaved.

@@ -8,6 +8,8 @@ using branolix.m.Common;
 
 #endregion
 
+[assembly: AppType("WebSearchWidget")]
+
 namespace branolix.Widget.WebSearch
 {
     /// <summary>

@@ -35,7 +35,7 @@ namespace branolix.Widget.WebSearch
             // Set saved Selection
             this.EngineSelector.SelectedIndex = widget.Settings.UserSettings["SelectedSearchEngine"].GetValue<int>(0);
             // hide the entry that isn't available on Windows Vista
-            if (Windows.Version == Windows.WindowsVersion.Vista) this.WindowsOnlyItem.Visibility = Visibility.Collapsed;
+            if (Windows.Version == Windows.WindowsVersion.WinVista) this.WindowsOnlyItem.Visibility = Visibility.Collapsed;
             this._widget = widget;
         }
 
@@ -60,13 +60,10 @@ namespace branolix.Widget.WebSearch
             string url = "";
             // get the search term
             var searchterm = SearchTermBox.Text;
-            // An empty box opens nothing, but a term made only of spaces still goes on and ends up
-            // empty after the spaces are stripped.
+            // An empty box opens nothing, but a term made only of spaces still goes on.
             if (SearchTermBox.Text == String.Empty) return;
             // encode the searchterm
-            searchterm = searchterm.Replace("%", "%25");
-            // Spaces are dropped rather than encoded, so "new york" is sent as "newyork".
-            searchterm = searchterm.Replace(" ", "");
+            searchterm = Uri.EscapeDataString(searchterm);
 
             // Engines are matched by the item's display text, so renaming an entry in the XAML
             // sends it to the default branch unless the matching case is renamed too.
@@ -83,7 +80,7 @@ namespace branolix.Widget.WebSearch
                 // This entry starts an external handler and returns, so OpenURL is never called
                 // for it.
                 case "Skype":
-                    url = String.Format("skype:{0}", HttpUtility.UrlEncode(searchterm));
+                    url = String.Format("skype:{0}", searchterm);
                     ProcessStartInfo psi = new ProcessStartInfo();
                     psi.FileName = "skype:";
                     psi.Arguments = url;
@@ -103,10 +100,10 @@ namespace branolix.Widget.WebSearch
                     url = String.Format("http://www.google.de/search?hl=de&q={0}&btnI=I", searchterm);
                     break;
                 case "Microsoft":
-                    url = String.Format("http://www.bing.com/search?q={0}site:microsoft.com", searchterm);
+                    url = String.Format("http://www.bing.com/search?q={0}%20site:microsoft.com", searchterm);
                     break;
                 case "Medien & Partner":
-                    url = String.Format("http://www.bing.com/search?q={0}%20site:microsoft.com%20&#8220;%20aar%20OR%20(aar%20%2Bdomain_suffix:microsoft.com)%20OR%20ms.aarpU%20OR%20mssearch.aarpU%20OR%20(aar%20%2Bdomain_suffix:live.com)%2F&#8221;%20OR%20(site:msn.com%20%2Bexplorer%20%2BAbout)", searchterm);
+                    url = String.Format("http://www.bing.com/search?q={0}%20site:microsoft.com%20%E2%80%9C%20aar%20OR%20(aar%20%2Bdomain_suffix:microsoft.com)%20OR%20ms.aarpU%20OR%20mssearch.aarpU%20OR%20(aar%20%2Bdomain_suffix:live.com)%2F%E2%80%9D%20OR%20(site:msn.com%20%2Bexplorer%20%2BAbout)", searchterm);
                     break;
                 default:
                     url = String.Format("http://www.google.com/search?hl=en&q={0}&btnI=I", searchterm);

@@ -27,7 +27,7 @@ namespace branolix.Widget.WindowsRun
                 {
                     try
                     {
-                        Widget.StartProcess(UrlTextBox.Text, "", "", true, false);
+                        Widget.StartProcess(UrlTextBox.Text, "", "", true, true);
                         // The box is cleared only after a successful launch, so a failed entry
                         // stays in place to be corrected.
                         UrlTextBox.Text = string.Empty;

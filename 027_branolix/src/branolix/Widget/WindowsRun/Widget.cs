@@ -5,6 +5,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 
+[assembly: AppType("Widget")]
+
 namespace branolix.Widget.WindowsRun
 {
     public class Widget : branolix.m.Sdk.Widget
