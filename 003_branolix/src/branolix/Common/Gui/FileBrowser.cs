@@ -303,11 +303,12 @@ namespace branolix.Common.Gui
 			node.Tag = folder + @"\";
 
             Cell cell;
-            node.Cells.Add(new Cell(di.LastWriteTime.ToString()));
 
 			cell = new Cell();
 			cell.StringValue = string.Empty;
 			node.Cells.Add( cell );
+			node.Cells.Add( new Cell( string.Empty ) );
+            node.Cells.Add(new Cell(di.LastWriteTime.ToString()));
 
 			int nodeIdx = nodeList.Add( node );
 
@@ -389,14 +390,14 @@ namespace branolix.Common.Gui
             // --------------------------------------------------
             Cell cell;
 
-			node.Cells.Add( new Cell( fi.LastWriteTime.ToString() ) );
+			string fileSize = eFormatBytes( fi.Length );
+			node.Cells.Add( new Cell( fileSize ) );
 
             cell = new Cell();
 			cell.StringValue = Path.GetExtension(file);
 			node.Cells.Add( cell );
 
-			string fileSize = eFormatBytes( fi.Length );
-			node.Cells.Add( new Cell( fileSize ) );
+			node.Cells.Add( new Cell( fi.LastWriteTime.ToString() ) );
 
             int nodeIndex = nodeList.Add(node);
 

@@ -46,7 +46,8 @@ namespace branolix.Common.Gui
 								// it.
 								if (first == false)
 										// It may take a while before the first instance releases this.
-										first = mutex.WaitOne(1000, false);
+										// One left by a crashed instance is abandoned: WaitOne then takes it over, throwing.
+										try { first = mutex.WaitOne(1000, false); } catch (AbandonedMutexException) { first = true; }
 								// Name of the remoting object.
 								string strWorkerName = "SingleInstanceWorker";
 								// Create a URI for connecting to the remoting object.

@@ -35,6 +35,9 @@ namespace branolix.Common.Gui
         public WorkerDialog()
         {
             InitializeComponent();
+            // Being the form's CancelButton gave the button the Cancel result, which would close the
+            // dialog at once; it only asks the worker to stop, and the worker's completion closes it.
+            buttonCancel.DialogResult = DialogResult.None;
             // Runs after InitializeComponent so the designer-created controls already exist when
             // the form is mirrored.
             RtlUtils.MirrorControl(this);
