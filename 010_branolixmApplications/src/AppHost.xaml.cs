@@ -58,13 +58,13 @@ namespace branolix.m.Applications
         public Boolean ShowAppUI(AppProxy app, Boolean useTransition = false)
         {
 			// hole ui
-            FrameworkElement mainContent = app.GetApplicationContent();
+            FrameworkElement mainContent = app.GetUserInterface();
             // If the app supplies no content, nothing changes: CurrentApp, life state and the grid
             // stay as they were, and false is returned.
             if (mainContent != null)
             {
                 CurrentApp = app;
-                app.SetLife(true);
+                app.OnUserInterfaceShown();
 
 				// add ui
                 appContainer.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)delegate()
@@ -76,7 +76,7 @@ namespace branolix.m.Applications
                     int newIndex = appContainer.Children.Add(mainContent);
 
                 });
-                app.SetVisibility(Visibility.Hidden, Visibility.Visible);
+                app.OnUIVisibiltyChanged(Visibility.Hidden, Visibility.Visible);
             }
             return (mainContent != null);
         }
@@ -89,7 +89,7 @@ namespace branolix.m.Applications
         public void HideAppUI(AppProxy app, Boolean useTransition = false)
         {
             // An app that is not visible is ignored, so CurrentApp is left untouched.
-            if (!app.IsVisible) return;
+            if (!app.IsShown) return;
 
             appContainer.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)delegate()
             {
@@ -97,7 +97,7 @@ namespace branolix.m.Applications
             });
 
 			// unterdrücke sichtbarkeit
-			app.SetVisibility(System.Windows.Visibility.Visible, System.Windows.Visibility.Hidden);
+			app.OnUIVisibiltyChanged(System.Windows.Visibility.Visible, System.Windows.Visibility.Hidden);
             
             // informiere über sender ueber zugewiesene app
 			this.CurrentApp = null;
@@ -112,18 +112,18 @@ namespace branolix.m.Applications
         /// <param name="app"></param>
         public void CloseAppUI(AppProxy app)
         {
-            if (!app.IsVisible) return;
+            if (!app.IsShown) return;
             // The close command goes to the app before its content is removed and its life is set
             // to false.
-            app.Event_Command(EventCommands.Close);
+            app.Close();
 
             appContainer.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)delegate()
             {
                 appContainer.Children.Clear();
             });
 
-            app.SetVisibility(Visibility.Visible, Visibility.Hidden);
-            app.SetLife(false);
+            app.OnUIVisibiltyChanged(Visibility.Visible, Visibility.Hidden);
+            app.OnClosingUserInterface();
             
             // informiere über sender ueber zugewiesene app
 			this.CurrentApp = null;
@@ -137,9 +137,9 @@ namespace branolix.m.Applications
         {
             // This only marks the app as stopped. Its content stays in the grid and CurrentApp is
             // not reset.
-            if (!app.IsVisible) return;
+            if (!app.IsShown) return;
 
-            app.SetLife(false);
+            app.OnClosingUserInterface();
         }
 
         #endregion

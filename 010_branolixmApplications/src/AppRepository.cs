@@ -66,7 +66,7 @@ namespace branolix.m.Applications
                     var fileInfo = new FileInfo(trackedApp);
                     // Exact equality is needed. LastModified is cached as raw ticks, so a value
                     // loaded from the cache compares equal to an unchanged file's write time.
-                    if (fileInfo.LastWriteTime == trackedInfo.LastModified)
+                    if (fileInfo.LastWriteTimeUtc == trackedInfo.LastModified)
                         continue;
 
                     // The old entry is removed before reparsing. If the new parse throws or
@@ -78,7 +78,7 @@ namespace branolix.m.Applications
 
                 try
                 {
-                    var app = AppInfo.FromMFile(trackedApp, UseCache);
+                    var app = AppInfo.Load(trackedApp, UseCache);
                     if (app != null)
                     {
                         Apps.Add(app);
@@ -108,7 +108,7 @@ namespace branolix.m.Applications
             {
                 try
                 {
-                    var app = AppInfo.FromMFile(appFile, UseCache);
+                    var app = AppInfo.Load(appFile, UseCache);
 
                     if (app != null)
                     {
@@ -122,6 +122,18 @@ namespace branolix.m.Applications
             }
 
             SaveCache();
+        }
+
+        /// <summary>
+        /// Brings the catalogue up to date with the folder, starting from the cache when useCache
+        /// is set.
+        /// </summary>
+        public void Refresh(bool useCache)
+        {
+            if (useCache)
+                LoadCache();
+            Update();
+            CleanUp();
         }
 
         public void CleanUp()
@@ -151,7 +163,7 @@ namespace branolix.m.Applications
 
             try
             {
-                var doc = XmlHelper.LoadXml(Path.Combine(CachePath, CacheFile));
+                var doc = XElement.Load(Path.Combine(CachePath, CacheFile));
 
                 var query = doc.Elements("AppInfo").Select(x => x);
 
@@ -160,7 +172,7 @@ namespace branolix.m.Applications
                     var newApp = new AppInfo(UseCache);
 
                     newApp.WorkingDir = app.Element("WorkingDir").Value;
-                    newApp.ApplicationID = app.Element("ApplicationId").Value;
+                    newApp.ApplicationId = app.Element("ApplicationId").Value;
 
                     newApp.Name = app.Element("Name").Value;
                     // These optional elements fall back to defaults: "None" for Category, false
@@ -180,10 +192,10 @@ namespace branolix.m.Applications
                     newApp.Hidden = app.Element("Hidden") != null ? Boolean.Parse(app.Element("Hidden").Value) : false;
                     newApp.AlwaysOpen = app.Element("AlwaysOpen") != null ? Boolean.Parse(app.Element("AlwaysOpen").Value) : false;
                     newApp.NoGestures = app.Element("NoGestures") != null ? Boolean.Parse(app.Element("NoGestures").Value) : false;
-                    newApp.System = app.Element("System") != null ? Boolean.Parse(app.Element("System").Value) : false;
+                    newApp.SystemApp = app.Element("System") != null ? Boolean.Parse(app.Element("System").Value) : false;
                     newApp.Arguments = app.Element("Arguments") != null ? app.Element("Arguments").Value : string.Empty;
                     newApp.XMLFilePath = app.Element("XMLFilePath").Value;
-                    newApp.Settings = SettingsList.FromXml(app.Element("Settings"), newApp.ApplicationID);
+                    newApp.Settings = Settings.GetSettings(app.Element("Settings"), newApp.ApplicationId);
 
                     newApp.OverwriteIcon(false);
 
@@ -209,7 +221,7 @@ namespace branolix.m.Applications
             foreach (var app in Apps)
             {
                 var appElem = new XElement("AppInfo",
-                    new XElement("ApplicationId", app.ApplicationID),
+                    new XElement("ApplicationId", app.ApplicationId),
                     new XElement("Name", app.Name),
                     new XElement("Category", app.Category),
                     new XElement("Publisher", new XElement("Name", app.Publisher)),
@@ -223,7 +235,7 @@ namespace branolix.m.Applications
                     new XElement("AlwaysOpen", app.AlwaysOpen.ToString()),
                     new XElement("Arguments", app.Arguments),
                     new XElement("NoGestures", app.NoGestures),
-                    new XElement("System", app.System.ToString()),
+                    new XElement("System", app.SystemApp.ToString()),
                     new XElement("IconPath", app.IconPath),
                     new XElement("Icon", app.Icon),
                     SaveSettings(app.Settings));
@@ -274,7 +286,7 @@ namespace branolix.m.Applications
         {
             foreach (var app in Apps)
             {
-                if (app.ApplicationID.Equals(appId))
+                if (app.ApplicationId.Equals(appId))
                     return app;
             }
 

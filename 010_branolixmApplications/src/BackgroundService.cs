@@ -28,7 +28,7 @@ namespace branolix.m.Applications
 
         private void UpdateApps(object state) {
             var app = state as Proxy;
-            this.RunBackgroundTask(app.BackgroundService, app.GUID(), app.PerAppCancellation().Token, app);
+            this.RunBackgroundTask(app.BackgroundService, app.GUID, app.BackgroundServiceCancellationToken, app);
         }
 
         public void RunBackgroundTask(Action action, string GUID, CancellationToken token, Proxy app) {
@@ -61,19 +61,17 @@ namespace branolix.m.Applications
                             // always remove the task from list, better put cleanup code here.
                             foreach (var t in this.runningTasks)
                             {
-                                if ((t as BackgroundTask).GUID == state as string)
+                                if (t == task)
                                 {
                                     this.runningTasks.Remove(t as BackgroundTask);
                                     break;
                                 }
                             }
+                            // A task the app's cancellation stopped hands over to the app's callback.
                             if (app != null)
-                                if (app.PerAppCancellation() != null)
+                                if (token.IsCancellationRequested && app.BackgroundServiceCancelDelegate != null)
                                 {
-                                    app.TaskList().PerformTasks();
-                                    app.KeyList().UnregisterKeys(KeybindingProvider.ActiveProvider());
-                                    app.PerAppCancellation().Dispose();
-                                    app.AppInstance(null);
+                                    app.BackgroundServiceCancelDelegate();
                                 }
                         }
                     }, task.GUID, token);
@@ -143,8 +141,8 @@ namespace branolix.m.Applications
         private void StartServiceCore() {
             Parallel.ForEach(this.appList, (app) =>
             {
-                if(app.AppUpdateTimer() == null)
-                    app.AppUpdateTimer(new Timer(this.updateServiceCallback, app, -1, -1));
+                if(app.BackgroundTimer == null)
+                    app.BackgroundTimer = new Timer(this.updateServiceCallback, app, -1, -1);
             });
         }
 
@@ -153,8 +151,8 @@ namespace branolix.m.Applications
 
             Parallel.ForEach(this.appList, (app) => 
             {
-                if (app.AppProperties().UpdateServicePeriod > 0)
-                    app.AppUpdateTimer().Change(0, app.AppProperties().UpdateServicePeriod);
+                if (app.BackgroundServicePeriod > 0)
+                    app.BackgroundTimer.Change(0, app.BackgroundServicePeriod);
             });
 
             this.IsRunning = true;
@@ -163,7 +161,7 @@ namespace branolix.m.Applications
         public void StopService() {
             Parallel.ForEach(this.appList, (app) => 
             {
-                app.AppUpdateTimer().Change(-1, -1);
+                app.BackgroundTimer.Change(-1, -1);
             });
 
             this.IsRunning = false;
@@ -175,14 +173,14 @@ namespace branolix.m.Applications
                 return;
             }
             
-            if(app.AppUpdateTimer() == null)
+            if(app.BackgroundTimer == null)
                 this.StartServiceCore();
             
-            if (app.AppProperties().UpdateServicePeriod > 0) {
-                app.AppUpdateTimer().Change(0, app.AppProperties().UpdateServicePeriod);
+            if (app.BackgroundServicePeriod > 0) {
+                app.BackgroundTimer.Change(0, app.BackgroundServicePeriod);
             }
             else {
-                app.AppUpdateTimer().Change(-1, -1);
+                app.BackgroundTimer.Change(-1, -1);
             }
         }
     }

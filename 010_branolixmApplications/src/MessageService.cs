@@ -85,7 +85,9 @@ namespace branolix.m.Applications
         {
             lock (lockObject)
             {
-                this.MessageTypes.AddRange(messageTypes);
+                // Types already listed are skipped, so linking an app's list again adds only the
+                // new ones.
+                this.MessageTypes.AddRange(messageTypes.Except(this.MessageTypes).ToList());
             }
         }
 
@@ -243,7 +245,7 @@ namespace branolix.m.Applications
         {
             // The task is waited on immediately, so an async message still blocks the sender until
             // the worker has run; only the thread that runs it differs.
-            if (Message.isAsyncMessage(Message) == true)
+            if (Message.IsAsync == true)
             {
                 var tp = Task.Factory.StartNew(new Action<object>(processMessage), Message);
                 tp.Wait();

@@ -120,7 +120,7 @@ namespace branolix.m.Applications
                 // fails to load is skipped and does not stop the scan.
                 try
                 {
-                    WidgetInfo app = AppLoader.LoadApp(fil, this.UseCache);
+                    WidgetInfo app = WidgetInfo.Load(fil, this.UseCache);
                     if (app != null)
                     {
                         this.Widgets.Add(app);
@@ -155,7 +155,7 @@ namespace branolix.m.Applications
                 {
                     // Load failures are swallowed one file at a time. A broken description file
                     // just leaves that widget out.
-                    WidgetInfo info = AppLoader.LoadApp(file, this.UseCache);
+                    WidgetInfo info = WidgetInfo.Load(file, this.UseCache);
 
                     if (info != null)
                     {
@@ -171,6 +171,21 @@ namespace branolix.m.Applications
             // After a rebuild the cache is always marked writable, even when UseCache was turned
             // off in the constructor.
             this.UseCache = true;
+        }
+
+        /// <summary>
+        /// Brings the catalogue up to date with the folder, starting from the cache when useCache
+        /// is set, and saves it.
+        /// </summary>
+        public void Refresh(bool useCache)
+        {
+            if (useCache)
+            {
+                this.LoadCache();
+            }
+            this.Update();
+            this.CleanUp();
+            this.SaveCache();
         }
 
         public void CleanUp()
@@ -223,11 +238,11 @@ namespace branolix.m.Applications
                     info.Hidden = widget.Element("Hidden") == null ? false : Convert.ToBoolean(widget.Element("Hidden").Value);
                     info.NotRemovable = widget.Element("NotRemovable") == null ? false : Convert.ToBoolean(widget.Element("NotRemovable").Value);
                     info.XMLFilePath = widget.Element("XMLFilePath").Value;
-                    info.System = widget.Element("System") == null ? false : Convert.ToBoolean(widget.Element("System").Value);
+                    info.SystemWidget = widget.Element("System") == null ? false : Convert.ToBoolean(widget.Element("System").Value);
                     info.AllowMultiInstance = widget.Element("AllowMultiInstance") == null ? false : Convert.ToBoolean(widget.Element("AllowMultiInstance").Value);
 
-                    // This runs after the other fields are filled and passes info.Id along.
-                    info.Settings = SerializationHelper.Deserialize(widget.Element("Settings"), info.Id) as SettingsList;
+                    // This runs after the other fields are filled and passes info.WidgetId along.
+                    info.Settings = Settings.GetSettings(widget.Element("Settings"), info.WidgetId);
 
                     this.Widgets.Add(info);
                 }
@@ -252,7 +267,7 @@ namespace branolix.m.Applications
             foreach (WidgetInfo info in this.Widgets)
             {
                 XElement infoObj = new XElement("WidgetInfo",
-                    new XElement("WidgetId", info.Id),
+                    new XElement("WidgetId", info.WidgetId),
                     new XElement("Name", info.Name),
                     new XElement("Publisher", new XElement("Name", info.Publisher)),
                     new XElement("Version", info.Version),
@@ -264,10 +279,10 @@ namespace branolix.m.Applications
                     new XElement("XMLFilePath", info.XMLFilePath),
                     new XElement("NotRemovable", info.NotRemovable.ToString()),
                     new XElement("IconPath", info.IconPath),
-                    new XElement("Icon", info.IconData),
+                    new XElement("Icon", info.PictureByteArray),
                     new XElement("PreviewImagePath", info.PreviewImagePath),
-                    new XElement("PreviewImage", info.PreviewImageData),
-                    new XElement("System", info.System.ToString()),
+                    new XElement("PreviewImage", info.PreviewImageByteArray),
+                    new XElement("System", info.SystemWidget.ToString()),
                     this.SerializeSettings(info.Settings)
                 );
 
@@ -314,7 +329,7 @@ namespace branolix.m.Applications
         {
             foreach (WidgetInfo info in this.Widgets)
             {
-                if (info.Id == appId)
+                if (info.WidgetId == appId)
                 {
                     return info;
                 }

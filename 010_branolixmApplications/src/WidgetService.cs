@@ -7,7 +7,6 @@ using System.Windows.Threading;
 
 using branolix.m.Sdk;
 using branolix.m.AppLoader;
-using branolix.m.Interop;
 using branolix.m.Gui;
 
 namespace branolix.m.Applications
@@ -31,6 +30,7 @@ namespace branolix.m.Applications
             // The background service is built over the same collection instance, so replacing
             // LoadedWidgets later leaves the service watching the old list.
             this.BackgroundService = new BackgroundService(this.LoadedWidgets, null);
+            this.BackgroundService.StartService();
             this.MessageService = messageService;
 
 
@@ -98,7 +98,7 @@ namespace branolix.m.Applications
 
             // A null result means the widget could not be loaded; nothing is subscribed or listed
             // in that case.
-            widgetProxy = new Appenv().LoadWidget(widgetInfo.Key, guiThread);
+            widgetProxy = WidgetProxy.Load(AppDomain.CurrentDomain, widgetInfo.FilePath, guiThread);
 
             // succesfull Loaded Widget
             if (widgetProxy != null)
@@ -132,7 +132,7 @@ namespace branolix.m.Applications
                 // later changes to MessageTypes relink through the PropertyChanged handler.
                 if (this.MessageService != null)
                 {
-                    this.MessageService.SearchAndAddPeerWidgets(widgetProxy.Widget);
+                    this.MessageService.AddMessageTypes(widgetProxy.Widget.MessageTypes);
                 }
 
                 widgetProxy.Start(null);
@@ -159,8 +159,8 @@ namespace branolix.m.Applications
             if (this.BackgroundService != null)
             {
                 // The sender is expected to be a WidgetProxy; any other sender makes the cast null
-                // and the handle lookup throws.
-                this.BackgroundService.SendMessage(e.MessageType, e.Message, (sender as WidgetProxy).WidgetHandle);
+                // and the GUID lookup throws.
+                this.BackgroundService.RunBackgroundTask(e.Action, e.Args, (sender as WidgetProxy).GUID);
             }
         }
 
@@ -168,7 +168,7 @@ namespace branolix.m.Applications
         {
             if (this.BackgroundService != null)
             {
-                this.BackgroundService.SendMessage(e.Message, (sender as WidgetProxy).WidgetHandle, (sender as WidgetProxy).WidgetInstance, null);
+                this.BackgroundService.RunBackgroundTask(e.Action, (sender as WidgetProxy).GUID, (sender as WidgetProxy).BackgroundServiceCancellationToken, sender as WidgetProxy);
             }
         }
         void widgetProxy_OnMessageReceived(MessageEventArgs e)
@@ -181,7 +181,7 @@ namespace branolix.m.Applications
             // The event's sender is stamped onto the message so routing can tell the source widget
             // apart from its peers.
             e.Message.Sender = e.Sender;
-            this.MessageService.AddMessageToOutboxAndRoute(e.Message, false);
+            this.MessageService.SendMessage(e.Message, false);
         }
 
 
@@ -200,13 +200,13 @@ namespace branolix.m.Applications
                 case "BackgroundServicePeriod":
                     if (this.BackgroundService != null)
                     {
-                        this.BackgroundService.AddBackgroundWidget(widgetProxy);
+                        this.BackgroundService.UpdateService(widgetProxy);
                     }
                     break;
                 case "MessageTypes":
                     if (this.MessageService != null)
                     {
-                        this.MessageService.SearchAndAddPeerWidgets(widgetProxy.Widget);
+                        this.MessageService.AddMessageTypes(widgetProxy.Widget.MessageTypes);
                     }
                     break;
             }

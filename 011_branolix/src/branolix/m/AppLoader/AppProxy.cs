@@ -211,14 +211,14 @@ namespace branolix.m.AppLoader
                 // Invoke blocks until the app has built its interface on the GUI thread, so the
                 // element has that thread's affinity; Dispatcher.FromThread gives null if that
                 // thread never started a dispatcher.
-                dispatcher.Invoke(new Action(delegate() { frameworkElement = _app.OnGetUserInterface(); }));
+                dispatcher.Invoke(new Action(delegate() { frameworkElement = _app.GetUserInterface(); }));
             }
             return frameworkElement;
         }
 
         public void Close()
         {
-            _app.OnCloseApplication();
+            _app.OnClosingApp();
         }
 
 
@@ -253,7 +253,7 @@ namespace branolix.m.AppLoader
 
         public void OnClosingUserInterface()
         {
-            _app.OnClosingUserInterface();
+            _app.OnClosingInterface();
         }
 
         public bool OnClosingApp()
@@ -268,12 +268,13 @@ namespace branolix.m.AppLoader
 
         public void OnUIVisibiltyChanged(Visibility oldValue, Visibility newValue)
         {
-            _app.OnUserInterfaceVisibiltyChanged(oldValue, newValue);
+            _isShown = newValue == Visibility.Visible;
+            _app.OnUIVisibiltyChanged(oldValue, newValue);
         }
 
         public void SetDependencyProperties()
         {
-            ImageSource icon = _app.AppInfo.AppImageSource;
+            ImageSource icon = _app.AppInfo.Icon;
             if (icon != null)
             {
                 // Freezing lets the image be used from threads other than the one that created it;

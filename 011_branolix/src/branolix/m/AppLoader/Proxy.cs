@@ -28,7 +28,10 @@ namespace branolix.m.AppLoader
 
         private branolix.m.Sdk.App.BackgroundServiceCancelDelegate _backgroundServiceCancelDelegate;
 
-        private string _guid;
+        /// <summary>
+        /// One per proxy: the background service tells the tasks of different apps apart by it.
+        /// </summary>
+        private string _guid = System.Guid.NewGuid().ToString();
 
         #endregion "private variables"
                 

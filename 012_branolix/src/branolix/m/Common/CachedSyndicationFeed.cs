@@ -53,6 +53,11 @@ namespace branolix.m.Common
                 // items.
                 return new List<SyndicationItem>();
             }
+            finally
+            {
+                // Closing the reader frees the connection for the next download.
+                httpClient.Close();
+            }
 
             if (_feed != null)
             {

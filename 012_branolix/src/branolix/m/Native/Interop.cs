@@ -48,7 +48,7 @@ namespace branolix.m.Native
         [DllImport("user32.dll")]
         public static extern bool UpdateWindow(IntPtr hWnd);
 
-        public static class NativeMethods
+        public static partial class NativeMethods
         {
             [DllImport("user32.dll")]
             public static extern int GetWindowLong(IntPtr hWnd, int nIndex);

@@ -1,0 +1,69 @@
+using System;
+using System.Diagnostics;
+using branolix.m.Common;
+using branolix.m.Sdk;
+using static branolix.m.Native.Interop;
+
+namespace branolix.m.AppLoader
+{
+    /// <summary>
+    /// A Win32 app (AppType.Win32): the process started from its AppInfo and that process's main
+    /// window. It holds no App, so of the AppProxy members only those it overrides or hides apply.
+    /// </summary>
+    public class NativeAppProxy : AppProxy
+    {
+        private Process _process;
+
+        private string _applicationId;
+
+        private IntPtr _windowHandle;
+
+        /// <summary>
+        /// Starts the app's file in its folder, with the given arguments or else the app's own;
+        /// null if it cannot be started.
+        /// </summary>
+        public static NativeAppProxy Start(AppInfo appInfo, string arguments)
+        {
+            try
+            {
+                ProcessStartInfo startInfo = new ProcessStartInfo(appInfo.FilePath, arguments ?? appInfo.Arguments);
+                startInfo.WorkingDirectory = appInfo.WorkingDir;
+                return new NativeAppProxy { _process = Process.Start(startInfo), _applicationId = appInfo.ApplicationId };
+            }
+            catch (Exception exception)
+            {
+                Logger.Log(exception.ToString());
+                return null;
+            }
+        }
+
+        public override string ApplicationID { get { return _applicationId; } set { _applicationId = value; } }
+
+        /// <summary>
+        /// The process's main window; kept once found, so it still names the window while that is
+        /// destroyed. Zero until the process shows one.
+        /// </summary>
+        public IntPtr WindowHandle
+        {
+            get
+            {
+                if (_windowHandle == IntPtr.Zero && !_process.HasExited)
+                {
+                    _process.Refresh();
+                    _windowHandle = _process.MainWindowHandle;
+                }
+                return _windowHandle;
+            }
+        }
+
+        public new string Title { get { return NativeMethods.GetWindowText(WindowHandle); } }
+
+        /// <summary>
+        /// Asks the app to end by closing its main window; false when it has none or has ended.
+        /// </summary>
+        public new bool Close()
+        {
+            return !_process.HasExited && _process.CloseMainWindow();
+        }
+    }
+}
