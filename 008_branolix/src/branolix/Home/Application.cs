@@ -25,15 +25,15 @@ namespace branolix.Home
 
         public Application()
         {
-            UIVisibilityChanged += new App.UIVisibilityChangedEventHandler(Application_UIVisibilityChanged);
+            UIVisibilityChanged += new branolix.m.Sdk.App.UIVisibilityChangedEventHandler(Application_UIVisibilityChanged);
             Result += new QueryEventHandler(Application_Result);
         }
 
         private void Application_Result(object sender, QueryEventArgs e)
         {
          
-                // Every query answer arrives here; only the ServiceWidget answer is handled.
-                if (e.Query == Queries.ServiceWidget.ToString())
+                // Every query answer arrives here; only the WidgetService answer is handled.
+                if (e.Query == Queries.WidgetService.ToString())
                 {
 
                     widgetService = e.Result as WidgetService;
@@ -45,7 +45,7 @@ namespace branolix.Home
                 }
         }
 
-        void Application_UIVisibilityChanged(App.UIVisbilityEventArgs e)
+        void Application_UIVisibilityChanged(branolix.m.Sdk.App.UIVisbilityEventArgs e)
         {
 
             // Only Visible and Hidden act; any other value, such as Collapsed, changes no windows.
@@ -73,7 +73,7 @@ namespace branolix.Home
             {
                 _homeWindow = new HomeUserControl(this);
                 _homeWindow.loadWidgetLayout();
-                SendQuery(Queries.ServiceWidget, true);
+                SendQuery(Queries.WidgetService, true);
             }
 
             return _homeWindow;

@@ -12,6 +12,7 @@ using System.IO;
 using branolix.m.Gui.Controls;
 using branolix.m.AppLoader;
 using branolix.m.Native;
+using branolix.m.Common;
 using System.Windows.Media;
 using System.Reflection;
 using System.Text;
@@ -301,7 +302,7 @@ namespace branolix.Home
                 // Any result other than Ok, including closing the dialog, is reported to the
                 // widget as Cancel.
                 if (DialogResult.Ok == dr)
-                    (e.WidgetContainer.Tag as WidgetProxy).OnSettingsDialogResult(Widget.SettingsDialogResultEnum.Ok);
+                    (e.WidgetContainer.Tag as WidgetProxy).OnSettingsDialogResult(Widget.SettingsDialogResultEnum.Apply);
                 else
                     (e.WidgetContainer.Tag as WidgetProxy).OnSettingsDialogResult(Widget.SettingsDialogResultEnum.Cancel);
             }

@@ -1,7 +1,7 @@
 namespace branolix.Home
 {
     using branolix.m.Sdk;
-    using branolix.m.Sdk.Widget;
+    using static branolix.m.Sdk.Widget;
     using System;
     using System.Windows;
     using System.Windows.Controls;
@@ -44,7 +44,7 @@ namespace branolix.Home
             {
                 SettingsDialog dialog = this;
                 DialogEventArgs args = new DialogEventArgs {
-                    DialogResult = SettingsDialogResultEnum.OK
+                    DialogResult = SettingsDialogResultEnum.Apply
                 };
                 // The host applies settings on OK; this class only reports the choice and changes
                 // nothing itself.

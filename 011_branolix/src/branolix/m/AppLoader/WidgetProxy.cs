@@ -60,6 +60,8 @@ namespace branolix.m.AppLoader
 
         public string WidgetInstance { get { return _widget.WidgetInstance; } set { _widget.WidgetInstance = value; } }
 
+        public bool HasSettingsDialog { get { return _widget.HasSettingsDialog; } }
+
         public ImageSource Icon { get { return (ImageSource)GetValue(IconProperty); } set { SetValue(IconProperty, value); } }
 
         public override int BackgroundServicePeriod { get { return _widget.BackgroundServicePeriod; } set { _widget.BackgroundServicePeriod = value; } }

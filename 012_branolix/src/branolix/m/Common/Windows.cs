@@ -16,11 +16,12 @@ namespace branolix.m.Common
             Win2000,
             WinXP,
             WinVista,
-            Win7
+            Windows7,
+            Windows8
         }
 
         /// <summary>
-        /// Maps only NT 5.0, 5.1, 6.0 and 6.1; every other major and minor pair, including later
+        /// Maps only NT 5.0, 5.1, 6.0, 6.1 and 6.2; every other major and minor pair, including later
         /// releases, gives Unknown.
         /// </summary>
         public static WindowsVersion Version
@@ -52,9 +53,11 @@ namespace branolix.m.Common
                 {
                     if (Environment.OSVersion.Version.Minor == 1)
                     {
-                        return WindowsVersion.Win7;
+                        return WindowsVersion.Windows7;
                     }
                 }
+                if (Environment.OSVersion.Version.Major == 6 && Environment.OSVersion.Version.Minor == 2)
+                    return WindowsVersion.Windows8;
                 
                 return WindowsVersion.Unknown;
             }
