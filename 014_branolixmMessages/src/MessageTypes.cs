@@ -32,6 +32,10 @@ namespace branolix.m.Messages
 
         OpenURL,
 
-        ExecuteApplication
+        ExecuteApplication,
+
+        Event,
+
+        ViewEvent
     }
 }

@@ -31,7 +31,11 @@ namespace branolix.m.Messages {
 		WidgetRepository,
 		WidgetService,
 
-		UserNotifications
+		UserNotifications,
+
+		SettingsRequest,
+		RestrictionSetsList,
+		Texture
 
 	}
 

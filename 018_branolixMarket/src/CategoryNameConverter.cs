@@ -31,7 +31,7 @@ namespace branolix.Market
                 XmlDocument xmlDocument = new XmlDocument();
                 // With no resolver, nothing referenced in the text is fetched while parsing.
                 xmlDocument.XmlResolver = null;
-                xmlDocument.LoadXml("<element>" + value);
+                xmlDocument.LoadXml("<element>" + value + "</element>");
 
                 //get all available languages for category name
                 XmlNodeList categoryList = xmlDocument.SelectNodes("//text");

@@ -25,13 +25,13 @@ namespace branolix.Market
         {
             try
             {
-                // The bound value is parsed as XML text after an element prefix. applicationId,
+                // The bound value is parsed as XML text inside an element. applicationId,
                 // packageType with a value attribute, and packageVersion must all be present, or
                 // the reads below throw.
                 XmlDocument xmlDocument = new XmlDocument();
                 // With no resolver, DTDs or entities referenced in the text are not fetched.
                 xmlDocument.XmlResolver = null;
-                xmlDocument.LoadXml("<element>" + value);
+                xmlDocument.LoadXml("<element>" + value + "</element>");
 
                 XmlNode priceNode = xmlDocument.SelectSingleNode("//price");
                 string applicationId = xmlDocument.SelectSingleNode("//applicationId").InnerText;

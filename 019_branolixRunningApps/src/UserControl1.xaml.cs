@@ -40,7 +40,7 @@ namespace branolix.RunningApps
         {
             updateButtonsPerPage();
 
-            OurApp.SendQuery(Queries.RunningApps,true); //This is horrible and shouldn't work, but it works
+            OurApp.SendQuery(Queries.RunningAppsList,true); //This is horrible and shouldn't work, but it works
         }
 
         void UserControl1_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -99,7 +99,7 @@ namespace branolix.RunningApps
         /// </summary>
         public void ShowApps() {
             if (OurApp.RunningApps == null) {
-                OurApp.SendQuery(Queries.RunningApps,true); //This is horrible and shouldn't work, but it works
+                OurApp.SendQuery(Queries.RunningAppsList,true); //This is horrible and shouldn't work, but it works
                 return;
             }
             ourCollectionView = new System.Windows.Data.CollectionViewSource();

@@ -2,9 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using branolix.Messages;
 using branolix.m.Gui;
-using branolix.m.Gui.Screen;
 
 namespace branolix.Settings
 {

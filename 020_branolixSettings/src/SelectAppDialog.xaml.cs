@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using System.Windows.Threading;
 using branolix.m.Applications;
-using branolix.m.Gui.Screen;
 
 namespace branolix.Settings
 {

@@ -1,4 +1,3 @@
-using branolix.m.Sdk.Settings;
 using System.Windows.Controls;
 
 namespace branolix.Settings

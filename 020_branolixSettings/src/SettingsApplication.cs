@@ -13,7 +13,7 @@ namespace branolix.Settings
     /// <summary>
     /// Serves a settings UI to modify application settings
     /// </summary>
-    public class SettingsApplication : App
+    public class SettingsApplication : branolix.m.Sdk.App
     {
         private SettingsDialog _dialog = null;
         public ApplicationsList applicationSettings;
@@ -138,9 +138,9 @@ namespace branolix.Settings
             if (setting != null)
             {
                 SettingsList settings = setting.UserSettings;
-                int g = settings.Where(c => c.Scope == SettingScope.Global).Count();
+                int g = settings.Where(c => c.Scope == SettingScope.Admin).Count();
                 int u = settings.Where(c => c.Scope == SettingScope.User).Count();
-                int p = settings.Where(c => c.Scope == SettingScope.ProfileSpecific).Count();
+                int p = settings.Where(c => c.Scope == SettingScope.User).Count();
                 if (this.IncludeAll)
                 {
                     return g + u + p > 0;

@@ -9,7 +9,6 @@ using branolix.m.Messages;
 using branolix.m.Sdk;
 using branolix.m.Gui;
 using branolix.m.Gui.Controls;
-using branolix.m.Interop;
 using branolix.Localization.Wpf;
 using Microsoft.Win32;
 
@@ -49,12 +48,12 @@ namespace branolix.Settings
     {
       var view = (ListCollectionView)CollectionViewSource.GetDefaultView(settingsList.ItemsSource);
 
-      // Clearing first keeps repeated selection changes from stacking duplicate DeclaringType
+      // Clearing first keeps repeated selection changes from stacking duplicate Group
       // group levels.
       view.GroupDescriptions.Clear();
-      view.GroupDescriptions.Add(new PropertyGroupDescription("DeclaringType"));
+      view.GroupDescriptions.Add(new PropertyGroupDescription("Group"));
       // Filter precedence: IncludeAll shows every setting, otherwise IncludeShared hides only
-      // Normal scope, otherwise only Advanced settings remain.
+      // Internal scope, otherwise only User settings remain.
       view.Filter = delegate(object obj)
       {
         if (m_app.IncludeAll)
@@ -63,11 +62,11 @@ namespace branolix.Settings
         }
         else if (m_app.IncludeShared)
         {
-          return (obj as Setting).Scope != SettingScope.Normal;
+          return (obj as Setting).Scope != SettingScope.Internal;
         }
         else
         {
-          return (obj as Setting).Scope == SettingScope.Advanced;
+          return (obj as Setting).Scope == SettingScope.User;
         }
       };
     }

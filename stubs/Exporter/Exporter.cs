@@ -51,3 +51,15 @@ namespace Events
         }
     }
 }
+
+// The same crash reporter as woven into 018 branolix.Market.
+namespace Support
+{
+    public static class ExceptionReporter
+    {
+        public static void Report(Exception e, params object[] values)
+        {
+            Exporter.ErrorReporter.Error(e, values);
+        }
+    }
+}

@@ -23,6 +23,8 @@ namespace branolix.m.Native
 
         public enum SPI
         {
+            SPI_GETNONCLIENTMETRICS = 0x0029,
+            SPI_SETNONCLIENTMETRICS = 0x002A,
             SPI_SETWORKAREA = 0x002F,
             SPI_GETWORKAREA = 0x0030
         }

@@ -1,0 +1,3 @@
+using branolix.m.Sdk;
+
+[assembly: AppType("Application")]
