@@ -10,43 +10,6 @@ namespace Activation
 {
     internal partial class ActivationWizardForm : Office2007Form
     {
-        // form status
-        private bool isActivated;
-        private LicenseManager licenseManager;
-        private bool isNavigatingViaLink;
-        private bool isActivating;
-        private bool finished;
-        private ActivationResult activationResult;
-
-        // wizards
-        private Wizard wizard;
-        private WizardPage welcomePage;
-        private CheckBoxX exitOption;
-        private CheckBoxX activateOption;
-        private WizardPage entryKeyPage;
-        private WizardPage productKeyPage;
-        private LabelX productKeyLabel;
-        private LabelX licenseTypeLabel;
-        private WizardPage activationPage;
-        private WizardPage customerInfoPage;
-        private CheckBoxX manualEntryOption;
-        private TextBoxX emailBox;
-        private TextBoxX firstKeyTextBox;
-        private WizardPage licensePage;
-        private TextBoxX keyEntryBox;
-        private CheckBoxX activateOnlineCheckBox;
-        private TextBoxX productKeyBox;
-        private LabelX proxyInfoLabel;
-        private CheckBoxX autoActivateCheckBox;
-        private CheckBoxX keyOption;
-        private OpenFileDialog licenseFileDialog;
-        private WizardPage fileImportPage;
-        private CheckBoxX importCheckBox;
-        private LabelX statusMessageLabel;
-        private CheckBoxX activatedCheckBox;
-        private CheckBoxX registerOption;
-        private bool isWizardShown;
-
         /// <summary>
         /// Routes every page move. Leaving the file-import or activation page always leads back to
         /// the license page, even while the wizard is hidden. Link-driven moves skip all routing.
@@ -165,12 +128,12 @@ namespace Activation
                     }
                     else if (keyOption.Checked && productKeyBox.Text == "")
                     {
-                        MessageBox.Show(this, "Your have to enter your personal information so that Branolix can proceed with your license request", "Product Registration", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        MessageBox.Show(this, Resources2.strProvideProductKey, "Product Registration", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         e.Cancel = true;
                     }
                     else if (autoActivateCheckBox.Checked && !File.Exists(keyEntryBox.Text))
                     {
-                        MessageBox.Show(this, "Your have to enter a valid email address  so that Branolix can proceed with your License Request\nm", "Product Registration", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        MessageBox.Show(this, Resources2.strProvideLicenseFile, "Product Registration", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         e.Cancel = true;
                     }
                     else if (autoActivateCheckBox.Checked)
@@ -212,7 +175,7 @@ namespace Activation
                         {
                             if (firstKeyTextBox.Text == "" || emailBox.Text == "")
                             {
-                                MessageBox.Show(this, "You can't continue with regitstration proccess because you have entered data that you will lost if you continue."
+                                MessageBox.Show(this, Resources2.strFillOutProxyConfiguration
                                 , "Product Registration", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                 e.Cancel = true;
                                 return;
@@ -269,6 +232,16 @@ namespace Activation
                 keyEntryBox.Text = licenseFileDialog.FileName;
             }
         }
+        private void OnLicenseStatusCheck(object sender, EventArgs e)
+        {
+            Common.OpenUrl(licenseManager.RegistrationUrl);
+        }
+
+        private void OnLicenseStatusRefresh(object sender, EventArgs e)
+        {
+            Common.OpenUrl(licenseManager.PurchasingUrl);
+        }
+
         private void OnFileOptionChecked(object sender, EventArgs e)
         {
             // Choosing the file option turns on auto-activate, so leaving the license page takes

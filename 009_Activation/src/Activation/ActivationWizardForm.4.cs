@@ -52,46 +52,46 @@ namespace Activation
                 switch (this.activationResult)
                 {
                     case ActivationResult.Success:
-                        if (this.licenseManager.HasLicenseValidNumOfDays())
+                        if (this.licenseManager.IsUpdateAllowed())
                         {
-                            this.completeTitleLabel.Text = ResourcesLicenseManager.StrProductApplyRegKeySucceeded;
-                            this.completeLogo.Visible = false;
-                            this.errorPictureBox.Visible = true;
+                            this.completeTitleLabel.Text = Resources2.strActResultSuccess;
+                            this.completeLogo.Visible = true;
+                            this.errorPictureBox.Visible = false;
                         }
                         else
                         {
-                            this.completeTitleLabel.Text = ResourcesLicenseManager.StrTrialPeriodExpired;
-                            this.completeLogo.Visible = true;
-                            this.errorPictureBox.Visible = false;
+                            this.completeTitleLabel.Text = Resources2.strActResultUpdateExpired;
+                            this.completeLogo.Visible = false;
+                            this.errorPictureBox.Visible = true;
                         }
 
                         break;
                     case ActivationResult.None:
-                        this.completeTitleLabel.Text = ResourcesLicenseManager.StrProductActivationFailedActivationNumNone;
+                        this.completeTitleLabel.Text = Resources2.strActResultInternalError;
                         break;
                     case ActivationResult.ProductKeyInvalid:
-                        this.completeTitleLabel.Text = ResourcesLicenseManager.StrProductActivationFailedProdKeyInvalid;
+                        this.completeTitleLabel.Text = Resources2.strActResultInvalidProductKey;
                         break;
                     case ActivationResult.ActivationLimitExceeded:
-                        this.completeTitleLabel.Text = ResourcesLicenseManager.StrProductActivationFailedActivationLimitExceedded;
+                        this.completeTitleLabel.Text = Resources2.strActResultLimitExceeded;
                         break;
                     case ActivationResult.ServerError:
-                        this.completeTitleLabel.Text = ResourcesLicenseManager.StrProductActivationFailedServerError;
+                        this.completeTitleLabel.Text = Resources2.strActResultServerError;
                         break;
                     case ActivationResult.Declined:
-                        this.completeTitleLabel.Text = ResourcesLicenseManager.StrProductActivationFailedServerDeclined;
+                        this.completeTitleLabel.Text = Resources2.strActResultDeclined;
                         break;
                     case ActivationResult.TemporaryOffline:
-                        this.completeTitleLabel.Text = ResourcesLicenseManager.StrProductActivationFailedServerTempOffline;
+                        this.completeTitleLabel.Text = Resources2.strActResultMaintenance;
                         break;
                     case ActivationResult.ConnetionError:
-                        this.completeTitleLabel.Text = ResourcesLicenseManager.StrProductActivationFailedConnectionError;
+                        this.completeTitleLabel.Text = Resources2.strActResultConnectionError;
                         break;
                     case ActivationResult.LicenseInvalid:
-                        this.completeTitleLabel.Text = ResourcesLicenseManager.StrProductLicenseInvalid;
+                        this.completeTitleLabel.Text = Resources2.strActResultLicenseInvalid;
                         break;
                     case ActivationResult.ActivationNumberMismatch:
-                        this.completeTitleLabel.Text = ResourcesLicenseManager.StrProductActivationFailedActivationNumMismatch;
+                        this.completeTitleLabel.Text = Resources2.strActResultActivationNumberMismatch;
                         break;
                 }
 
@@ -139,7 +139,7 @@ namespace Activation
 
                 if (this.wizard.SelectedPage == welcomePage)
                 {
-                    if (this.licenseManager.ActivationState > 0 && this.licenseManager.LicenseState > 0)
+                    if (this.licenseManager.State > 0)
                     {
                         this.DialogResult = DialogResult.OK;
                         return;
@@ -157,52 +157,39 @@ namespace Activation
         }
 
         /// <summary>
-        /// Creates the activation number.
+        /// Asks the licence server to deactivate the installed licence.
         /// </summary>
         private void BeginActivation()
         {
-            if (!this.licenseManager.AreWindowsProxySettingsActive())
+            this.productActivation = new ProductActivation();
+            this.productActivation.DeactivateProductCompleted +=
+                new DeactivateProductCompletedEventHandler(
+                    this.OnActivationCompleted);
+            if (this.activateOnlineCheckBox.Checked)
             {
-                this.productActivation = new ProductActivation();
-                this.productActivation.DeactivateProductCompleted +=
-                    new DeactivateProductCompletedEventHandler(
-                        this.OnActivationCompleted);
-                if (this.activateOnlineCheckBox.Checked)
+                if (this.phoneOptionCheckBox.Checked)
                 {
-                    if (this.phoneOptionCheckBox.Checked)
-                    {
-                        WebProxy proxy = new WebProxy();
-                        proxy.Address =
-                            WebRequest.DefaultWebProxy.GetProxy(
-                                new Uri(this.productActivation.Url));
-                        proxy.Credentials = WebRequest.DefaultWebProxy.Credentials;
-                        this.productActivation.Proxy = proxy;
-                    }
-                    else if (this.manualEntryOption.Checked)
-                    {
-                        WebProxy proxy = new WebProxy(this.firstKeyTextBox.Text, int.Parse(this.emailBox.Text));
-                        proxy.Credentials =
-                            new NetworkCredential(
-                                this.companyBox.Text,
-                                this.productKeyBox2.Text);
-                        this.productActivation.Proxy = proxy;
-                    }
+                    WebProxy proxy = new WebProxy();
+                    proxy.Address =
+                        WebRequest.DefaultWebProxy.GetProxy(
+                            new Uri(this.productActivation.Url));
+                    proxy.Credentials = WebRequest.DefaultWebProxy.Credentials;
+                    this.productActivation.Proxy = proxy;
                 }
-                this.productActivation.CreateActivationNumberAsync(
-                    this.licenseManager.InstalledActivationNumber,
-                    this.licenseManager.GetMachineId(),
-                    "");
+                else if (this.manualEntryOption.Checked)
+                {
+                    WebProxy proxy = new WebProxy(this.firstKeyTextBox.Text, int.Parse(this.emailBox.Text));
+                    proxy.Credentials =
+                        new NetworkCredential(
+                            this.companyBox.Text,
+                            this.productKeyBox2.Text);
+                    this.productActivation.Proxy = proxy;
+                }
             }
-            else
-            {
-                this.OnActivationCompleted(
-                    this,
-                    new DeactivateProductCompletedEventArgs(
-                    new object[] { 28 },
-                    null,
-                    false,
-                    null));
-            }
+            this.productActivation.DeactivateProductAsync(
+                this.licenseManager.LicenseKey,
+                this.licenseManager.GetMachineId(),
+                "");
         }
 
         /// <summary>
@@ -277,8 +264,8 @@ namespace Activation
 
             if (this.activationResult != ActivationResult.Success)
             {
-                this.completeLogo.Visible = true;
-                this.errorPictureBox.Visible = false;
+                this.completeLogo.Visible = false;
+                this.errorPictureBox.Visible = true;
                 this.activationPage.BackButtonEnabled = eWizardButtonState.True;
                 this.activationPage.FinishButtonEnabled = eWizardButtonState.Auto;
                 this.activationPage.CancelButtonEnabled = eWizardButtonState.Auto;
@@ -286,8 +273,8 @@ namespace Activation
                 if (
                     MessageBox.Show(
                     this,
-                    ResourcesLicenseManager.StrActivationFull,
-                    ResourcesCommonLicenseManager.StrQuestion,
+                    Resources2.strClearLicenseQueryError,
+                    Resources2.strNotice,
                     MessageBoxButtons.YesNoCancel,
                     MessageBoxIcon.Error) == DialogResult.Yes)
                 {
@@ -297,8 +284,8 @@ namespace Activation
             }
             else
             {
-                this.completeLogo.Visible = false;
-                this.errorPictureBox.Visible = true;
+                this.completeLogo.Visible = true;
+                this.errorPictureBox.Visible = false;
                 this.activationPage.BackButtonEnabled = eWizardButtonState.Auto;
                 this.activationPage.FinishButtonEnabled = eWizardButtonState.True;
                 this.activationPage.CancelButtonEnabled = eWizardButtonState.True;
@@ -323,7 +310,7 @@ namespace Activation
                 DialogResult dr = MessageBox.Show(
                     this,
                     e.Message,
-                    ResourcesCommonLicenseManager.StrError,
+                    Resources2.strError,
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Error);
             }

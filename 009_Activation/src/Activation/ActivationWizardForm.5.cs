@@ -17,7 +17,7 @@ namespace Activation
             // Two paths both end in OnActivationCompleted. The web-service path reports back
             // asynchronously. The RSA path raises the external activation event and reports back
             // synchronously.
-            if (this.licenseManager.UseRSA == false)
+            if (this.licenseManager.HasExternalActivationHandler() == false)
             {
                 this.productActivation = new ProductActivation();
                 this.productActivation.ActivateProductCompleted += new ActivateProductCompletedEventHandler(OnActivationCompleted);
@@ -74,9 +74,15 @@ namespace Activation
 
             this.licenseManager.OnExternalLicenseActivation(licenseActivationEventArgs);
 
+            // A receiver that denies the activation declines it, as the licence server does.
+            if (licenseActivationEventArgs.Cancel)
+            {
+                licenseActivationEventArgs.Result = LicenseManager.MWSRV_LICENSE_KEY_DEACITAVTED.ToString();
+            }
+
             // The external data is wrapped as a one-element result array with cancelled false, so
             // the handler treats it like a service reply.
-            this.OnActivationCompleted(this, new ActivateProductCompletedEventArgs(new string[] { licenseActivationEventArgs.RSALicenseActivationData }, licenseActivationEventArgs.Error, false, null));
+            this.OnActivationCompleted(this, new ActivateProductCompletedEventArgs(new string[] { licenseActivationEventArgs.Result }, licenseActivationEventArgs.Error, false, null));
         }
 
         private void OnActivationCompleted(object sender, ActivateProductCompletedEventArgs e)
@@ -146,7 +152,7 @@ namespace Activation
             this.wizard.SelectedPage = this.activationPage;
 
             // A blocked licence manager shows the error state even after a successful reply.
-            if (this.activationResult != ActivationResult.Success || this.licenseManager.IsBlocked)
+            if (this.activationResult != ActivationResult.Success || this.licenseManager.IsDeactivated)
             {
                 this.completeLogo.Hide();
                 this.errorPictureBox.Show();
@@ -175,16 +181,16 @@ namespace Activation
             // consulted.
             if (this.isActivating == true)
             {
-                System.Windows.Forms.DialogResult envokingResult = MessageBox.Show(this, LicenseManagerTranslation.LM_PunktWebUserdatenreichungRestart_Description_Message(), LicenseManagerTranslation.LM_PunktWebUserdatenreichungRestart_Description_Title(), MessageBoxButtons.OK, MessageBoxIcon.Information);
+                System.Windows.Forms.DialogResult envokingResult = MessageBox.Show(this, Resources2.strShutDownApplication, Resources2.strLicenseManager, MessageBoxButtons.OK, MessageBoxIcon.Information);
 
                 this.licenseManager.OnApplicationRestartRequested(new ApplicationRestartRequestedEventArgs(RestartMode.Quit));
 
                 return;
             }
 
-            if (this.licenseManager.RestartRequired == true)
+            if (this.licenseManager.PromptUserForRestartAfterActivate == true)
             {
-                if (MessageBox.Show(this, LicenseManagerTranslation.LM_PunktWebUserdatenreichungRestartNeeded_Description_Message(), LicenseManagerTranslation.LM_PunktWebUserdatenreichungRestart_Description_Title(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
+                if (MessageBox.Show(this, Resources2.strRestartApplication, Resources2.strLicenseManager, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
                 {
                     this.licenseManager.OnApplicationRestartRequested(new ApplicationRestartRequestedEventArgs(RestartMode.Restart));
                 }
@@ -197,9 +203,9 @@ namespace Activation
 
             // This is the remaining seconds, assuming one tick per second. For example, with a
             // timespan of 30, the fifth tick shows 25.
-            int time = (int)licenseManager.LoggedLoadActivationWebsiteRequestTimespan - retryCount;
+            int time = licenseManager.BillboardWaitTime - retryCount;
 
-            this.statusLabel.Text = LicenseManagerTranslation.LM_PunktLicenseActivationWebRequest_WaitText().Replace(EmbeddedStringTable.ReadPrefixedString(3290), time.ToString());
+            this.statusLabel.Text = Resources2.strBillboardWaitLabel.Replace(EmbeddedStringTable.ReadPrefixedString(3290), time.ToString());
 
             if (time > 0)
             {
@@ -208,7 +214,7 @@ namespace Activation
 
             // At the end of the wait the timer stops, the text is cleared and Next becomes
             // available.
-            if (retryCount >= licenseManager.LoggedLoadActivationWebsiteRequestTimespan)
+            if (retryCount >= licenseManager.BillboardWaitTime)
             {
                 this.elapsedTimer.Enabled = false;
                 this.statusLabel.Text = "";
@@ -239,9 +245,9 @@ namespace Activation
             // Each link does nothing when its URL is empty.
             if (string.Equals(e.HRef, "getNewTemporaryHardwareKey") == true)
             {
-                if (licenseManager.NewTempHardwarKeyURL != string.Empty)
+                if (licenseManager.SupportUrl != string.Empty)
                 {
-                    System.Diagnostics.Process.Start(licenseManager.NewTempHardwarKeyURL);
+                    System.Diagnostics.Process.Start(licenseManager.SupportUrl);
 
                     return;
                 }
@@ -249,10 +255,10 @@ namespace Activation
 
             if (string.Equals(e.HRef, "getLicenseShop") == true)
             {
-                if (licenseManager.BuyLicenseURL != string.Empty)
+                if (licenseManager.PurchasingUrl != string.Empty)
                 {
                     // The product key is appended to the shop URL after an embedded separator.
-                    System.Diagnostics.Process.Start(licenseManager.BuyLicenseURL + EmbeddedStringTable.ReadPrefixedString(2355) + licenseManager.ProductKey);
+                    System.Diagnostics.Process.Start(licenseManager.PurchasingUrl + EmbeddedStringTable.ReadPrefixedString(2355) + licenseManager.LicenseKey);
                 }
             }
         }

@@ -105,7 +105,7 @@ namespace Activation
             balloonTip.SetBalloonText(activateOnlineCheckBox, resources.GetString(EmbeddedStringTable.ReadPrefixedString(3566)));
             activateOnlineCheckBox.Name = EmbeddedStringTable.ReadPrefixedString(3494);
             wizard.BackColor = System.Drawing.SystemColors.Window;
-            wizard.BackgroundImage = Properties.Resources.WizardBackground;
+            wizard.BackgroundImage = Resources2.wizard_background;
             wizard.ButtonStyle = DevComponents.DotNetBar.eWizardStyle.Office2007;
             resources.ApplyResources(wizard, EmbeddedStringTable.ReadPrefixedString(3611));
             wizard.Cursor = System.Windows.Forms.Cursors.Default;
@@ -261,7 +261,7 @@ namespace Activation
             cancelButton.AccessibleRole = System.Windows.Forms.AccessibleRole.PushButton;
             cancelButton.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
             resources.ApplyResources(cancelButton, EmbeddedStringTable.ReadPrefixedString(4223));
-            cancelButton.Image = Properties.Resources.RefreshImage;
+            cancelButton.Image = Resources2.shoppingcart_full;
             cancelButton.Name = EmbeddedStringTable.ReadPrefixedString(4223);
             cancelButton.Click += new System.EventHandler(OnLicenseStatusRefresh);
             offlineLabel.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
@@ -272,7 +272,7 @@ namespace Activation
             checkButton.AccessibleRole = System.Windows.Forms.AccessibleRole.PushButton;
             checkButton.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
             resources.ApplyResources(checkButton, EmbeddedStringTable.ReadPrefixedString(4285));
-            checkButton.Image = Properties.Resources.CheckImage;
+            checkButton.Image = Resources2.key1;
             checkButton.Name = EmbeddedStringTable.ReadPrefixedString(4285);
             checkButton.Click += new System.EventHandler(OnLicenseStatusCheck);
             subtitleLabel.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
@@ -305,7 +305,7 @@ namespace Activation
             licensePage.StyleMouseOver.CornerType = DevComponents.DotNetBar.eCornerType.Square;
             activateButton.AccessibleRole = System.Windows.Forms.AccessibleRole.PushButton;
             activateButton.ColorTable = DevComponents.DotNetBar.eButtonColor.Blue;
-            activateButton.Image = Properties.Resources.InfoImage;
+            activateButton.Image = Resources2.earth_network;
             resources.ApplyResources(activateButton, EmbeddedStringTable.ReadPrefixedString(4399));
             activateButton.Name = EmbeddedStringTable.ReadPrefixedString(4399);
             activateButton.Click += new System.EventHandler(OnShowInfoMessage);
@@ -467,7 +467,7 @@ namespace Activation
             productKeyPage.Style.CornerType = DevComponents.DotNetBar.eCornerType.Square;
             productKeyPage.StyleMouseDown.CornerType = DevComponents.DotNetBar.eCornerType.Square;
             productKeyPage.StyleMouseOver.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            footerLogo.Image = Properties.Resources.FooterLogo;
+            footerLogo.Image = Resources2.clipboard;
             resources.ApplyResources(footerLogo, EmbeddedStringTable.ReadPrefixedString(5277));
             footerLogo.Name = EmbeddedStringTable.ReadPrefixedString(5277);
             footerLogo.TabStop = false;
@@ -498,11 +498,11 @@ namespace Activation
             activationPage.Style.CornerType = DevComponents.DotNetBar.eCornerType.Square;
             activationPage.StyleMouseDown.CornerType = DevComponents.DotNetBar.eCornerType.Square;
             activationPage.StyleMouseOver.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            errorPictureBox.Image = Properties.Resources.ErrorImage;
+            errorPictureBox.Image = Resources2.delete;
             resources.ApplyResources(errorPictureBox, EmbeddedStringTable.ReadPrefixedString(5438));
             errorPictureBox.Name = EmbeddedStringTable.ReadPrefixedString(5438);
             errorPictureBox.TabStop = false;
-            completeLogo.Image = Properties.Resources.SuccessImage;
+            completeLogo.Image = Resources2.check;
             resources.ApplyResources(completeLogo, EmbeddedStringTable.ReadPrefixedString(5473));
             completeLogo.Name = EmbeddedStringTable.ReadPrefixedString(5473);
             completeLogo.TabStop = false;

@@ -102,8 +102,8 @@ namespace Activation
 		{
 			// Erforderlich für die Windows Form-Designerunterstützung
 			InitializeComponent();
-			licenseManager = branolix.LicenseManager.LicenseManager.GetInstance();
-			FontHelper.Apply(this);
+			licenseManager = branolix.LicenseManager.LicenseManager.Instance;
+			branolix.Common.Gui.FormFont.SetGuiFont(this);
 			this.enableActivation = enableActivation;
 
 			// The theme is applied before RefreshWizard runs and before the registered check hides
@@ -204,7 +204,7 @@ namespace Activation
 				{
 					activatedCheckBox.Visible = true;
 				}
-				else if (licenseManager.LicenseState == branolix.LicenseManager.LicenseState.Activated)
+				else if (licenseManager.State == branolix.LicenseManager.LicenseState.Activated)
 				{
 					activatedCheckBox.Visible = false;
 				}
@@ -268,10 +268,10 @@ namespace Activation
 			isNavigatingViaLink = true;
 			wizard.SelectedPage = licensePage;
 			licensePage.NextButtonEnabled = DevComponents.DotNetBar.eWizardButtonState.True;
-			footerLabel.Text = ActivationTexts.ServerActivationHint;
+			footerLabel.Text = Resources2.strTitleReActivate;
 			isNavigatingViaLink = false;
 			// The product key is filled in after the flag is cleared and the page is selected.
-			productKeyBox.Text = licenseManager.ProductKey;
+			productKeyBox.Text = licenseManager.LicenseKey;
 		}
 		#endregion Privat methods
 	}

@@ -49,7 +49,14 @@ namespace branolix.LicenseManager
 			get { return _result; }
 			set { _result = value; }
 		}
+
+		/// <summary>
+		/// Set by a receiver that denies the activation; the wizard then takes it as declined.
+		/// </summary>
+		public bool Cancel { get; set; }
 	}
+
+	public delegate void ExternalLicenseActivationHandler(object sender, ExternalLicenseActivationEventArgs e);
 
 	public class ApplicationRestartRequestedEventArgs : EventArgs
 	{
@@ -65,6 +72,45 @@ namespace branolix.LicenseManager
 		{
 			get { return _restartMode; }
 		}
+	}
+
+	public delegate void ApplicationRestartRequestedHandler(object sender, ApplicationRestartRequestedEventArgs e);
+
+	/// <summary>
+	/// Restart: the application is to start again (after a licence change); Quit: it is to end.
+	/// </summary>
+	public enum RestartMode
+	{
+		Restart,
+		Quit
+	}
+
+	/// <summary>
+	/// Unlicensed (the trial runs in this state) must stay first: the wizard tests State &gt; 0.
+	/// </summary>
+	public enum LicenseState
+	{
+		Unlicensed,
+		Activated,
+		Expired,
+		Trial
+	}
+
+	/// <summary>
+	/// The outcome of an activation in the wizard; None, the default, is no success.
+	/// </summary>
+	public enum ActivationResult
+	{
+		None,
+		Success,
+		ProductKeyInvalid,
+		ActivationLimitExceeded,
+		ServerError,
+		Declined,
+		TemporaryOffline,
+		ConnetionError,
+		LicenseInvalid,
+		ActivationNumberMismatch
 	}
 
 

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Security;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
@@ -16,6 +17,7 @@ using System.Windows.Forms;
 using System.Xml;
 using branolix.Common.Gui;
 using Activation;
+using branolix.LicenseManager.ActivateProductOverTheWeb;
 
 namespace branolix.LicenseManager
 {
@@ -529,6 +531,10 @@ namespace branolix.LicenseManager
 			{
                 return this.licenseKey;
             }
+            set
+			{
+                this.licenseKey = value;
+            }
         }
 
         public string RenewalUrl
@@ -674,6 +680,66 @@ namespace branolix.LicenseManager
             set
 			{
                 coLicenseTargetConfiguration = value;
+            }
+        }
+
+        /// <summary>
+        /// False takes the trial away (TrialPeriodLength 0); true leaves its length as set.
+        /// </summary>
+        public bool TrialAvailable
+		{
+            get
+			{
+                return this.trialPeriodLength > 0;
+            }
+            set
+			{
+                if (!value)
+				{
+                    this.trialPeriodLength = 0;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The application may not run on: the user cancelled the wizard or a restart is under
+        /// way, or the licence has expired.
+        /// </summary>
+        public bool IsExpired
+		{
+            get
+			{
+                return this.isCanceled || this.state == LicenseState.Expired || this.expirationDate.Date < DateTime.Today;
+            }
+        }
+
+        // Kept for the application that sets them; the licence checks do not read them.
+        public string OwnerWindowTitle { get; set; }
+        public string StatusViewName { get; set; }
+        public string SerialNumberFileName { get; set; }
+        public string ConfigurationPath { get; set; }
+        public string TrialExpiringMessage { get; set; }
+        public string TrialExpiredMessage { get; set; }
+        public DateTime CopyrightDate { get; set; }
+        public bool TrialMode { get; set; }
+        public bool ForceTrialMode { get; set; }
+
+        /// <summary>
+        /// A proxy stands between this computer and the activation service.
+        /// </summary>
+        internal bool UseProxy
+		{
+            get
+			{
+                return !WebRequest.DefaultWebProxy.IsBypassed(new Uri(new ProductActivation().Url));
+            }
+        }
+
+        private string AddonFileSuffix
+		{
+            get
+			{
+                return EmbeddedStringTable.ReadPrefixedString(396);
             }
         }
         #endregion
@@ -1735,7 +1801,33 @@ namespace branolix.LicenseManager
         internal static bool IsInternetConnected()
         {
             int desc;
-            return InternetGetConnectedState(out desc, 0);
+            try
+            {
+                return InternetGetConnectedState(out desc, 0);
+            }
+            catch (DllNotFoundException)
+            {
+                // wininet exists on Windows only
+                return NetworkInterface.GetIsNetworkAvailable();
+            }
+        }
+
+        /// <summary>
+        /// After a licence is installed and valid: no longer deactivated on this computer.
+        /// </summary>
+        internal void AddActivationNumberToRegistry()
+        {
+            this.isDeactivated = false;
+            SaveUsageDataToIsolatedStorageFile();
+        }
+
+        /// <summary>
+        /// After the licence server deactivated the licence: marked deactivated on this computer.
+        /// </summary>
+        internal void AddLicenseNumberToRegistry()
+        {
+            this.isDeactivated = true;
+            SaveUsageDataToIsolatedStorageFile();
         }
 
         private bool DetectClockTamper()
