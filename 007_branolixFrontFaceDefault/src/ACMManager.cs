@@ -75,11 +75,11 @@ namespace branolix.FrontFace.Default
                 // On failure the list is empty rather than null, so the lookup in the handler
                 // still runs and just finds nothing.
                 Applications = new List<ACMApplication>();
-                branolix.m.Messages.MessageBoxEx.Show(Localization.ACMLoadError + ": " + ex.Message);
+                System.Windows.MessageBox.Show(Localization.ACMLoadError + ": " + ex.Message);
             }
 
             // The handler is attached whether or not parsing succeeded.
-            m_mainUserInterface.PropertyChanged += new EventHandler(m_mainUserInterface_PropertyChanged);
+            m_mainUserInterface.CurrentAppChanged += new EventHandler(m_mainUserInterface_PropertyChanged);
 
         }
 
@@ -115,9 +115,9 @@ namespace branolix.FrontFace.Default
 
         private void m_mainUserInterface_PropertyChanged(object sender, EventArgs e)
         {
-            if (m_mainUserInterface.ContainerApp is NativeAppProxy)
+            if (m_mainUserInterface.CurrentApp is NativeAppProxy)
             {
-                var proxy = m_mainUserInterface.ContainerApp as NativeAppProxy;
+                var proxy = m_mainUserInterface.CurrentApp as NativeAppProxy;
                 // Case-insensitive match on file name; with duplicate entries the first one wins.
                 CurrentApplication = Applications.Where(c => (c.File.ToLower() == proxy.ContainerAppName.ToLower())).FirstOrDefault();
                 if (CurrentApplication != null)

@@ -15,7 +15,7 @@ using System.Windows.Threading;
 using branolix.m.AppLoader;
 using System.Resources;
 using System.Runtime.InteropServices;
-using branolix.m.Native.Interop;
+using static branolix.m.Native.Interop;
 
 namespace branolix.FrontFace.Default {
     /// <summary>
@@ -53,7 +53,7 @@ namespace branolix.FrontFace.Default {
             this.Left = 0;
             this.Top = 0;
 
-            Brush bgBrush = this.userInterface.Application.Settings["ACMBackgroundBrush"].GetValue<Brush>();
+            Brush bgBrush = this.userInterface.Settings.UserSettings["ACMBackgroundBrush"].GetValue<Brush>();
             panelBorder.Background = outerBorder.Background = backgroundGrid.Background = bgBrush;
 
             // Hovering must last 400 ms before the panel peeks out. MouseLeave cancels the timer,
@@ -75,7 +75,7 @@ namespace branolix.FrontFace.Default {
             };
             this.secondShortcutButton.DataContext = new ACMShortcut {
                 Shortcut = "btnWindowsStartMenu_Shortcut",
-                Description = res.GetString("KeyboardShortcuts.KeyboardShortcut.StartProgram "),
+                Description = res.GetString("KeyboardShortcuts.KeyboardShortcut.StartProgram"),
                 IconAlternate = "btnShowAppTaskbar_ShortcutIconAlternate",
                 Icon = "btnWindowsStartMenu_ShortcutIcon"
             };
@@ -97,7 +97,7 @@ namespace branolix.FrontFace.Default {
         public void SetPinState() {
             // Reads the persisted pin state, defaulting to unpinned, and keeps the toggle and the
             // field in step.
-            bool isPinned = this.userInterface.Application.Settings["ACMIsPinned"].GetValue<bool>(false);
+            bool isPinned = this.userInterface.Settings.UserSettings["ACMIsPinned"].GetValue<bool>(false);
             pinToggle.IsChecked = isPinned;
             this.stayPinned = isPinned;
         }
@@ -149,7 +149,7 @@ namespace branolix.FrontFace.Default {
             // Shortcuts are sent only to a native app's window. The panel closes even when nothing
             // was sent.
             if (shortcut != null && currentApp is NativeAppProxy) {
-                shortcut.ExecuteShortcut((currentApp as NativeAppProxy).AppHandle);
+                shortcut.ExecuteShortcut((currentApp as NativeAppProxy).WindowHandle);
             }
 
             this.Display(false);
@@ -157,7 +157,7 @@ namespace branolix.FrontFace.Default {
 
         private void listBoxShortcuts_PreviewKeyDown(object sender, KeyEventArgs e) {
             
-            Utility.DisableSelection(e, true);
+            e.Handled = true;
         }
         
         private void userInterface_CurrentAppChanged(object sender, EventArgs e) {
@@ -242,7 +242,7 @@ namespace branolix.FrontFace.Default {
         private void btnStayPinned_Click(object sender, RoutedEventArgs e) {
             // The new state is saved on every click so it survives restarts.
             this.stayPinned = !this.stayPinned;
-            this.userInterface.Application.Settings["ACMIsPinned"].SetValue(this.stayPinned);
+            this.userInterface.Settings.UserSettings["ACMIsPinned"].SetValue(this.stayPinned);
         }
 
         private void bdrGrip_MouseUp(object sender, MouseButtonEventArgs e) {
@@ -258,7 +258,7 @@ namespace branolix.FrontFace.Default {
         private void btnReturnToFrontFace_Click(object sender, RoutedEventArgs e) {
             IntPtr ackWindow = new WindowInteropHelper(System.Windows.Application.Current.MainWindow).Handle;
             // SC_RESTORE brings the main shell window back from minimized or maximized.
-            UnsafeNativeMethods.SendMessage(ackWindow, WindowMessages.WM_SYSCOMMAND, SC_RESTORE, 0);
+            NativeMethods.SendMessage(ackWindow, WindowMessages.WM_SYSCOMMAND, SC_RESTORE, 0);
         }
 
         private void btnWindowsStartMenu_Click(object sender, RoutedEventArgs e) {
@@ -268,7 +268,7 @@ namespace branolix.FrontFace.Default {
         private void btnMinimizeWindow_Click(object sender, RoutedEventArgs e) {
             IntPtr curWindHandle = GetCurrentlyDisplayedWindow();
             if (curWindHandle != IntPtr.Zero) {
-                UnsafeNativeMethods.ShowWindow(curWindHandle, ShowWindowStyles.SW_MINIMIZE);
+                NativeMethods.ShowWindow(curWindHandle, ShowWindowStyles.SW_MINIMIZE);
             }
         }
         private void btnMaximizeWindow_Click(object sender, RoutedEventArgs e) {
@@ -279,13 +279,13 @@ namespace branolix.FrontFace.Default {
                 // GetWindowPlacement requires length to be set to the structure size before the
                 // call.
                 placement.length = Marshal.SizeOf(placement);
-                UnsafeNativeMethods.GetWindowPlacement(curWindHandle, ref placement);
+                NativeMethods.GetWindowPlacement(curWindHandle, ref placement);
 
                 // Acts as a toggle: a maximized window is restored, any other state is maximized.
                 if (placement.showCmd == (int)ShowWindowStyles.SW_MAXIMIZE) {
-                    UnsafeNativeMethods.SendMessage(curWindHandle, WM_SYSCOMMAND, SC_RESTORE, 0);
+                    NativeMethods.SendMessage(curWindHandle, WM_SYSCOMMAND, SC_RESTORE, 0);
                 } else {
-                    UnsafeNativeMethods.SendMessage(curWindHandle, WM_SYSCOMMAND, SC_MAXIMIZE, 0);
+                    NativeMethods.SendMessage(curWindHandle, WM_SYSCOMMAND, SC_MAXIMIZE, 0);
                 }
             }
         }
@@ -298,7 +298,7 @@ namespace branolix.FrontFace.Default {
         /// </summary>
         private IntPtr GetCurrentlyDisplayedWindow() {
 
-            IntPtr foregroundWindow = UnsafeNativeMethods.GetForegroundWindow();
+            IntPtr foregroundWindow = NativeMethods.GetForegroundWindow();
 
             if (foregroundWindow != IntPtr.Zero) {
 
@@ -315,21 +315,21 @@ namespace branolix.FrontFace.Default {
                         break;
                     }
 
-                    if (UnsafeNativeMethods.IsWindowVisible(windowTemp)) {
+                    if (NativeMethods.IsWindowVisible(windowTemp)) {
                         if (windowTemp != acmWindow) {
                             if (windowTemp != ackWindow) {
-                                if (!UnsafeNativeMethods.IsIconic(windowTemp)) {
-                                    if (UnsafeNativeMethods.GetParent(windowTemp) != IntPtr.Zero) {
+                                if (!NativeMethods.IsIconic(windowTemp)) {
+                                    if (NativeMethods.GetParent(windowTemp) != IntPtr.Zero) {
                                         checkWnds = false;
                                         continue;
                                     }
-                                    windowTemp = UnsafeNativeMethods.GetWindow(windowTemp, GetWindowContstants.GW_HWNDNEXT);
+                                    windowTemp = NativeMethods.GetWindow(windowTemp, GetWindowContstants.GW_HWNDNEXT);
                                     continue;
                                 }
                             }
                         }
                     }
-                    windowTemp = UnsafeNativeMethods.GetWindow(windowTemp, GetWindowContstants.GW_HWNDNEXT);
+                    windowTemp = NativeMethods.GetWindow(windowTemp, GetWindowContstants.GW_HWNDNEXT);
                 }
 
                 return windowTemp;
@@ -343,7 +343,7 @@ namespace branolix.FrontFace.Default {
             if (curWindHandle != IntPtr.Zero) {
                 // Sends SC_CLOSE as a system command, the same request as the window's own close
                 // button, so the program may still refuse or ask first.
-                UnsafeNativeMethods.SendMessage(curWindHandle, WM_SYSCOMMAND, SC_CLOSE, 0);
+                NativeMethods.SendMessage(curWindHandle, WM_SYSCOMMAND, SC_CLOSE, 0);
             }
         }
     }

@@ -2,8 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
-using branolix.m.UI.Api;
-using branolix.m.Applications.Api.ConfigClient;
+using branolix.m.Sdk;
 using App;
 
 namespace branolix.FrontFace.Default
@@ -16,7 +15,7 @@ namespace branolix.FrontFace.Default
 		{
 			InitializeComponent();
 			this._muif = mainUserInterface;
-			DataContext = mainUserInterface.Api;
+			DataContext = mainUserInterface.Main;
 		}
 
 		private void btnClose_Click(object sender, RoutedEventArgs e)
@@ -27,28 +26,28 @@ namespace branolix.FrontFace.Default
 		private void btnManageLicense_Click(object sender, RoutedEventArgs e)
 		{
 			Close();
-			this._muif.Api.ShowLicenseManager("admin/activation", StringTable.ReadString(28), "", null, true);
+			this._muif.Main.SendMessage("admin/activation", StringTable.ReadString(28), "", null, true);
 		}
 
 		private void btnUpdate_Click(object sender, RoutedEventArgs e)
 		{
-			string branch = this._muif.Api.ConfigClient.Configuration.GetSection("Application").GetValue<string>("VersionManagement.Branch");
-			string versionCheck = this._muif.Api.ConfigClient.Configuration.GetSection("InternalAppData").GetValue<string>(null);
+			string branch = Settings.Applications["Application"].UserSettings["VersionManagement.Branch"].GetValue<string>();
+			string versionCheck = Settings.Applications["InternalAppData"].UserSettings[null].GetValue<string>();
 
 			// A blank or missing link does nothing and leaves the dialog open.
 			if (!string.IsNullOrWhiteSpace(versionCheck))
 			{
 				Close();
-				if (this._muif.Api.Options.FrontfaceType == EFrontfaceType.Widget)
+				if (!this._muif.Main.ApplicationInfo.IsUserInterface)
 				{
-					versionCheck = string.Format(versionCheck, this._muif.Api.Version.ToString(3), CultureInfo.CurrentUICulture.TwoLetterISOLanguageName, branch, this._muif.Api.Options.FrontfaceType, this._muif.Api.InstallationGuid);
+					versionCheck = string.Format(versionCheck, this._muif.Main.ApplicationInfo.Version.ToString(3), CultureInfo.CurrentUICulture.TwoLetterISOLanguageName, branch, this._muif.Main.Name, this._muif.Main.ID);
 				}
 				else
 				{
-					versionCheck = string.Format(versionCheck, this._muif.Api.Version.ToString(3), CultureInfo.CurrentUICulture.TwoLetterISOLanguageName, branch, this._muif.Api.Options.FrontfaceType);
+					versionCheck = string.Format(versionCheck, this._muif.Main.ApplicationInfo.Version.ToString(3), CultureInfo.CurrentUICulture.TwoLetterISOLanguageName, branch, this._muif.Main.Name);
 				}
 
-				this._muif.Api.OpenUrl(versionCheck, true);
+				this._muif.Main.OpenURL(versionCheck, true);
 			}
 		}
 	}

@@ -142,6 +142,30 @@ namespace branolix.FrontFace.Default
 			}
 		}
 
+		/// <summary>
+		/// Kiosk mode: the system keys are disabled (LoadUI sets it).
+		/// </summary>
+		public bool IsKioskMode
+		{
+			get { return (ApplicationOptions & ApplicationOptions.DisableSystemKeys) != 0; }
+		}
+
+		/// <summary>
+		/// The shell stands in for the Windows shell, so leaving it restores that shell.
+		/// </summary>
+		public bool IsNtSecurity
+		{
+			get { return (ApplicationOptions & ApplicationOptions.ShutdownWindowsShell) != 0; }
+		}
+
+		/// <summary>
+		/// The shortcuts of the current app's ACM entry; null while there is none.
+		/// </summary>
+		public ICollectionView BackgroundApplicationsManager
+		{
+			get { return _ACMManager != null && _ACMManager.CurrentApplication != null ? _ACMManager.CurrentApplication.ShortcutsFiltered : null; }
+		}
+
 		public bool RestoreShell
 		{
 			get
@@ -157,15 +181,15 @@ namespace branolix.FrontFace.Default
 		#endregion
 		public override void ApplyLicenseInfo ( )
 		{
-			LicenseInfo.ProductId = StringTable.ReadString ( 1350 ) ;
-			LicenseInfo.ProductName = StringTable.ReadString ( 1359 ) ;
-			LicenseInfo.Description = StringTable.ReadString ( 1456 ) ;
-			LicenseInfo.ProductLevel = 3 ;
-			LicenseInfo.IsUserInterface = true ;
+			ApplicationInfo.ProductId = StringTable.ReadString ( 1350 ) ;
+			ApplicationInfo.ProductName = StringTable.ReadString ( 1359 ) ;
+			ApplicationInfo.Description = StringTable.ReadString ( 1456 ) ;
+			ApplicationInfo.ProductLevel = 3 ;
+			ApplicationInfo.IsUserInterface = true ;
 			Version version = GetType ( ).Assembly.GetName ( ).Version ;
-			LicenseInfo.Version = new Version ( version.Major , version.Minor , version.Build ) ;
-			LicenseInfo.ReleaseDate = ReleaseInfo.GetReleaseDate ( ) ;
-			LicenseInfo.ProductKey = ReleaseInfo.GetProductKey ( ) ;
+			ApplicationInfo.Version = new Version ( version.Major , version.Minor , version.Build ) ;
+			ApplicationInfo.ReleaseDate = ReleaseInfo.GetReleaseDate ( ) ;
+			ApplicationInfo.ProductKey = ReleaseInfo.GetProductKey ( ) ;
 		}
 		
 		public static string FullAssemblyPath ;
@@ -175,31 +199,31 @@ namespace branolix.FrontFace.Default
 		{
 			if ( String.Equals ( e.Message.Type , StringTable.ReadString ( 1551 ) ) )
 			{
-				AppList apps = Configuration.Settings [ StringTable.ReadString ( 1580 ) ].Value as AppList ;
+				AppList apps = Configuration.Settings [ StringTable.ReadString ( 1580 ) ].ConvertedValue as AppList ;
 				if ( apps != null )
 				{
 					// Adds only when absent, so the stored list never holds duplicates. The list
 					// is written back to the setting to store the change. If the setting holds no
 					// AppList, the message does nothing.
-					if ( !apps.Contains ( e.Message.Parameter ) )
+					if ( !apps.Contains ( e.Message.Content ) )
 					{
-						apps.Add ( e.Message.Parameter ) ;
-						Configuration.Settings [ StringTable.ReadString ( 1580 ) ].Value = apps ;
+						apps.Add ( e.Message.Content ) ;
+						Configuration.Settings [ StringTable.ReadString ( 1580 ) ].ConvertedValue = apps ;
 						return ;
 					}
 				}
 			}
 			else if ( String.Equals ( e.Message.Type , StringTable.ReadString ( 1595 ) ) )
 			{
-				AppList apps = Configuration.Settings [ StringTable.ReadString ( 1580 ) ].Value as AppList ;
+				AppList apps = Configuration.Settings [ StringTable.ReadString ( 1580 ) ].ConvertedValue as AppList ;
 				if ( apps != null )
 				{
 					// Removes only a name that is present. An unknown name leaves the setting
 					// untouched.
-					if ( apps.Contains ( e.Message.Parameter ) )
+					if ( apps.Contains ( e.Message.Content ) )
 					{
-						apps.Remove ( e.Message.Parameter ) ;
-						Configuration.Settings [ StringTable.ReadString ( 1580 ) ].Value = apps ;
+						apps.Remove ( e.Message.Content ) ;
+						Configuration.Settings [ StringTable.ReadString ( 1580 ) ].ConvertedValue = apps ;
 						return ;
 					}
 				}
@@ -222,7 +246,7 @@ namespace branolix.FrontFace.Default
             {
                 _AuthView = new ACMWindow(this);
             }
-            _AuthView.Reset();
+            _AuthView.SetPinState();
             _AuthView.Show();
             _AuthView.Activate();
             _AuthView.Topmost = true;
@@ -251,16 +275,16 @@ namespace branolix.FrontFace.Default
                 double dLeft = 0, dTop = 0;
                 System.Drawing.Rectangle screen = System.Windows.Forms.SystemInformation.VirtualScreen;
                 double screenWidth = screen.Width;
-                double sideBarWidth = (View as MainUserInterface).SideBar.ActualWidth;
-                System.Windows.Point dpi = ScreenHelper.GetDpi();
+                double sideBarWidth = (MainUI as MainUserInterface).SideBar.ActualWidth;
+                System.Windows.Point dpi = branolix.m.Gui.WindowService.GetDPI();
                 double width = screenWidth - sideBarWidth * dpi.X / 96;
                 System.Drawing.Rectangle screenForHeight = System.Windows.Forms.SystemInformation.VirtualScreen;
                 wa = new Rect(dLeft, dTop, width, screenForHeight.Height);
             }
             else
             {
-                double sideBarWidth = (View as MainUserInterface).SideBar.ActualWidth;
-                System.Windows.Point dpi = ScreenHelper.GetDpi();
+                double sideBarWidth = (MainUI as MainUserInterface).SideBar.ActualWidth;
+                System.Windows.Point dpi = branolix.m.Gui.WindowService.GetDPI();
                 // With the bar on the left, the work area starts after the bar in pixels (300 px
                 // in the same example), but its width stays the full virtual screen width.
                 double dLeft = sideBarWidth * dpi.X / 96;
@@ -271,8 +295,8 @@ namespace branolix.FrontFace.Default
                 wa = new Rect(dLeft, dTop, width, screenForHeight.Height);
             }
             Message message = MessageHelper.getMessage();
-            message.Value = wa;
-            message.Destination = "NcdWindowHost";
+            message.DataContent = wa;
+            message.Receiver = Receivers.FrontFace;
             message.Type = MessageTypes.SetWorkArea.ToString();
             MessageHelper.SendMessage(this, message);
         }
@@ -280,14 +304,14 @@ namespace branolix.FrontFace.Default
 		public void restoreWorkArea()
         {
 			Message message = MessageHelper.getMessage();
-			message.Destination = "NcdWindowHost";
+			message.Receiver = Receivers.FrontFace;
 			message.Type = MessageTypes.RestoreWorkArea.ToString();
 			MessageHelper.SendMessage ( this , message ) ;
         }
 
         void OnNCDOpen(object sender, System.EventArgs e)
         {
-            if (NaBi(this))
+            if (IsShell)
             {
                 // XOR flips the option on each open instead of setting it, so a second open
                 // restores the previous state. Which option flips depends on NaBi.
@@ -310,30 +334,30 @@ namespace branolix.FrontFace.Default
         {
 			if (String.Equals(e.Query, Queries.UserNotifications.ToString()))
 			{
-				UserNotifications = e.Value as ObservableCollectionMt<UserNotification>;
+				UserNotifications = e.Result as ObservableCollectionMt<UserNotification>;
 				// The handler is attached to each collection this query delivers.
 				UserNotifications.CollectionChanged += new NotifyCollectionChangedEventHandler(OnUserNotificationsChanged);
-				(View as MainUserInterface).NotificationArea.DataContext = UserNotifications;
+				(MainUI as MainUserInterface).NotificationArea.DataContext = UserNotifications;
 			}
-			else if (String.Equals(e.Query, Queries.ApplicationTitle.ToString()))
+			else if (String.Equals(e.Query, Queries.CurrentApplicationTitle.ToString()))
 			{
-				CurrentAppTitle = e.Value as string;
+				CurrentAppTitle = e.Result as string;
 			}
 			else if (String.Equals(e.Query, Queries.CurrentApplication.ToString()))
             {
-				CurrentApp = e.Value as AppProxy;
+				CurrentApp = e.Result as AppProxy;
 				if (CurrentApp is NativeAppProxy)
 				{
 					CurrentAppTitle = (CurrentApp as NativeAppProxy).Title;
 				}
-				if (String.Equals((View as MainUserInterface).RunningAppsMode, StringTable.ReadString(1679)) && CurrentApp != null)
+				if (String.Equals((MainUI as MainUserInterface).RunningAppsMode, StringTable.ReadString(1679)) && CurrentApp != null)
 				{
-					if (CurrentApp.Name != StringTable.ReadString(1698))
+					if (CurrentApp.ApplicationName != StringTable.ReadString(1698))
 					{
-						(View as MainUserInterface).RunningAppsButton.IsChecked = false;
+						(MainUI as MainUserInterface).RunningAppsButton.IsChecked = false;
 					}
 				}
-				(View as MainUserInterface).Refresh();
+				(MainUI as MainUserInterface).Refresh();
 				if (CurrentApp is NativeAppProxy)
 				{
 					// The home button is changed only for native apps when both the parameter and
@@ -342,10 +366,10 @@ namespace branolix.FrontFace.Default
 					bool showHomeButton = Configuration.Parameters[StringTable.ReadString(1739)].GetValue<bool>(false);
 					if (showHomeButton)
 					{
-						if (IsHomeAppEnabled(this))
+						if (IsLicensed)
 						{
 							// The button is hidden while the home app itself is current.
-							bool isHomeApp = String.Equals((CurrentApp as NativeAppProxy).ProxyId, StringTable.ReadString(1766));
+							bool isHomeApp = String.Equals((CurrentApp as NativeAppProxy).ApplicationID, StringTable.ReadString(1766));
 							if (_MainUI != null)
 							{
 								if (isHomeApp)
@@ -365,30 +389,30 @@ namespace branolix.FrontFace.Default
 					_MainUI.HomeButton.Visibility = Visibility.Collapsed;
 				}
 			}
-			else if (String.Equals(e.Query, Queries.RunningApplications.ToString()))
+			else if (String.Equals(e.Query, Queries.RunningAppsList.ToString()))
             {
-				RunningApps = e.Value as ObservableCollection<AppProxy>;
+				RunningApps = e.Result as ObservableCollection<AppProxy>;
             }
 			else if (String.Equals(e.Query, Queries.StatusMessage.ToString()))
 			{
-				StatusMessage = e.Value as string;
+				StatusMessage = e.Result as string;
 			}
 			else if (String.Equals(e.Query, Queries.OverlayElement.ToString()))
 			{
-				((View as UserControl).FindName(StringTable.ReadString(1805)) as Grid).Children.Add(e.Value as UIElement);
+				((MainUI as UserControl).FindName(StringTable.ReadString(1805)) as Grid).Children.Add(e.Result as UIElement);
 				Message message = MessageHelper.getMessage();
 				message.Type = StringTable.ReadString(1846);
-				message.Destination = "NcdWindowHost";
-				message.RequiresResponse = false;
-				message.Parameter = _HomeApp;
-				message.Value = StringTable.ReadString(1859);
+				message.Receiver = Receivers.FrontFace;
+				message.IsAsync = true;
+				message.Content = _HomeApp;
+				message.DataContent = StringTable.ReadString(1859);
 				MessageHelper.SendMessage(this, message);
 			}
-			else if (String.Equals(e.Query, Queries.ApplicationRepository.ToString()))
+			else if (String.Equals(e.Query, Queries.AppRepository.ToString()))
 			{
 				// UpdateAppButtons dereferences AppRepository, so it must run only after this
 				// assignment.
-				AppRepository = e.Value as AppRepository;
+				AppRepository = e.Result as AppRepository;
 				UpdateRunningAppsList();
 				UpdateAppButtons();
 			}
@@ -397,7 +421,7 @@ namespace branolix.FrontFace.Default
 				// Access queries are ignored while no ACM window exists.
 				if (_AuthView != null)
 				{
-					_AuthView.SetApplication(e.Value as NativeAppProxy);
+					_AuthView.ShowACMButton(e.Result as NativeAppProxy);
 				}
 			}
 			else if (String.Equals(e.Query, Queries.AccessDenied.ToString()) || String.Equals(e.Query, Queries.AccessGranted.ToString()))
@@ -413,12 +437,12 @@ namespace branolix.FrontFace.Default
 		#region methods
 		private void UpdateAppButtons()
 		{
-			Button button = FindChild<Button>(View, StringTable.ReadString(1866));
+			Button button = FindChild<Button>(MainUI, StringTable.ReadString(1866));
 			if (button != null)
 			{
 				// A button whose app is missing is collapsed here and never made visible again by
 				// this method.
-				if (AppRepository.GetApp(StringTable.ReadString(1901)) != null)
+				if (AppRepository.FindAppByApplicationID(StringTable.ReadString(1901)) != null)
 				{
 					button.DataContext = StringTable.ReadString(1901);
 				}
@@ -427,10 +451,10 @@ namespace branolix.FrontFace.Default
 					button.Visibility = Visibility.Collapsed;
 				}
 			}
-			button = FindChild<Button>(View, StringTable.ReadString(1936));
+			button = FindChild<Button>(MainUI, StringTable.ReadString(1936));
 			if (button != null)
 			{
-				if (AppRepository.GetApp(StringTable.ReadString(1901)) != null)
+				if (AppRepository.FindAppByApplicationID(StringTable.ReadString(1967)) != null)
 				{
 					button.DataContext = StringTable.ReadString(1967);
 					return;
@@ -441,7 +465,7 @@ namespace branolix.FrontFace.Default
 
 		private void UpdateRunningAppsList()
 		{
-			ListBox listBox = FindChild<ListBox>(View, StringTable.ReadString(2022));
+			ListBox listBox = FindChild<ListBox>(MainUI, StringTable.ReadString(2022));
 			if (listBox != null)
 			{
 				listBox.ItemsSource = Configuration.Settings[StringTable.ReadString(2067)].GetValue<AppList>(null);
@@ -494,25 +518,25 @@ namespace branolix.FrontFace.Default
 
 		void OnSettingsHandler(object sender, SettingChangedEventArgs e)
         {
-            if (String.Equals(e.Key, StringTable.ReadString(2098)))
+            if (String.Equals(e.Setting, StringTable.ReadString(2098)))
             {
                 ApplyBarPosition();
             }
-            else if (String.Equals(e.Key, StringTable.ReadString(2067)))
+            else if (String.Equals(e.Setting, StringTable.ReadString(2067)))
             {
                 UpdateRunningAppsList();
             }
-            else if (String.Equals(e.Key, StringTable.ReadString(2129)))
+            else if (String.Equals(e.Setting, StringTable.ReadString(2129)))
             {
                 ApplyStatusPanelVisibility();
             }
-            else if (String.Equals(e.Key, StringTable.ReadString(1045)))
+            else if (String.Equals(e.Setting, StringTable.ReadString(1045)))
             {
                 ApplyMainUITitleStyle();
             }
-            else if (String.Equals(e.Key, StringTable.ReadString(2148)))
+            else if (String.Equals(e.Setting, StringTable.ReadString(2148)))
             {
-                (View as MainUserInterface).ResetTheme();
+                (MainUI as MainUserInterface).ResetTheme();
                 // Clearing before adding keeps exactly one merged theme dictionary. LoadUI adds
                 // without clearing because nothing has been merged by then.
                 Application.Current.Resources.MergedDictionaries.Clear();
@@ -521,18 +545,18 @@ namespace branolix.FrontFace.Default
                 themeDictionary.Source = new Uri(themeSource);
                 Application.Current.Resources.MergedDictionaries.Add(themeDictionary);
             }
-            else if (String.Equals(e.Key, StringTable.ReadString(2332))
-                || String.Equals(e.Key, StringTable.ReadString(2355))
-                || String.Equals(e.Key, StringTable.ReadString(2400))
-                || String.Equals(e.Key, StringTable.ReadString(2437))
-                || String.Equals(e.Key, StringTable.ReadString(2476))
-                || String.Equals(e.Key, StringTable.ReadString(2495)))
+            else if (String.Equals(e.Setting, StringTable.ReadString(2332))
+                || String.Equals(e.Setting, StringTable.ReadString(2355))
+                || String.Equals(e.Setting, StringTable.ReadString(2400))
+                || String.Equals(e.Setting, StringTable.ReadString(2437))
+                || String.Equals(e.Setting, StringTable.ReadString(2476))
+                || String.Equals(e.Setting, StringTable.ReadString(2495)))
             {
                 ApplyTheme();
             }
-            else if (String.Equals(e.Key, StringTable.ReadString(2530)))
+            else if (String.Equals(e.Setting, StringTable.ReadString(2530)))
             {
-                (View as MainUserInterface).ApplySettings();
+                (MainUI as MainUserInterface).ApplySettings();
             }
         }
 
@@ -571,9 +595,9 @@ namespace branolix.FrontFace.Default
 		private void ApplyMainUITitleStyle()
 		{
 			Brush colour = Configuration.Settings[StringTable.ReadString(1045)].GetValue<Brush>();
-			(View as MainUserInterface).SideBarBorder.Background = colour;
-			(View as MainUserInterface).TitleBarBorder.Background = colour;
-			(View as MainUserInterface).HomeButton.Background = colour;
+			(MainUI as MainUserInterface).SideBarBorder.Background = colour;
+			(MainUI as MainUserInterface).TitleBarBorder.Background = colour;
+			(MainUI as MainUserInterface).HomeButton.Background = colour;
 		}
 
 		private void ApplyTheme()
@@ -614,7 +638,7 @@ namespace branolix.FrontFace.Default
 				EnumValue backgroundMode = Configuration.Settings[StringTable.ReadString(2495)].GetValue<EnumValue>(StringTable.ReadString(2317));
 				// The background path is a format string that receives the background value.
 				string backgroundFormat = Path.Combine(Path.GetDirectoryName(SettingsHelper.getAssemblyDirectory(this)), StringTable.ReadString(2854));
-				MessageHelper.SendCommand(this, StringTable.ReadString(2893), "NcdWindowHost", string.Format(backgroundFormat, background.Value), backgroundMode.Value, false);
+				MessageHelper.SendCommand(this, StringTable.ReadString(2893), Receivers.FrontFace, string.Format(backgroundFormat, background.Value), backgroundMode.Value, false);
 			}
 		}
 
@@ -625,7 +649,7 @@ namespace branolix.FrontFace.Default
 			Commands.set_main_window_mode(this, WindowMode.Normal);
 			// Each option is added by reading the current mode and writing it back. One combined
 			// write built from a single earlier read would drop the flags set in between.
-			Commands.split_main_window_perc(this, Commands.GetCurrentSplitModeMainUI(this) | ApplicationOptions.AlwaysOnTop);
+			Commands.split_main_window_perc(this, Commands.GetCurrentSplitModeMainUI(this) | ApplicationOptions.TopMost);
 			Commands.split_main_window_perc(this, Commands.GetCurrentSplitModeMainUI(this) | ApplicationOptions.DisableSystemKeys);
 			Commands.split_main_window_perc(this, Commands.GetCurrentSplitModeMainUI(this) | ApplicationOptions.HideTaskbar);
 
@@ -637,13 +661,13 @@ namespace branolix.FrontFace.Default
 				{
 					Message msg = MessageHelper.getMessage();
 					msg.Type = StringTable.ReadString(2918);
-					msg.Parameter = app;
-					msg.Destination = "NcdWindowHost";
+					msg.Content = app;
+					msg.Receiver = Receivers.FrontFace;
 					MessageHelper.SendMessage(this, msg);
 				}
 			}
 
-			if (IsHomeAppEnabled(this))
+			if (IsLicensed)
 			{
 				AppID homeAppId = Configuration.Parameters[StringTable.ReadString(2933)].GetValue<AppID>(null);
 				if (homeAppId != null)
@@ -652,18 +676,23 @@ namespace branolix.FrontFace.Default
 				}
 			}
 
-			// View must be set before the Apply calls below, which read _MainUI and View.
+			// MainUI must be set before the Apply calls below, which read _MainUI and MainUI.
 			_MainUI = new MainUserInterface(this);
-			View = _MainUI;
+			MainUI = _MainUI;
+			// The shell attaches the view to its window when it gets this message.
+			SendMessage("acceptuixaml", isAsync: false);
 			Messenger.registerQuery(this, Queries.OverlayElement);
-			Messenger.registerQuery(this, Queries.ApplicationClosed);
-			Messenger.registerQuery(this, Queries.ApplicationStarted);
-			Messenger.registerQuery(this, Queries.ApplicationStarting);
+			Messenger.registerQuery(this, Queries.OnApplicationWindowDestroyed);
+			Messenger.registerQuery(this, Queries.OnApplicationWindowActivated);
+			Messenger.registerQuery(this, Queries.OnApplicationWindowStateChanged);
 			Messenger.registerQuery(this, Queries.AccessRequested);
 			Messenger.registerQuery(this, Queries.AccessDenied);
 			Messenger.registerQuery(this, Queries.AccessGranted);
-			Messenger.registerQuery(this, Queries.RunningApplications);
+			Messenger.registerQuery(this, Queries.RunningAppsList);
 			Messenger.registerQuery(this, Queries.UserNotifications);
+			Messenger.registerQuery(this, Queries.CurrentApplicationTitle);
+			Messenger.registerQuery(this, Queries.CurrentApplication);
+			Messenger.registerQuery(this, Queries.AppRepository);
 
 			string themeSource = string.Format(StringTable.ReadString(2157), Configuration.Settings[StringTable.ReadString(2148)].GetValue<string>(StringTable.ReadString(2317)));
 			ResourceDictionary themeDictionary = new ResourceDictionary();
@@ -701,7 +730,7 @@ namespace branolix.FrontFace.Default
             // Only additions refresh the area. Removals and resets do not trigger an update here.
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
-                (View as MainUserInterface).NotificationArea.GetBindingExpression(ContentControl.ContentProperty).UpdateTarget();
+                (MainUI as MainUserInterface).NotificationArea.GetBindingExpression(ContentControl.ContentProperty).UpdateTarget();
             }
         }
 	}

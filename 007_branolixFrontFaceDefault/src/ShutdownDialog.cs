@@ -3,9 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using branolix.m.Interop;
-using branolix.m.Localization;
-using branolix.m.Controls;
+using branolix.m.Common;
+using branolix.m.Native;
 using App;
 
 namespace branolix.FrontFace.Default {
@@ -42,42 +41,42 @@ namespace branolix.FrontFace.Default {
             // Each preference defaults to false, so a missing setting leaves its button shown.
             // Buttons are hidden only in kiosk mode. Hidden, unlike Collapsed, keeps the button's
             // layout space, so the panels do not reflow.
-            if (userInterface.UserPreference.Shutdown.GetPreference(StringTable.ReadString(4119)).GetValue<bool>(false) &&
+            if (userInterface.Settings.UserSettings[StringTable.ReadString(4119)].GetValue<bool>(false) &&
                 userInterface.IsKioskMode) {
                 exitButton.Visibility = Visibility.Hidden;
             }
 
-            if (userInterface.UserPreference.Shutdown.GetPreference(StringTable.ReadString(4136)).GetValue<bool>(false)) {
+            if (userInterface.Settings.UserSettings[StringTable.ReadString(4136)].GetValue<bool>(false)) {
                 if (userInterface.IsKioskMode) {
                     restartButton.Visibility = Visibility.Hidden;
                 }
             }
 
-            if (userInterface.UserPreference.Shutdown.GetPreference(StringTable.ReadString(4159)).GetValue<bool>(false)) {
+            if (userInterface.Settings.UserSettings[StringTable.ReadString(4159)].GetValue<bool>(false)) {
                 if (userInterface.IsKioskMode) {
                     shutdownButton.Visibility = Visibility.Hidden;
                 }
             }
 
-            if (userInterface.UserPreference.Shutdown.GetPreference(StringTable.ReadString(4184)).GetValue<bool>(false)) {
+            if (userInterface.Settings.UserSettings[StringTable.ReadString(4184)].GetValue<bool>(false)) {
                 if (userInterface.IsKioskMode) {
                     displayOffButton.Visibility = Visibility.Hidden;
                 }
             }
 
-            if (userInterface.UserPreference.Shutdown.GetPreference(StringTable.ReadString(4213)).GetValue<bool>(false)) {
+            if (userInterface.Settings.UserSettings[StringTable.ReadString(4213)].GetValue<bool>(false)) {
                 if (userInterface.IsKioskMode) {
                     hibernateButton.Visibility = Visibility.Hidden;
                 }
             }
 
-            if (userInterface.UserPreference.Shutdown.GetPreference(StringTable.ReadString(4240)).GetValue<bool>(false)) {
+            if (userInterface.Settings.UserSettings[StringTable.ReadString(4240)].GetValue<bool>(false)) {
                 if (userInterface.IsKioskMode) {
                     logOffButton.Visibility = Visibility.Hidden;
                 }
             }
 
-            if (userInterface.UserPreference.Shutdown.GetPreference(StringTable.ReadString(4257)).GetValue<bool>(false)) {
+            if (userInterface.Settings.UserSettings[StringTable.ReadString(4257)].GetValue<bool>(false)) {
                 if (userInterface.IsKioskMode) {
                     standbyButton.Visibility = Visibility.Hidden;
                 }
@@ -103,24 +102,24 @@ namespace branolix.FrontFace.Default {
 
         private void btnLogOff_Click(object sender, RoutedEventArgs e) {
             this.Close();
-            SystemPowerServices.LogOff();
+            Windows.LogOff();
         }
 
         private void btnStandby_Click(object sender, RoutedEventArgs e) {
             this.Close();
-            SystemPowerServices.Standby(false);
+            Windows.Standby(false);
         }
 
         private void btnHibernate_Click(object sender, RoutedEventArgs e) {
             this.Close();
-            SystemPowerServices.Hibernate(false);
+            Windows.Hibernate(false);
         }
 
         private void btnShutdown_Click(object sender, RoutedEventArgs e) {
             // Both windows are closed before the shutdown request is made.
             this.Close();
             Application.Current.MainWindow.Close();
-            SystemPowerServices.Shutdown(false);
+            Windows.Shutdown(false);
         }
 
         private void window_KeyUp(object sender, KeyEventArgs e) {
@@ -137,14 +136,14 @@ namespace branolix.FrontFace.Default {
             // Per Win32, SC_MONITORPOWER with an lParam of 2 powers the display off. The dialog's
             // own handle is used, so the message is sent before Close while the handle is still
             // valid.
-            int ret = Win32.Api.User32.SendMessage(handle, WM_SYSCOMMAND, SC_MONITORPOWER, SC_MONITORPOWEROFF);
+            int ret = Interop.SendMessage(handle, WM_SYSCOMMAND, SC_MONITORPOWER, SC_MONITORPOWEROFF);
             this.Close();
         }
 
         private void window_Loaded(object sender, RoutedEventArgs e) {
             // The expand animation runs only when this setting is false. Because the default is
             // true, a missing setting skips the animation.
-            if (!PreferenceManager.Current.GetDomain(StringTable.ReadString(3917)).Settings.GetPreference(StringTable.ReadString(3936)).GetValue<bool>(true)) {
+            if (!branolix.m.Sdk.Settings.Applications[StringTable.ReadString(3917)].UserSettings[StringTable.ReadString(3936)].GetValue<bool>(true)) {
                 Storyboard sdbExpandWindow = (Storyboard)this.FindResource(StringTable.ReadString(3973));
                 sdbExpandWindow.Begin(this);
             }
@@ -153,13 +152,13 @@ namespace branolix.FrontFace.Default {
         private void btnRestart_Click(object sender, RoutedEventArgs e) {
             this.Close();
             Application.Current.MainWindow.Close();
-            SystemPowerServices.Restart(true);
+            Windows.Reboot(true);
         }
 
         private void btnRestoreShell_Click(object sender, RoutedEventArgs e) {
             // The flag is set before the main window closes, so it is already in place when that
             // window shuts down.
-            userInterface.IgnoreWindowHidden = true;
+            userInterface.RestoreShell = true;
             this.Close();
             Application.Current.MainWindow.Close();
         }

@@ -35,7 +35,13 @@ namespace branolix.m.Messages {
 
 		SettingsRequest,
 		RestrictionSetsList,
-		Texture
+		Texture,
+
+		StatusMessage,
+		OverlayElement,
+		AccessRequested,
+		AccessDenied,
+		AccessGranted
 
 	}
 

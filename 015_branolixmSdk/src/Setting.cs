@@ -205,6 +205,14 @@ namespace branolix.m.Sdk
     }
 
     /// <summary>
+    /// A setting that names an app.
+    /// </summary>
+    public class AppID
+    {
+        public string Name { get; set; }
+    }
+
+    /// <summary>
     /// A setting that names a file.
     /// </summary>
     public class FilePath

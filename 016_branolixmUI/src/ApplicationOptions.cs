@@ -14,6 +14,9 @@ namespace branolix.m.UI {
 		TopMost = 16,
 		Transparent = 32,
 		HandleNativeApps = 64,
-		RestoreShellToDefault = 128
+		RestoreShellToDefault = 128,
+		AllowTaskSwitch = 256,
+		HideMouseCursor = 512,
+		DisableSystemKeys = 1024
 	}
 }

@@ -28,9 +28,10 @@ namespace branolix.m.UI
 
         /// <summary>
         /// False when path is no user interface assembly or its ID names no class in it. The
-        /// interface gets its path, ID, name and event hooks before its own constructor body runs
-        /// (preInitialize), is created and applies its licence info with initializing set (so
-        /// HandleNativeApps is refused), and then raises LicenseLoaded.
+        /// interface gets its path, ID, name, settings (its section of Settings.Applications) and
+        /// event hooks before its own constructor body runs (preInitialize), is created and
+        /// applies its licence info with initializing set (so HandleNativeApps is refused), and
+        /// then raises LicenseLoaded.
         /// </summary>
         public bool Load(string path)
         {
@@ -45,6 +46,8 @@ namespace branolix.m.UI
                 ui.AssemblyPath = path;
                 ui.ID = info.ID;
                 ui.Name = info.Name;
+                ui.Settings = Settings.Applications[info.ID];
+                Configuration.UserInterface = ui;
                 ui.MessageSent += UserInterface_MessageSent;
                 ui.ApplicationOptionsChanged += UserInterface_ApplicationOptionsChanged;
                 ui.WindowModeChanged += UserInterface_WindowModeChanged;

@@ -247,6 +247,16 @@ namespace branolix.m.UI
 
         public ApplicationSetting Settings { get; set; }
 
+        /// <summary>
+        /// The status text the shell last reported.
+        /// </summary>
+        public string StatusMessage { get; set; }
+
+        /// <summary>
+        /// The interface's texts (LocalizationHelper.Load); null when it has none.
+        /// </summary>
+        public System.Xml.Linq.XElement Localization { get; set; }
+
         public event MessageEventHandler MessageSent;
         public event QueryEventHandler Result;
         public event MessageEventHandler MessageReceived;
@@ -260,6 +270,7 @@ namespace branolix.m.UI
         public event EventHandler LicenseLoaded;
         public event EventHandler Closed;
         public event EventHandler Shown;
+        public event EventHandler NCDOpen;
 
         public void QueryResultWorker(branolix.m.Sdk.Message msg)
         {
@@ -387,6 +398,14 @@ namespace branolix.m.UI
         public void Close()
         {
             OnClosed();
+        }
+
+        /// <summary>
+        /// Hands the current options to the shell again, as if all were newly set.
+        /// </summary>
+        public void UpdateApplicationOptions()
+        {
+            OnApplicationOptionsChanged(ApplicationOptions.None, applicationOptions);
         }
 
 

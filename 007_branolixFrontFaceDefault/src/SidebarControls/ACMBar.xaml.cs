@@ -1,6 +1,5 @@
 using branolix.m.AppLoader;
 using branolix.m.Common;
-using branolix.m.Gui.Operational;
 using branolix.m.Messages;
 using System.Resources;
 using System.Text;
@@ -35,10 +34,10 @@ namespace branolix.FrontFace.Default.SidebarControls
       ShortcutButtonThree.DataContext = new ACMShortcut() { Key = "showShortcuts", Description = resourceManager.GetString("showShortcutPageDescription"), SettingComTypeFullName = "showMenuPageSpecialSettings", Title = "showShortcutPageTitle" };
 
       // Without a collection the list stays unbound and empty.
-      if (m_mainUserInterface.MainWindow.ShortcutsCollection != null)
+      if (m_mainUserInterface.Main.BackgroundApplicationsManager != null)
       {
-        m_mainUserInterface.MainWindow.ShortcutsCollection.Refresh();
-        ShortcutsListBox.DataContext = m_mainUserInterface.MainWindow.ShortcutsCollection;
+        m_mainUserInterface.Main.BackgroundApplicationsManager.Refresh();
+        ShortcutsListBox.DataContext = m_mainUserInterface.Main.BackgroundApplicationsManager;
       }
     }
 
@@ -104,13 +103,13 @@ namespace branolix.FrontFace.Default.SidebarControls
         return;
 
       ACMShortcut shortcut = (sender as System.Windows.Controls.Button).DataContext as ACMShortcut;
-      AppProxy trayManager = m_mainUserInterface.MainWindow.AppProxy;
+      AppProxy trayManager = m_mainUserInterface.Main.CurrentApp;
       if(shortcut != null)
       {
         // The shortcut runs only against a native window handle, so nothing runs for other proxy
         // types, yet the command bar still closes below.
         if (trayManager is NativeAppProxy)
-          shortcut.ExecuteShortcutCommand((trayManager as NativeAppProxy).MainWindowHandle);
+          shortcut.ExecuteShortcut((trayManager as NativeAppProxy).WindowHandle);
       }
       m_mainUserInterface.closeApplicationCommandBarUI();
     }
@@ -128,13 +127,13 @@ namespace branolix.FrontFace.Default.SidebarControls
     {
       // A successful close returns without the error and without closing the command bar. A
       // missing proxy or a failed close falls through to both.
-      if (m_mainUserInterface.MainWindow.AppProxy != null)
+      if (m_mainUserInterface.Main.CurrentApp != null)
       {
-        if (m_mainUserInterface.MainWindow.AppProxy.Application.closeCurrentApplication(m_mainUserInterface.MainWindow.AppViewer))
+        m_mainUserInterface.Main.SendMessage(MessageTypes.CloseApp, Receivers.FrontFace, m_mainUserInterface.Main.CurrentApp.ApplicationID, m_mainUserInterface.Main.CurrentApp);
           return;
 
       }
-      m_mainUserInterface.MainWindow.showMessage(MessageTypes.Error, "errorUnableToCloseApp", "", null, true);
+      m_mainUserInterface.ShowMessage("errorUnableToCloseApp", null, branolix.m.Gui.Controls.DialogButtons.Ok, string.Empty);
       m_mainUserInterface.closeApplicationCommandBarUI();
     }
   }

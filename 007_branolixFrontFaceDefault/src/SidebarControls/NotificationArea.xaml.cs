@@ -19,8 +19,8 @@ namespace branolix.FrontFace.Default.SidebarControls {
 			// TrayItem, so it is bound to the tray items.
 			notificationList.ItemsSource = systemTray.Items;
 			GridLengthConverter c = new GridLengthConverter();
-			string input = mainUserInterface.Main.Settings.Variables[StringTable.ReadString(4491)].GetValue<string>(StringTable.ReadString(4721));
-			string input2 = mainUserInterface.Main.Settings.Variables[StringTable.ReadString(4536)].GetValue<string>(StringTable.ReadString(4730));
+			string input = mainUserInterface.Main.Settings.UserSettings[StringTable.ReadString(4491)].GetValue<string>(StringTable.ReadString(4721));
+			string input2 = mainUserInterface.Main.Settings.UserSettings[StringTable.ReadString(4536)].GetValue<string>(StringTable.ReadString(4730));
 			// If the saved top value fails to convert, both rows keep their XAML heights. If only
 			// the bottom one fails, the top height is already applied.
 			try {
@@ -47,25 +47,25 @@ namespace branolix.FrontFace.Default.SidebarControls {
 			if (selectedItem != null) {
 				// The badge refresh and the first message happen only when the item changes from
 				// unread to read.
-				if (!selectedItem.IsRead) {
-					selectedItem.IsRead = true;
-					mainUserInterface.notificationBadge.GetBindingExpression(ContentControl.ContentProperty).UpdateTarget();
+				if (!selectedItem.Read) {
+					selectedItem.Read = true;
+					mainUserInterface.NotificationArea.GetBindingExpression(ContentControl.ContentProperty).UpdateTarget();
 					Main messageBus = mainUserInterface.Main;
 					Message message = new Message();
-					message.ClassName = StringTable.ReadString(4448);
-					message.DoYield = false;
-					message.MessageType = StringTable.ReadString(28);
-					messageBus.Notify(message);
+					message.Type = StringTable.ReadString(4448);
+					message.IsAsync = false;
+					message.Receiver = StringTable.ReadString(28);
+					messageBus.SendMessage(message);
 				}
 				// This message is sent on every click, including for items that were already read.
 				Main messageBus2 = mainUserInterface.Main;
 				Message message2 = new Message();
-				message2.ClassName = StringTable.ReadString(2918);
-				message2.SelectedItem = selectedItem.Value;
-				message2.DoYield = false;
-				message2.MessageType = StringTable.ReadString(28);
-				messageBus2.Notify(message2);
-				mainUserInterface.Main.AssignValues(MessageTypes.UserNotification, selectedItem.Value, "", selectedItem, true);
+				message2.Type = StringTable.ReadString(2918);
+				message2.Content = selectedItem.Data;
+				message2.IsAsync = false;
+				message2.Receiver = StringTable.ReadString(28);
+				messageBus2.SendMessage(message2);
+				mainUserInterface.Main.SendMessage(MessageTypes.UserNotification, selectedItem.Data, "", selectedItem, true);
 				mainUserInterface.CloseNotificationArea();
 			}
 		}
@@ -75,29 +75,29 @@ namespace branolix.FrontFace.Default.SidebarControls {
 		/// empty.
 		/// </summary>
 		private void btnMarkAllAsRead_Click(object sender, RoutedEventArgs e) {
-			foreach (UserNotification userNotification in mainUserInterface.Main.Notifications) {
-				if (!userNotification.IsRead) {
-					userNotification.IsRead = true;
+			foreach (UserNotification userNotification in mainUserInterface.Main.UserNotifications) {
+				if (!userNotification.Read) {
+					userNotification.Read = true;
 				}
 			}
-			mainUserInterface.notificationBadge.GetBindingExpression(ContentControl.ContentProperty).UpdateTarget();
+			mainUserInterface.NotificationArea.GetBindingExpression(ContentControl.ContentProperty).UpdateTarget();
 			Main messageBus = mainUserInterface.Main;
 			Message message = new Message();
-			message.ClassName = StringTable.ReadString(4448);
-			message.DoYield = false;
-			message.MessageType = StringTable.ReadString(28);
-			messageBus.Notify(message);
+			message.Type = StringTable.ReadString(4448);
+			message.IsAsync = false;
+			message.Receiver = StringTable.ReadString(28);
+			messageBus.SendMessage(message);
 		}
 
 		private void btnClear_Click(object sender, RoutedEventArgs e) {
-			mainUserInterface.Main.Notifications.Clear();
-			mainUserInterface.notificationBadge.GetBindingExpression(ContentControl.ContentProperty).UpdateTarget();
+			mainUserInterface.Main.UserNotifications.Clear();
+			mainUserInterface.NotificationArea.GetBindingExpression(ContentControl.ContentProperty).UpdateTarget();
 			Main messageBus = mainUserInterface.Main;
 			Message message = new Message();
-			message.ClassName = StringTable.ReadString(4448);
-			message.DoYield = false;
-			message.MessageType = StringTable.ReadString(28);
-			messageBus.Notify(message);
+			message.Type = StringTable.ReadString(4448);
+			message.IsAsync = false;
+			message.Receiver = StringTable.ReadString(28);
+			messageBus.SendMessage(message);
 		}
 		/// <summary>
 		/// Both row heights are saved on every resize of the top grid, so the saved split follows
@@ -108,9 +108,9 @@ namespace branolix.FrontFace.Default.SidebarControls {
 			// Saved in invariant form so the constructor can read it back, e.g. a star row of 1
 			// gives "*", 150 pixels gives "150", and Auto gives "Auto".
 			string value = c.ConvertToInvariantString(topRow.Height);
-			mainUserInterface.Main.Settings.Variables[StringTable.ReadString(4491)].Value = value;
+			mainUserInterface.Main.Settings.UserSettings[StringTable.ReadString(4491)].Value = value;
 			value = c.ConvertToInvariantString(bottomRow.Height);
-			mainUserInterface.Main.Settings.Variables[StringTable.ReadString(4536)].Value = value;
+			mainUserInterface.Main.Settings.UserSettings[StringTable.ReadString(4536)].Value = value;
 		}
 
 		private void btnTrayItem_PreviewMouseDoubleClick(object sender, MouseButtonEventArgs e) {

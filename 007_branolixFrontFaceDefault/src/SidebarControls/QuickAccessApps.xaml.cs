@@ -6,11 +6,9 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using branolix.m.Sdk;
-using branolix.m.Sdk.Applications;
 using branolix.m.UI;
 using System.Globalization;
 using branolix.m.Messages;
-using branolix.m.Sdk.SidebarViewModels;
 
 namespace branolix.FrontFace.Default.SidebarControls
 {
@@ -32,7 +30,7 @@ namespace branolix.FrontFace.Default.SidebarControls
         {
             // Loaded can fire again when the control is re-added to the tree, so the list may be
             // requested more than once.
-            this.parentMui.OnRequestSendMessage(MessageTypes.Queries, Queries.GetQuickAccessApps, null);
+            this.parentMui.Main.SendQuery(Queries.QuickAccessAppsList);
         }
 
         private void scrollviewer_ScrollChanged(object sender, ScrollChangedEventArgs e)
@@ -109,7 +107,7 @@ namespace branolix.FrontFace.Default.SidebarControls
         {
             // The button's content is the AppInfo from ApplicationConverter, so its ID names the
             // app to start.
-            this.parentMui.OnRequestSendMessage(MessageTypes.Command, CoreMessages.StartApplication, ((e.OriginalSource as Button).Content as AppInfo).Id);
+            this.parentMui.Main.SendMessage(MessageTypes.RunApp, Receivers.FrontFace, ((e.OriginalSource as Button).Content as AppInfo).ApplicationId);
             this.parentMui.OnHomeButtonClick();
         }
     }
@@ -124,7 +122,7 @@ namespace branolix.FrontFace.Default.SidebarControls
             // empty button.
             if (Main.AppRepository != null && value is string)
             {
-                AppInfo appInfo = Main.AppRepository.Get(value as string);
+                AppInfo appInfo = Main.AppRepository.FindAppByApplicationID(value as string);
                 if (appInfo != null)
                 {
                     return appInfo;

@@ -16,6 +16,8 @@ using branolix.m.Native.SoundAPI;
 using branolix.m.Messages;
 using branolix.m.Native.Windows;
 using branolix.m.Gui.Controls;
+using branolix.m.Common;
+using static branolix.m.Common.Windows;
 
 namespace branolix.FrontFace.Default.SidebarControls
 {
@@ -146,7 +148,7 @@ namespace branolix.FrontFace.Default.SidebarControls
             // This hides the Windows mode button only when the setting is true and IsAdmin returns
             // true.
             if (
-                this.mainUi.GetSettings(NodeRoot.CHILD_SETTINGS).GetAttribute(Querying.Query_Disclosure_Disabled_Attribute).GetValue<bool>(false)
+                this.mainUi.Main.Settings.UserSettings[Querying.Query_Disclosure_Disabled_Attribute].GetValue<bool>(false)
                 )
             {
                 if (mainUi.IsAdmin())
@@ -155,7 +157,7 @@ namespace branolix.FrontFace.Default.SidebarControls
                 }
             }
             if (
-                this.mainUi.GetSettings(NodeRoot.CHILD_SETTINGS).GetAttribute(Querying.Query_DisclosureOpenKeyboard_Disabled_Attribute).GetValue<bool>(false)
+                this.mainUi.Main.Settings.UserSettings[Querying.Query_DisclosureOpenKeyboard_Disabled_Attribute].GetValue<bool>(false)
                 )
             {
                 if (mainUi.IsAdmin())
@@ -164,7 +166,7 @@ namespace branolix.FrontFace.Default.SidebarControls
                 }
             }
             // Deployment mode 2 hides the Windows mode button whatever the admin state.
-            if (this.mainUi.GetSettings(NodeRoot.CHILD_SETTINGS).GetAttribute(Querying.Query_DeploymentMode).GetValue<int>(0) == 2)
+            if (this.mainUi.Main.Settings.UserSettings[Querying.Query_DeploymentMode].GetValue<int>(0) == 2)
             {
                 this.windowsModeButton.Visibility = Visibility.Collapsed;
             }
@@ -255,20 +257,20 @@ namespace branolix.FrontFace.Default.SidebarControls
         {
             // Loaded can fire again if the control is re-added to the visual tree, so this query
             // may be sent more than once.
-            this.mainUi.SendQuery(Queries.MenuSettings);
+            this.mainUi.Main.SendQuery(Queries.SettingsRequest);
         }
 
         private void btnRunApp_Click(object sender, RoutedEventArgs e)
         {
             // The button's content is passed only if it is a string. Otherwise null is passed.
-            this.mainUi.RunMessage(MessageTypes.Create, Querying.Qinterface, ((sender as Button).Content as string), null, true);
+            this.mainUi.Main.SendMessage(MessageTypes.RunApp, Querying.Qinterface, ((sender as Button).Content as string), null, true);
             this.mainUi.CollapseSideBar();
         }
 
         private void btnShutdown_Click(object sender, RoutedEventArgs e)
         {
-            bool disablePwdInput = this.mainUi.GetSettings(NodeRoot.CHILD_SETTINGS).GetAttribute(Querying.Query_DisclosePassword_Disabled_Attribute).GetValue<bool>(false);
-            string shutdownPassword = this.mainUi.GetSettings(NodeRoot.CHILD_SETTINGS).GetAttribute(Querying.Query_DisclosePassword_Value_Attribute).GetValue<string>(string.Empty);
+            bool disablePwdInput = this.mainUi.Main.Settings.UserSettings[Querying.Query_DisclosePassword_Disabled_Attribute].GetValue<bool>(false);
+            string shutdownPassword = this.mainUi.Main.Settings.UserSettings[Querying.Query_DisclosePassword_Value_Attribute].GetValue<string>(string.Empty);
 
             // The password prompt appears only when this setting is true and IsAdmin returns true.
             // Otherwise shutdown proceeds without a prompt.
@@ -280,7 +282,7 @@ namespace branolix.FrontFace.Default.SidebarControls
                     passwordInputField.Margin = new Thickness(8);
 
                     ResourceManager res_man = new ResourceManager((string)Querying.Querys_StringTable, this.GetType().Assembly);
-                    DialogResult pwdResult = this.mainUi.MessageBoxShowWithAction(res_man.GetString(DefResource.Disclosure_Password_Description),
+                    DialogResult pwdResult = this.mainUi.ShowMessage(res_man.GetString(DefResource.Disclosure_Password_Description),
                         passwordInputField, DialogButtons.Ok, "");
 
                     // Any dialog result other than OK, or an entry that differs from the stored
@@ -296,7 +298,7 @@ namespace branolix.FrontFace.Default.SidebarControls
             // over the open sidebar.
             this.mainUi.CollapseSideBar();
 
-            ShutdownDialog sd = new ShutdownDialog(this.mainUi.GetSettings(NodeRoot.CHILD_SETTINGS));
+            ShutdownDialog sd = new ShutdownDialog(this.mainUi.Main);
             sd.Owner = Application.Current.MainWindow;
 
             bool? result = sd.ShowDialog();
@@ -583,8 +585,8 @@ namespace branolix.FrontFace.Default.SidebarControls
             }
             // If the attribute is missing this defaults to true. It is written back as the string
             // "True" or "False" before DetermineSwitchSettings runs.
-            bool AutoStart = this.mainUi.GetSettings(NodeRoot.CHILD_SETTINGS).GetAttribute(Querying.Query_DeploymentModeSwitch_AutoStart_Disabled_Attribute).GetValue<bool>(true);
-            this.mainUi.SaveSettings(string.Empty, Querying.Query_DeploymentModeSwitch_AutoStart_Disabled_Attribute, AutoStart.ToString(), null, false);
+            bool AutoStart = this.mainUi.Main.Settings.UserSettings[Querying.Query_DeploymentModeSwitch_AutoStart_Disabled_Attribute].GetValue<bool>(true);
+            this.mainUi.Main.Settings.UserSettings[Querying.Query_DeploymentModeSwitch_AutoStart_Disabled_Attribute].SetValue(AutoStart.ToString());
             this.mainUi.DetermineSwitchSettings();
             // The deployment mode is switched only when the value read above is true.
             if (AutoStart)

@@ -18,7 +18,7 @@ using branolix.m.Base;
 using branolix.m.Data;
 using branolix.m.Messages;
 using branolix.m.Native;
-using branolix.m.Sdk.Extensions;
+using branolix.m.Common;
 using branolix.m.UI;
 
 namespace branolix.FrontFace.Default.SidebarControls
@@ -56,50 +56,50 @@ namespace branolix.FrontFace.Default.SidebarControls
 
                 string label = string.Empty;
 
-                if (StringEx.IsNullOrWhiteSpace(_driveInfo.VolumeLabel))
+                if (string.IsNullOrWhiteSpace(_driveInfo.VolumeLabel))
                     label = _driveInfo.Name;
                 else
                     label = _driveInfo.VolumeLabel;
 
                 // Device support file
-                string deviceSupportFile = StringEx.ConcatToPath(_driveInfo.RootDirectory.FullName, StringTable.ReadString(6719));
+                string deviceSupportFile = Path.Combine(_driveInfo.RootDirectory.FullName, StringTable.ReadString(6719));
                 if (File.Exists(deviceSupportFile))
                 {
                     try
                     {
                         var deviceConfig = new IniFile(deviceSupportFile);
                         var deviceInfo = deviceConfig.Get(StringTable.ReadString(6742), StringTable.ReadString(470));
-                        if (!StringEx.IsNullOrWhiteSpace(deviceInfo))
-                            toolTip = StringEx.ConcatToPath(_driveInfo.RootDirectory.FullName, deviceInfo);
+                        if (!string.IsNullOrWhiteSpace(deviceInfo))
+                            toolTip = Path.Combine(_driveInfo.RootDirectory.FullName, deviceInfo);
 
                         var deviceLabel = deviceConfig.Get(StringTable.ReadString(6742), StringTable.ReadString(6757));
-                        if (!StringEx.IsNullOrWhiteSpace(deviceLabel))
+                        if (!string.IsNullOrWhiteSpace(deviceLabel))
                             label = deviceLabel;
 
                         string autorunFile = deviceConfig.Get(StringTable.ReadString(6742), StringTable.ReadString(6768));
-                        if (!StringEx.IsNullOrWhiteSpace(autorunFile))
+                        if (!string.IsNullOrWhiteSpace(autorunFile))
                         {
                             autorunButton.Visibility = Visibility.Visible;
 
                             var autorunName = deviceConfig.Get(StringTable.ReadString(6742), StringTable.ReadString(6777));
-                            if (!StringEx.IsNullOrWhiteSpace(autorunName))
+                            if (!string.IsNullOrWhiteSpace(autorunName))
                                 descriptionText.Text = autorunName;
                             else
                                 descriptionText.Text = autorunFile;
 
-                            var file = StringEx.ConcatToPath(_driveInfo.RootDirectory.FullName, autorunFile);
-                            var autorunIcon = Media.GetIconFromFileAsBitmapSource(file, 48);
+                            var file = Path.Combine(_driveInfo.RootDirectory.FullName, autorunFile);
+                            var autorunIcon = Interop.GetFileIcon(file, 48);
                             if (autorunIcon != null)
                                 thumbnailImage.Source = autorunIcon;
                             else
                                 thumbnailImage.Source = new BitmapImage(new Uri(StringTable.ReadString(6790)));
 
-                            autorunButton.ToolTip = StringEx.ConcatToPath(_driveInfo.RootDirectory.FullName, autorunFile);
+                            autorunButton.ToolTip = Path.Combine(_driveInfo.RootDirectory.FullName, autorunFile);
                         }
                     }
                     catch (Exception exc)
                     {
-                        ExceptionManager.AffectsBug(String.Concat(StringTable.ReadString(6948), exc.ToString()));
+                        Logger.Log(String.Concat(StringTable.ReadString(6948), exc.ToString()));
                     }
                 }
 
@@ -121,7 +121,7 @@ namespace branolix.FrontFace.Default.SidebarControls
                     }
                     catch (Exception exc)
                     {
-                        ExceptionManager.AffectsBug(String.Concat(StringTable.ReadString(6948), exc.ToString()));
+                        Logger.Log(String.Concat(StringTable.ReadString(6948), exc.ToString()));
                     }
                 }
                 else
@@ -138,7 +138,7 @@ namespace branolix.FrontFace.Default.SidebarControls
                     }
                     catch (Exception exc)
                     {
-                        ExceptionManager.AffectsBug(String.Concat(StringTable.ReadString(6948), exc.ToString()));
+                        Logger.Log(String.Concat(StringTable.ReadString(6948), exc.ToString()));
                     }
                 }
 
@@ -151,7 +151,7 @@ namespace branolix.FrontFace.Default.SidebarControls
                     hash.Add(StringTable.ReadString(7056));
                     hash.Add(StringTable.ReadString(7065));
 
-                    string pictureFolder = StringEx.ConcatToPath(_driveInfo.Name, StringTable.ReadString(7074));
+                    string pictureFolder = Path.Combine(_driveInfo.Name, StringTable.ReadString(7074));
                     if (Directory.Exists(pictureFolder))
                     {
                         var files = Directory.GetFiles(pictureFolder, StringTable.ReadString(7083), SearchOption.AllDirectories).Where(s => hash.Contains(Path.GetExtension(s)));
@@ -173,7 +173,7 @@ namespace branolix.FrontFace.Default.SidebarControls
                 }
                 catch (Exception exc)
                 {
-                    ExceptionManager.AffectsBug(String.Concat(StringTable.ReadString(6948), exc.ToString()));
+                    Logger.Log(String.Concat(StringTable.ReadString(6948), exc.ToString()));
                 }
             }
         }
@@ -182,7 +182,7 @@ namespace branolix.FrontFace.Default.SidebarControls
         {
             string start = (sender as Button).ToolTip as string;
 
-            if (!StringEx.IsNullOrWhiteSpace(start))
+            if (!string.IsNullOrWhiteSpace(start))
             {
                 try
                 {
@@ -196,7 +196,7 @@ namespace branolix.FrontFace.Default.SidebarControls
                 }
                 catch (Exception ex)
                 {
-                    ExceptionManager.AffectsBug(ex.ToString());
+                    Logger.Log(ex.ToString());
                 }
             }
 
@@ -206,7 +206,7 @@ namespace branolix.FrontFace.Default.SidebarControls
         {
             string start = (sender as Button).ToolTip as string;
 
-            if (!StringEx.IsNullOrWhiteSpace(start))
+            if (!string.IsNullOrWhiteSpace(start))
             {
                 try
                 {
@@ -217,7 +217,7 @@ namespace branolix.FrontFace.Default.SidebarControls
                 }
                 catch (Exception ex)
                 {
-                    ExceptionManager.AffectsBug(ex.ToString());
+                    Logger.Log(ex.ToString());
                 }
             }
 
@@ -266,7 +266,7 @@ namespace branolix.FrontFace.Default.SidebarControls
         {
             string path = (sender as Button).ToolTip as string;
 
-            mainUserInterface.GetMessageContainerArea().ShowMessage(MessageTypes.Warning, StringTable.ReadString(28), StringTable.ReadString(7365), string.Format(StringTable.ReadString(7412), path), true);
+            mainUserInterface.ShowMessage(StringTable.ReadString(7365), string.Format(StringTable.ReadString(7412), path), branolix.m.Gui.Controls.DialogButtons.Ok, string.Empty);
 
             mainUserInterface.OptionsControlMouseLeave();
         }

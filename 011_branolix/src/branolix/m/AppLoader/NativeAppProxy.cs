@@ -59,6 +59,16 @@ namespace branolix.m.AppLoader
         public new string Title { get { return NativeMethods.GetWindowText(WindowHandle); } }
 
         /// <summary>
+        /// The file name of the program the process runs (e.g. notepad.exe).
+        /// </summary>
+        public string ContainerAppName { get { return System.IO.Path.GetFileName(_process.MainModule.FileName); } }
+
+        /// <summary>
+        /// The major file version of that program.
+        /// </summary>
+        public int MaxFunctionVersion { get { return _process.MainModule.FileVersionInfo.FileMajorPart; } }
+
+        /// <summary>
         /// Asks the app to end by closing its main window; false when it has none or has ended.
         /// </summary>
         public new bool Close()

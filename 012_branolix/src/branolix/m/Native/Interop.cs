@@ -17,7 +17,9 @@ namespace branolix.m.Native
         public enum ShowWindowStyles
         {
             SW_HIDE = 0,
+            SW_MAXIMIZE = 3,
             SW_SHOW = 5,
+            SW_MINIMIZE = 6,
             SW_RESTORE = 9
         }
 
