@@ -15,9 +15,10 @@ using branolix.m.Applications.NativeWindows;
 using branolix.m.Common;
 using branolix.m.Log;
 using branolix.m.Messages;
-using branolix.m.Native.Interop;
+using static branolix.m.Native.Interop;
 using branolix.m.Sdk;
 using branolix.m.UI;
+using App.Resources;
 
 namespace App
 {
@@ -43,21 +44,21 @@ namespace App
                this.InitializeComponent();
                Log.Verbose(LogMessages.Initializing);
                this.MessageService = new branolix.m.Applications.MessageService(Thread.CurrentThread);
-               this.MessageService.MessageReceived += new MessageEventHandler(CoreAppMessageReceived);
+               this.MessageService.MessageSent += new MessageEventHandler(CoreAppMessageReceived);
                this.MessageHandler = new MessageHub(this);
                this.MessageHandler.RegisterMessageHandlers();
                Settings.SettingChanged += new SettingChangedEventHandler(Settings_SettingChanged);
                Log.Verbose(LogMessages.MessageReceiverOk);
                Log.Verbose(LogMessages.MessageHandlerOk);
                this.NotificationService = new branolix.m.Messages.NotificationService();
-               bool notificationsInitialized = this.NotificationService.Initialize(Settings.Default);
-               ObservableCollectionMt<UserNotification> userNotificationList = this.NotificationService.UserNotificationList;
+               bool notificationsInitialized = this.NotificationService.Load(FrontFaceApp.Notifications);
+               ObservableCollectionMt<UserNotification> userNotificationList = this.NotificationService.UserNotifications;
                userNotificationList.CollectionChanged += new NotifyCollectionChangedEventHandler(UserNotificationList_CollectionChanged);
                Log.Verbose(LogMessages.NotificationCenterOk);
 
                // ExternalMenu, default false, decides the mode. It is read before UILoader and
                // license setup, because both branch on IsSELECT.
-               this.IsSELECT = Configuration.Default.GetValueSet(Settings.ActiveObject).Values.GetItem(Strings.ExternalMenu).GetValue<bool>(false);
+               this.IsSELECT = Settings.Applications[FrontFaceApp.coreSectionName].UserSettings[Strings.ExternalMenu].GetValue<bool>(false);
 
                Log.Verbose(LogMessages.ConfigurationSettingsOk);
 
@@ -72,13 +73,12 @@ namespace App
                this.AppHost = new branolix.m.Applications.AppHost();
                Log.Verbose(LogMessages.UILoaderOk);
 
-               this.AppService = new branolix.m.Applications.AppService(IntPtr.Zero, branolix.m.Sdk.Environment.AppsPath, this.AppHost, Thread.CurrentThread, false, false, this.MessageService);
-               this.AppService.Loader.Initialize();
+               this.AppService = new branolix.m.Applications.AppService(IntPtr.Zero, FrontFaceApp.AppsDir, this.AppHost, Thread.CurrentThread, false, false, this.MessageService);
                if (this.IsSELECT)
                {
                     // WindowHooking is read only in this mode; otherwise AppService keeps its own
                     // value.
-                    this.AppService.WindowHooking = Configuration.Default.GetValueSet(Settings.ActiveObject).Values.GetItem(Strings.WindowHooking).GetValue<bool>(false);
+                    this.AppService.WindowHooking = Settings.Applications[FrontFaceApp.coreSectionName].UserSettings[Strings.WindowHooking].GetValue<bool>(false);
                }
                this.AppService.CurrentAppChanged += new branolix.m.Applications.AppService.CurrentAppChangedEventHandler(AppService_CurrentAppIndexChanged);
                this.AppService.CurrentAppTitleChanged += new branolix.m.Applications.AppService.CurrentAppTitleChangedEventHandler(AppService_CurrentAppTitleChanged);
@@ -88,12 +88,11 @@ namespace App
                currentLicenseManager.ApplicationRestartRequested += new ApplicationRestartRequestedHandler(licenseManager_ApplicationRestartRequested);
                Log.Verbose(LogMessages.LicenseManagerInitialized);
 
-               this.WidgetService = new branolix.m.Applications.WidgetService(branolix.m.Sdk.Environment.WidgetsPath, Thread.CurrentThread, false, this.MessageService);
-               this.WidgetService.Loader.Initialize();
+               this.WidgetService = new branolix.m.Applications.WidgetService(FrontFaceApp.WidgetsDir, Thread.CurrentThread, false, this.MessageService);
                Log.Verbose(LogMessages.WidgetServiceInitialized);
 
-               string userInterfaceFile = Configuration.Default.GetValueSet(Settings.ActiveObject).Values.GetItem(Strings.MediaUrl).GetValue<string>(Strings.DefaultMediaUrl);
-               bool userInterfaceLoaded = this.LoadUserInterface(System.IO.Path.Combine(branolix.m.Common.Windows.System.ApplicationDirectory, userInterfaceFile));
+               string userInterfaceFile = Settings.Applications[FrontFaceApp.coreSectionName].UserSettings[Strings.MediaUrl].GetValue<string>(Strings.DefaultMediaUrl);
+               bool userInterfaceLoaded = this.LoadUserInterface(System.IO.Path.Combine(FrontFaceApp.AppDir, userInterfaceFile));
                if (!userInterfaceLoaded)
                {
                     return;
@@ -184,14 +183,14 @@ namespace App
           /// </summary>
           private void licenseManager_ApplicationRestartRequested(object o, ApplicationRestartRequestedEventArgs e)
           {
-               if (e.RestartMode == RestartMode.RestartOnly)
+               if (e.RestartMode == RestartMode.Restart)
                {
-                    CoreAppEngine.SuppressApplicationExit = true;
+                    FrontFaceApp.SilentShutDown = true;
                     System.Windows.Application application = System.Windows.Application.Current;
                     application.Exit += (sender, e2) =>
                     {
                          System.Diagnostics.Process.Start(
-                         branolix.m.Common.Windows.System.ExecutableFilePath);
+                         FrontFaceApp.AppPath);
                     };
                     if (System.Windows.Application.Current.MainWindow != null)
                     {
@@ -201,7 +200,7 @@ namespace App
                     System.Windows.Application.Current.Shutdown();
                     return;
                }
-               if (e.RestartMode == RestartMode.RestartAndUpgrade)
+               if (e.RestartMode == RestartMode.Quit)
                {
                     if (System.Windows.Application.Current.MainWindow != null)
                     {
@@ -216,17 +215,17 @@ namespace App
           {
                // The user interface receives this through the SettingChanged subscription made in
                // LoadUserInterface.
-               this.MessageService.PostMessage(MessageTypes.SettingChanged.ToString(), e.Name, "Message", e.Value, false, null, null);
+               this.MessageService.SendMessage(MessageTypes.SettingChanged.ToString(), e.Setting, "Message", e.AppID, false, null, null);
           }
 
           private void AppService_CurrentAppTitleChanged(object sender, AppTitleEventArgs e)
           {
-               this.MessageHandler.NotifyQueryReceivers(e.Title, Queries.SetTITLE);
+               this.MessageHandler.NotifyQueryReceivers(e.Title, Queries.CurrentApplicationTitle);
           }
 
           private void AppService_CurrentAppIndexChanged(object sender, AppEventArgs e)
           {
-               this.MessageHandler.NotifyQueryReceivers(e.AppIndex, Queries.SetAPPINDEX);
+               this.MessageHandler.NotifyQueryReceivers(e.App, Queries.CurrentApplication);
           }
 
           private void MainWindow_Closed(object sender, EventArgs e)
@@ -255,7 +254,7 @@ namespace App
 
                Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
                DispatcherOperation operation = dispatcher.BeginInvoke(DispatcherPriority.Loaded,
-                                              new DispatcherOperationCallback(delegate(object arg) { AppEnvironment.OnMainWindowLoaded(); return null; }),
+                                              new DispatcherOperationCallback(delegate(object arg) { FrontFaceApp.WaitForSignal(); return null; }),
                                               this);
           }
 
@@ -272,24 +271,24 @@ namespace App
                         "\ncontent:{4}",
                         e.Message.Sender,
                         e.Message.Receiver,
-                        e.Message.Command,
-                        e.Message.Class,
+                        e.Message.Type,
+                        e.Message.SenderType,
                         e.Message.Content);
 
-               this.MessageService.Send(e.Message);
+               this.MessageService.ProcessMessage(e.Message);
           }
 
           private void UILoader_MessageBoxRequest(branolix.m.Sdk.MessageEventArgs e)
           {
-               this.MessageService.ShowMessageBox(e.Message, false);
+               this.MessageService.SendMessage(e.Message, false);
           }
 
           private void UILoader_ApplicationTitleChanged(object sender, UserInterfaceEventArgs e)
           {
                Log.Info("Application Title Changed:\n" +
-                        "\ntitle={0}", e.UserInterface.Title);
+                        "\ntitle={0}", e.UserInterface.ApplicationTitle);
 
-               this.Title = e.UserInterface.Title;
+               this.Title = e.UserInterface.ApplicationTitle;
           }
 
           /// <summary>
@@ -302,37 +301,37 @@ namespace App
           {
                if (this.IsSELECT)
                {
-                    lm.StatusViewName = "FrontFace_LICENSE_INFORMATION";
-                    lm.ApplicationName = Strings.AppTitle;
+                    lm.ApplicationId = "FrontFace_LICENSE_INFORMATION";
+                    lm.ProductName = Strings.AppTitle;
                     lm.TrialExpiringMessage = "License_Expiring";
                     lm.TrialExpiredMessage = "Trial_License_Expired";
-                    lm.TrialDays = 14;
+                    lm.TrialPeriodLength = 14;
                     lm.TrialAvailable = true;
                     Version version = this.GetType().Assembly.GetName().Version;
-                    lm.SetVersion(version.Major, version.Minor, version.Build);
-                    lm.CopyrightDate = branolix.m.Common.Windows.System.CopyrightDate;
-                    lm.ConfigurationPath = branolix.m.Sdk.Environment.CoreLicenseConfiguration;
+                    lm.SetProductVersion(version.Major, version.Minor, version.Build);
+                    lm.CopyrightDate = System.IO.File.GetLastWriteTime(FrontFaceApp.AppPath);
+                    lm.ConfigurationPath = FrontFaceApp.DefaultSettingsPath;
                }
                else
                {
                     UserInterface ui = this.UILoader.UserInterface;
-                    lm.StatusViewName = ui.ApplicationInfo.StatusViewName;
-                    lm.SetVersion(ui.ApplicationInfo.Version.Major, ui.ApplicationInfo.Version.Minor, ui.ApplicationInfo.Version.Build);
-                    lm.ApplicationName = ui.Title;
+                    lm.ApplicationId = ui.ApplicationInfo.ProductId;
+                    lm.SetProductVersion(ui.ApplicationInfo.Version.Major, ui.ApplicationInfo.Version.Minor, ui.ApplicationInfo.Version.Build);
+                    lm.ProductName = ui.ApplicationTitle;
                     lm.SerialNumberFileName = ui.ApplicationInfo.SerialNumberFileName;
                     lm.TrialExpiringMessage = ui.ApplicationInfo.TrialExpiringMessage;
-                    lm.TrialDays = ui.ApplicationInfo.TrialDays;
+                    lm.TrialPeriodLength = ui.ApplicationInfo.TrialDays;
                     lm.TrialAvailable = ui.ApplicationInfo.TrialAvailable;
-                    lm.ProductKey = ui.ApplicationInfo.ProductKey;
+                    lm.LicenseKey = ui.ApplicationInfo.ProductKey;
                     lm.TrialExpiredMessage = ui.ApplicationInfo.TrialExpiredMessage;
                     lm.CopyrightDate = ui.ApplicationInfo.CopyrightDate;
                     lm.ConfigurationPath = ui.ApplicationInfo.LicenseConfigurationPath;
-                    lm.PurchaseUrl = ui.ApplicationInfo.PurchaseUrl;
+                    lm.PurchasingUrl = ui.ApplicationInfo.PurchaseUrl;
                     if (ui.ApplicationInfo.AllowExternalLicenseActivation)
                     {
                          // The user interface is read when the event fires, not captured here, so
                          // a later user interface answers.
-                         lm.ExternalLicenseActivationHandler +=
+                         lm.ExternalLicenseActivation +=
                               delegate(object s, ExternalLicenseActivationEventArgs e)
                               {
                                    e.Cancel = this.UILoader.UserInterface.IsExternalLicenseActivationDenied(e);
@@ -342,18 +341,19 @@ namespace App
                lm.ForceTrialMode = false;
                lm.TrialMode = true;
 
-               if (AppEngine.CommandLineOptions != null)
+               if (FrontFaceApp.Args != null)
                {
-                    if (AppEngine.CommandLineOptions["config"] != null)
+                    if (Array.IndexOf(FrontFaceApp.Args, "config") >= 0)
                     {
-                         lm.DisplayStatus();
+                         lm.ShowLicenseWizard(false, false);
                     }
                }
           }
 
           /// <summary>
-          /// Returns false when the file fails to load or the license is expired. A license
-          /// exception is handed to ProcessLicenseError, and loading then continues.
+          /// Returns false when the file fails to load or the license is expired; an expired
+          /// license also shuts the application down. A license exception is handed to
+          /// HandleLicenseManagerException, and loading then continues unless it asked to quit.
           /// </summary>
           private bool LoadUserInterface(string userInterfacePath)
           {
@@ -362,7 +362,7 @@ namespace App
                if (this.UILoader.Load(userInterfacePath))
                {
                     UserInterface ui = this.UILoader.UserInterface;
-                    Log.Verbose(LogMessages.UserInterfaceLoaded, ui.Id);
+                    Log.Verbose(LogMessages.UserInterfaceLoaded, ui.ID);
                     // The global DotNetBar style is set before any license check below can display
                     // anything.
                     StyleManager.MetroColorGeneratorParameters = new MetroColorGeneratorParameters(System.Drawing.Color.White, System.Drawing.Color.SteelBlue);
@@ -371,16 +371,12 @@ namespace App
                     this.SetLicenseInfoHandler(licenseManager);
                     try
                     {
-                         licenseManager.CheckLicense();
-                         if (licenseManager.IsExpired)
-                         {
-                              return false;
-                         }
+                         licenseManager.StartSession();
                          // Compares calendar dates only, so this is true at any time of day on the
                          // end date.
-                         if (licenseManager.EndDate.Date == DateTime.Now.Date)
+                         if (licenseManager.ExpirationDate.Date == DateTime.Now.Date)
                          {
-                              licenseManager.DisplayStatus();
+                              licenseManager.ShowLicenseWizard(false, false);
                               MessageBoxResult result = ApplicationMessageBox.ShowStatusMessage("Trial_Warning_MainWindow_Expiring");
                               if (System.Windows.Application.Current.MainWindow != null)
                               {
@@ -394,21 +390,28 @@ namespace App
                     }
                     catch (Exception ex)
                     {
-                         licenseManager.ProcessLicenseError(ex, true);
+                         licenseManager.HandleLicenseManagerException(ex, true);
+                    }
+                    // IsExpired also holds once the licence manager has asked the shell to quit, from
+                    // the session or from the exception handling.
+                    if (licenseManager.IsExpired)
+                    {
+                         System.Windows.Application.Current.Shutdown();
+                         return false;
                     }
                     // LicenseLevel is copied before Initialize so that the user interface sees it
                     // during initialization.
-                    ui.ApplicationInfo.LicenseLevel = licenseManager.LicenseLevel;
+                    ui.ApplicationInfo.LicenseLevel = licenseManager.Configuration;
                     ui.Initialize();
-                    string resourcePath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(userInterfacePath), AppEnvironment.ResourceFolder);
-                    ResourceLoader.LoadResources(resourcePath, true, false);
-                    this.AppService.AppCatalog.Load();
-                    this.WidgetService.Widgets.Load();
-                    // Subscriptions are keyed by ui.Id and made after the catalogs load. Activate
+                    string resourcePath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(userInterfacePath), FrontFaceApp.licenseFileName);
+                    Settings.Load(resourcePath, true, false);
+                    this.AppService.AppRepository.Update();
+                    this.WidgetService.WidgetRepository.Update();
+                    // Subscriptions are keyed by ui.ID and made after the catalogs load. Activate
                     // comes last.
-                    this.MessageHandler.SubscribeNamed(MessageTypes.AppsRequested.ToString(), new MessageWorker(ui.QueryResultWorker), ui.Id);
-                    this.MessageHandler.SubscribeNamed(MessageTypes.SettingChanged.ToString(), new MessageWorker(ui.SettingChangedWorker), ui.Id);
-                    this.MessageHandler.SubscribeNamed(CoreAppMessageTypes.MessageReceived, new MessageWorker(ui.MessageReceivedWorker), ui.Id);
+                    this.MessageHandler.SubscribeNamed(MessageTypes.QueryResult.ToString(), new MessageWorker(ui.QueryResultWorker), ui.ID);
+                    this.MessageHandler.SubscribeNamed(MessageTypes.SettingChanged.ToString(), new MessageWorker(ui.SettingChangedWorker), ui.ID);
+                    this.MessageHandler.SubscribeNamed(CoreAppMessageTypes.MessageReceived, new MessageWorker(ui.MessageReceivedWorker), ui.ID);
                     ui.Activate();
                     return true;
                }
@@ -425,8 +428,8 @@ namespace App
                Log.Verbose(LogMessages.AttachingUserInterface);
                if (this.UILoader.UserInterface != null)
                {
-                    int index = this.rootGrid.Children.Add(this.UILoader.UserInterface.View);
-                    Log.Verbose(LogMessages.UserInterfaceAttached, this.UILoader.UserInterface.Id);
+                    int index = this.rootGrid.Children.Add(this.UILoader.UserInterface.MainUI);
+                    Log.Verbose(LogMessages.UserInterfaceAttached, this.UILoader.UserInterface.ID);
                }
           }
 
@@ -439,25 +442,25 @@ namespace App
                Log.Info("Window Mode Changed:\n" +
                         "\nprevMode={0}" +
                         "\nmode={1}",
-                        e.PreviousMode.ToString(),
-                        e.WindowMode.ToString());
-               // TitleHide sets the state before the style. Modes not listed leave the window
+                        e.OldWindowMode.ToString(),
+                        e.NewWindowMode.ToString());
+               // Fullscreen sets the state before the style. Modes not listed leave the window
                // unchanged.
-               switch (e.WindowMode)
+               switch (e.NewWindowMode)
                {
-                    case WindowMode.TitleHide:
+                    case WindowMode.Fullscreen:
                          {
                               this.WindowState = System.Windows.WindowState.Maximized;
                               this.WindowStyle = System.Windows.WindowStyle.None;
                               this.ResizeMode = System.Windows.ResizeMode.NoResize;
                          }
                          break;
-                    case WindowMode.Maximize:
+                    case WindowMode.Maximized:
                          {
                               this.WindowState = System.Windows.WindowState.Maximized;
                          }
                          break;
-                    case WindowMode.Minimize:
+                    case WindowMode.Minimized:
                          {
                               this.WindowState = System.Windows.WindowState.Minimized;
                          }
@@ -467,21 +470,21 @@ namespace App
 
           /// <summary>
           /// The first argument is true on every Windows version except Windows 7. The last
-          /// argument is true unless LicenseLevel is 2.
+          /// argument is true unless the licence Configuration is 2.
           /// </summary>
           private void UpdateShellIntegration()
           {
-               bool notWindows7 = branolix.m.Common.Windows.Helper.SystemVersion != branolix.m.Common.Windows.WindowsVersion.Windows7;
+               bool notWindows7 = branolix.m.Common.Windows.Version != branolix.m.Common.Windows.WindowsVersion.Windows7;
                string executablePath = null;
-               executablePath = branolix.m.Common.Windows.System.ExecutableFilePath;
-               bool updated = ShellIntegration.Update(notWindows7, false, executablePath, true, branolix.LicenseManager.LicenseManager.Instance.LicenseLevel != 2);
+               executablePath = FrontFaceApp.AppPath;
+               bool updated = branolix.m.Gui.WindowService.ShutdownWindowsShell(notWindows7, false, executablePath, true, branolix.LicenseManager.LicenseManager.Instance.Configuration != 2);
           }
 
           /// <summary>
           /// Acts only on flags whose state changed. A flag in the new set but not the previous one
           /// is applied, and a flag in the previous set but not the new one is undone. Unchanged
-          /// flags are left alone. Example: previous WindowLess, new WindowLess|Resizable, so only
-          /// Resizable runs and sets Topmost. Any change to Size throws.
+          /// flags are left alone. Example: previous HideTaskbar, new HideTaskbar|TopMost, so only
+          /// TopMost runs and sets Topmost. Any change to FullKiosk throws.
           /// </summary>
           private void UILoader_ApplicationOptionsChanged(object sender, ApplicationOptionsChangedEventArgs e)
           {
@@ -494,28 +497,28 @@ namespace App
                Array values = Enum.GetValues(typeof(ApplicationOptions));
                foreach (ApplicationOptions option in values)
                {
-                    if ((option & e.ApplicationOptions) == option)
+                    if ((option & e.NewApplicationOptions) == option)
                     {
-                         if ((option & e.PreviousOptions) != option)
+                         if ((option & e.OldApplicationOptions) != option)
                          {
                               switch (option)
                               {
-                                   case ApplicationOptions.Size:
+                                   case ApplicationOptions.FullKiosk:
                                         throw new NotSupportedException();
-                                   case ApplicationOptions.WindowLess:
-                                        TaskbarHelper.HideTaskbar();
+                                   case ApplicationOptions.HideTaskbar:
+                                        branolix.m.Gui.WindowService.HideTaskBar();
                                         continue;
-                                   case ApplicationOptions.Inactive:
-                                        TaskbarHelper.HideStartButton();
+                                   case ApplicationOptions.HideDesktop:
+                                        branolix.m.Gui.WindowService.HideDesktop();
                                         continue;
-                                   case ApplicationOptions.Unselectable:
+                                   case ApplicationOptions.ShutdownWindowsShell:
                                         this.UpdateShellIntegration();
-                                        e.UserInterface.SetShellHandle(ShellIntegration.ShellWindowHandle);
+                                        e.UserInterface.SetShellHandle(branolix.m.Gui.WindowService.ShellWindowHandle);
                                         continue;
-                                   case ApplicationOptions.Resizable:
+                                   case ApplicationOptions.TopMost:
                                         this.Topmost = true;
                                         continue;
-                                   case ApplicationOptions.WindowHide:
+                                   case ApplicationOptions.Transparent:
                                         // WPF requires WindowStyle None whenever
                                         // AllowsTransparency is true, hence this order.
                                         // AllowsTransparency can only be changed before the window
@@ -527,7 +530,7 @@ namespace App
                                    // produced a WindowManager. Clearing the flag removes the same
                                    // handlers; removal by a new delegate instance works because
                                    // delegates compare by target and method.
-                                   case ApplicationOptions.ApplicationIdle:
+                                   case ApplicationOptions.HandleNativeApps:
                                         this.AppService.EnableIdleDetection = true;
                                         this.AppService.StartWindowMonitoring();
                                         if (this.AppService.WindowManager == null)
@@ -538,7 +541,7 @@ namespace App
                                         this.AppService.WindowManager.AppWindowInplacePositionChanging += new AppWindowStateEventHandler(NativeWindows_AppWindowPositionChanging);
                                         this.AppService.WindowManager.AppWindowDestroyed += new AppWindowEventHandler(NativeWindows_AppWindowDestroyed);
                                         continue;
-                                   case ApplicationOptions.AppLoaderLog:
+                                   case ApplicationOptions.RestoreShellToDefault:
                                         Log.Default("AppLoader is runnig in debug mode");
                                         continue;
                                    default:
@@ -546,38 +549,38 @@ namespace App
                               }
                          }
                     }
-                    else if ((option & e.PreviousOptions) == option)
+                    else if ((option & e.OldApplicationOptions) == option)
                     {
                          switch (option)
                          {
-                              case ApplicationOptions.Size:
+                              case ApplicationOptions.FullKiosk:
                                    throw new NotSupportedException();
-                              case ApplicationOptions.WindowLess:
+                              case ApplicationOptions.HideTaskbar:
                                    {
-                                        TaskbarHelper.ShowTaskbar();
+                                        branolix.m.Gui.WindowService.ShowTaskBar();
                                    }
                                    break;
-                              case ApplicationOptions.Inactive:
+                              case ApplicationOptions.HideDesktop:
                                    {
-                                        TaskbarHelper.ShowStartButton();
+                                        branolix.m.Gui.WindowService.ShowDesktop();
                                    }
                                    break;
-                              case ApplicationOptions.Unselectable:
+                              case ApplicationOptions.ShutdownWindowsShell:
                                    {
-                                        ShellIntegration.Restore();
+                                        branolix.m.Gui.WindowService.RestoreWindowsShell();
                                    }
                                    break;
-                              case ApplicationOptions.Resizable:
+                              case ApplicationOptions.TopMost:
                                    {
                                         this.Topmost = false;
                                    }
                                    break;
-                              case ApplicationOptions.WindowHide:
+                              case ApplicationOptions.Transparent:
                                    {
                                         this.AllowsTransparency = false;
                                    }
                                    break;
-                              case ApplicationOptions.ApplicationIdle:
+                              case ApplicationOptions.HandleNativeApps:
                                    {
                                         bool monitoringStopped = this.AppService.WindowManager != null && this.AppService.WindowManager.StopMonitoring();
                                         this.AppService.EnableIdleDetection = false;
@@ -589,7 +592,7 @@ namespace App
                                         }
                                    }
                                    break;
-                              case ApplicationOptions.AppLoaderLog:
+                              case ApplicationOptions.RestoreShellToDefault:
                                    {
                                         Log.Default("AppLoader is runnig in debug mode");
                                    }
@@ -601,17 +604,17 @@ namespace App
 
           private void NativeWindows_AppWindowDestroyed(object sender, AppWindowEventArgs e)
           {
-               this.MessageHandler.NotifyQueryReceivers(e.AppId, Queries.AppWindowDestroyed);
+               this.MessageHandler.NotifyQueryReceivers(e.App.ApplicationID, Queries.OnApplicationWindowDestroyed);
           }
 
           private void NativeWindows_AppWindowPositionChanging(object sender, ref RECT position, AppWindowEventArgs e)
           {
-               this.MessageHandler.NotifyQueryReceivers(e.AppId, Queries.AppWindowPositionChanging);
+               this.MessageHandler.NotifyQueryReceivers(e.App.ApplicationID, Queries.OnApplicationWindowStateChanged);
           }
 
           private void NativeWindows_AppWindowActivated(object sender, AppWindowEventArgs e)
           {
-               this.MessageHandler.NotifyQueryReceivers(e.AppId, Queries.AppWindowActivated);
+               this.MessageHandler.NotifyQueryReceivers(e.App.ApplicationID, Queries.OnApplicationWindowActivated);
           }
 
           /// <summary>
@@ -626,8 +629,8 @@ namespace App
                this.myParent = true;
                this.WindowState = System.Windows.WindowState.Minimized;
                this.AppService.Hosted = false;
-               ShellIntegration.SetHostWindow(IntPtr.Zero);
-               ShellIntegration.Restore();
+               branolix.m.Gui.WindowService.SetHostWindow(IntPtr.Zero);
+               branolix.m.Gui.WindowService.RestoreWindowsShell();
                this.UnhookWindow(true);
                proxy = this.AppService.ActivateApp();
                if (proxy is NativeAppProxy)
@@ -665,13 +668,13 @@ namespace App
 
                branolix.m.Sdk.MessageEventArgs q = new branolix.m.Sdk.MessageEventArgs();
                branolix.m.Sdk.Message m = new branolix.m.Sdk.Message();
-               m.Command = "HideInfoWindow";
-               m.AppendConfirmation = false;
+               m.Type = "HideInfoWindow";
+               m.IsAsync = false;
                q.Message = m;
                // Sent before the window is re-hosted.
-               ui.SendMessage(q);
+               ui.OnMessageReceived(q);
                this.AppService.Hosted = true;
-               ShellIntegration.SetHostWindow(new WindowInteropHelper(this).Handle);
+               branolix.m.Gui.WindowService.SetHostWindow(new WindowInteropHelper(this).Handle);
                AppProxy proxy = this.AppService.ActivateApp();
                if (proxy is NativeAppProxy)
                {
@@ -746,7 +749,7 @@ namespace App
           {
                if (e.Action == NotifyCollectionChangedAction.Add)
                {
-                    bool notificationShown = this.NotificationService.Update(Settings.Default);
+                    bool notificationShown = this.NotificationService.Save(FrontFaceApp.Notifications);
                }
           }
      }

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
+using App.Resources;
 using branolix.m.AppLoader;
 using branolix.m.Applications;
 using branolix.m.Common;
 using branolix.m.Gui;
+using branolix.m.Log;
 using branolix.m.Messages;
 using branolix.m.Sdk;
 using branolix.m.UI;
@@ -14,7 +17,7 @@ namespace App
 {
     /// <summary>
     /// Routes shell messages and status queries to the shell's main window and managers. Query
-    /// results go back to the asker as UI_RESULT messages.
+    /// results go back to the asker as QueryResult messages.
     /// </summary>
     public class MessageHub
     {
@@ -26,6 +29,10 @@ namespace App
         /// </summary>
         private SafeList<KeyValuePair<String, Queries>> queryReceivers;
         private static ExitEventHandler exitHandler;
+        /// <summary>
+        /// The app that opens the URLs of OpenURL: the web browser (021's descriptor and settings).
+        /// </summary>
+        private const string BrowserAppId = "m.Browser";
         /// <summary>
         /// A null window is rejected at once. The message service is taken from the window here, so
         /// replacing the window's service later does not affect this hub.
@@ -78,15 +85,22 @@ namespace App
         /// </summary>
         public void RegisterMessageHandlers()
         {
-            Subscribe(MessageTypes.UI_QUIT, this.HandleQuit);
-            Subscribe(MessageTypes.UI_QUIT_APP, this.HandleQuitApp);
-            Subscribe(MessageTypes.UI_CLOSE_APP, this.HandleCloseApp);
-            Subscribe(MessageTypes.UI_CLOSE_APP_COMPLETE, this.HandleCloseAppComplete);
-            Subscribe(MessageTypes.UI_CLOSE_APP_CANCELED, this.HandleCloseAppCanceled);
-            Subscribe(MessageTypes.UI_SHOW_APP, this.HandleShowApp);
-            Subscribe(MessageTypes.UI_HIDE_APP, this.HandleHideApp);
-            Subscribe(MessageTypes.UI_SHOW_USER_NOTIFICATION, this.HandleShowUserNotification);
-            Subscribe(MessageTypes.RUNTIME_START_APP, this.HandleRuntimeStartApp);
+            Subscribe(MessageTypes.RunApp, this.HandleQuit);
+            Subscribe(MessageTypes.ActivateApp, this.HandleQuitApp);
+            Subscribe(MessageTypes.ShowApp, this.HandleCloseApp);
+            Subscribe(MessageTypes.CloseApp, this.HandleCloseAppComplete);
+            Subscribe(MessageTypes.CloseAllApps, this.HandleCloseAppCanceled);
+            Subscribe(MessageTypes.HideApp, this.HandleMinimizeApp);
+            Subscribe(MessageTypes.SetWorkArea, this.HandleShowApp);
+            Subscribe(MessageTypes.RestoreWorkArea, this.HandleHideApp);
+            Subscribe(MessageTypes.UserNotification, this.HandleShowUserNotification);
+            Subscribe(MessageTypes.OpenURL, this.HandleRuntimeStartApp);
+            // The app starter (005) asks to start an app under its own name.
+            SubscribeNamed(MessageTypes.StartApp.ToString(), this.HandleQuit, Receivers.AppStarter);
+            SubscribeNamed(MessageTypes.ExecuteApplication.ToString(), this.HandleQuit, Receivers.AppStarter);
+            // The running-apps list (019) names the event in Receiver and sends the app in DataContent.
+            SubscribeNamed(MessageTypes.Event.ToString(), this.HandleCloseApp, "ShowRunningApp");
+            SubscribeNamed(MessageTypes.ViewEvent.ToString(), this.HandleCloseAppComplete, "CloseRunningApp");
             SubscribeNamed("uiLoadApp", this.HandleLoadApp);
             SubscribeNamed("systemVolumeChanged", this.HandleSystemVolumeChanged);
             SubscribeNamed("setWallpaper", this.HandleAppExit);
@@ -100,27 +114,30 @@ namespace App
             SubscribeNamed("closeShell", this.HandleCloseShell);
             SubscribeNamed("changeBackgroundColor", this.HandleChangeBackgroundColor);
             SubscribeNamed("logOff", this.HandleRestart);
-            Subscribe(Queries.GET_APP_LIST, this.QueryAppList);
-            Subscribe(Queries.GET_ALL_APP_PATHS, this.QueryAllAppPaths);
-            Subscribe(Queries.GET_OPENED_APPS, this.QueryOpenedApps);
-            Subscribe(Queries.GET_ACTIVE_APP, this.QueryActiveApp);
-            Subscribe(Queries.GET_ALL_OPENED_APPS, this.QueryAllOpenedApps);
-            Subscribe(Queries.GET_DOWNLOADED_APPS, this.QueryDownloadedApps);
-            Subscribe(Queries.GET_NON_DOWNLOADED_APPS, this.QueryNonDownloadedApps);
-            Subscribe(Queries.IS_SYSTEM_MUTED, this.QuerySystemMuted);
-            Subscribe(Queries.IS_APP_AUTO_HIDE_MODE_ACTIVE, this.QueryAutoHideModeActive);
-            Subscribe(Queries.IS_APP_MAXIMIZED, this.QueryAppMaximized);
-            Subscribe(Queries.GET_WORKING_AREA, this.QueryWorkingArea);
-            Subscribe(Queries.GET_POSITION, this.QueryPosition);
-            Subscribe(Queries.IS_AUTO_HIDE_MODE_ENABLED, this.QueryAutoHideModeEnabled);
-            SubscribeNamed("isMouseOver", this.QueryMouseOver);
-            Subscribe(Queries.IS_APPBAR_MOUSE_OVER, this.QueryAppBarMouseOver);
-            Subscribe(Queries.IS_NOTIFICATION_LIST_VISIBLE, this.QueryNotificationList);
+            Subscribe(Queries.CurrentApplicationTitle, this.QueryAppList);
+            Subscribe(Queries.CurrentApplication, this.QueryAllAppPaths);
+            Subscribe(Queries.OnCurrentApplicationTitleChanged, this.QueryOpenedApps);
+            Subscribe(Queries.OnCurrentApplicationChanged, this.QueryActiveApp);
+            Subscribe(Queries.OnApplicationWindowActivated, this.QueryAllOpenedApps);
+            Subscribe(Queries.OnApplicationWindowStateChanged, this.QueryDownloadedApps);
+            Subscribe(Queries.OnApplicationWindowDestroyed, this.QueryNonDownloadedApps);
+            Subscribe(Queries.DeviceType, this.QuerySystemMuted);
+            Subscribe(Queries.RunningAppsList, this.QueryAutoHideModeActive);
+            Subscribe(Queries.WindowsVersion, this.QueryAppMaximized);
+            Subscribe(Queries.AppHost, this.QueryWorkingArea);
+            Subscribe(Queries.CommandLineArguments, this.QueryPosition);
+            Subscribe(Queries.AppRepository, this.QueryAutoHideModeEnabled);
+            Subscribe(Queries.WidgetRepository, this.QueryMouseOver);
+            Subscribe(Queries.WidgetService, this.QueryAppBarMouseOver);
+            Subscribe(Queries.UserNotifications, this.QueryNotificationList);
+            Subscribe(Queries.Texture, this.QueryTexture);
+            Subscribe(Queries.SettingsRequest, this.QuerySettings);
             SubscribeNamed("GET_TASKBAR_APPS", this.QueryTaskbarApps);
             SubscribeNamed("GET_TASKBAR_WIDGETS", this.QueryTaskbarWidgets);
             SubscribeNamed("GET_IS_AUTO_HIDE_MODE_ALWAYS_ENABLED", this.QueryAutoHideModeAlwaysEnabled);
             SubscribeNamed("GET_BACKGROUND_COLOR", this.QueryBackgroundColor);
-            SubscribeNamed("GET_POSITION_MANAGER_OPERATIONS", this.QueryPositionManagerOperations);
+            // Sent by the user interface once its view is built (UserInterface.LoadUI).
+            SubscribeNamed("acceptuixaml", this.QueryPositionManagerOperations);
         }
         /// <summary>
         /// The enum member name becomes the message name, so senders must use that exact name.
@@ -135,9 +152,10 @@ namespace App
         }
         public void SubscribeNamed(String name, MessageWorker worker)
         {
-            // Every short overload registers under the receiver "ForntFaceCore", spelled as
-            // written. Unsubscribe callers must pass that exact string or nothing is removed.
-            this.SubscribeNamed(name, worker, "ForntFaceCore");
+            // Every short overload registers under the receiver Receivers.FrontFace, which apps,
+            // widgets and the user interface address. Unsubscribe callers must pass that exact
+            // string or nothing is removed.
+            this.SubscribeNamed(name, worker, Receivers.FrontFace);
         }
         /// <summary>
         /// Adds the subscription only when no entry has the same name, receiver and worker.
@@ -175,7 +193,7 @@ namespace App
             }
         }
         /// <summary>
-        /// The reply goes back to the asker's Sender and SenderId. Content is copied from the
+        /// The reply goes back to the asker's Sender and SenderInstance. Content is copied from the
         /// query, so the asker can tell which query this result answers.
         /// </summary>
         private void SendResult(Message message, object result)
@@ -183,16 +201,16 @@ namespace App
             Message reply = null;
             reply = new Message();
             reply.Content = message.Content;
-            reply.Data = result;
+            reply.DataContent = result;
             reply.Receiver = message.Sender;
-            reply.ReceiverId = message.SenderId;
-            reply.Sender = "ForntFaceCore";
-            reply.Type = MessageTypes.UI_RESULT.ToString();
+            reply.ReceiverInstance = message.SenderInstance;
+            reply.Sender = Receivers.FrontFace;
+            reply.Type = MessageTypes.QueryResult.ToString();
             this.MessageService.SendMessage(reply, false);
         }
         /// <summary>
-        /// Sends one UI_RESULT to each receiver registered for this query. Unlike SendResult, no
-        /// ReceiverId is set, so delivery depends on Receiver alone.
+        /// Sends one QueryResult to each receiver registered for this query. Unlike SendResult, no
+        /// ReceiverInstance is set, so delivery depends on Receiver alone.
         /// </summary>
         public void NotifyQueryReceivers(object result, Queries query)
         {
@@ -203,10 +221,10 @@ namespace App
                 {
                     notification = new Message();
                     notification.Content = query.ToString();
-                    notification.Data = result;
+                    notification.DataContent = result;
                     notification.Receiver = receiver.Key;
-                    notification.Sender = "ForntFaceCore";
-                    notification.Type = MessageTypes.UI_RESULT.ToString();
+                    notification.Sender = Receivers.FrontFace;
+                    notification.Type = MessageTypes.QueryResult.ToString();
                     this.MessageService.SendMessage(notification, false);
                 }
             }
@@ -231,11 +249,11 @@ namespace App
         }
         private void QueryTaskbarApps(Message message)
         {
-            this.SendResult(message, Taskbar.Apps);
+            this.SendResult(message, this.MainWindow.AppService.AppRepository.Apps);
         }
         private void QueryTaskbarWidgets(Message message)
         {
-            this.SendResult(message, Taskbar.Widgets);
+            this.SendResult(message, this.MainWindow.WidgetService.WidgetRepository.Widgets);
         }
         private void QueryAppList(Message message)
         {
@@ -244,11 +262,11 @@ namespace App
             {
                 // With no window, no manager, no opened apps or no active app, the method returns
                 // without replying. The asker receives nothing in that case.
-                if((this.MainWindow == null) || (this.MainWindow.AppManager == null) || (this.MainWindow.AppManager.OpenedApps == null) || (this.MainWindow.AppManager.OpenedApps.Count == 0) || (this.MainWindow.AppManager.ActiveApp == null))
+                if((this.MainWindow == null) || (this.MainWindow.AppService == null) || (this.MainWindow.AppService.OpenedApps == null) || (this.MainWindow.AppService.OpenedApps.Count == 0) || (this.MainWindow.AppService.CurrentApp == null))
                 {
                     return;
                 }
-                activeApp = this.MainWindow.AppManager.ActiveApp;
+                activeApp = this.MainWindow.AppService.CurrentApp;
                 if(activeApp != null)
                 {
                     if(activeApp is NativeAppProxy)
@@ -265,77 +283,78 @@ namespace App
             {
                 // On failure the error is logged and an empty string is sent, so the asker still
                 // gets a reply.
-                LogService.Write(error.ToString());
+                Log.Error(error.ToString());
                 this.SendResult(message, string.Empty);
             }
         }
         private void QueryAllAppPaths(Message message)
         {
             // With no manager or no opened apps, no reply is sent.
-            if(this.MainWindow.AppManager == null)
+            if(this.MainWindow.AppService == null)
             {
                 return;
             }
-            if(this.MainWindow.AppManager.OpenedApps.Count == 0)
+            if(this.MainWindow.AppService.OpenedApps.Count == 0)
             {
                 return;
             }
-            this.SendResult(message, this.MainWindow.AppManager.ActiveApp);
+            this.SendResult(message, this.MainWindow.AppService.CurrentApp);
         }
         private void QueryOpenedApps(Message message)
         {
-            // The receiver is stored under GET_APP_LIST, not GET_OPENED_APPS. Only
-            // NotifyQueryReceivers calls made with GET_APP_LIST reach it.
-            this.AddQueryReceiver(message.Sender, Queries.GET_APP_LIST);
+            // The receiver is stored under CurrentApplicationTitle, not
+            // OnCurrentApplicationTitleChanged. Only NotifyQueryReceivers calls made with
+            // CurrentApplicationTitle reach it.
+            this.AddQueryReceiver(message.Sender, Queries.CurrentApplicationTitle);
             this.QueryAppList(message);
         }
         private void QueryActiveApp(Message message)
         {
-            // The receiver is stored under GET_ALL_APP_PATHS, not GET_ACTIVE_APP.
-            this.AddQueryReceiver(message.Sender, Queries.GET_ALL_APP_PATHS);
+            // The receiver is stored under CurrentApplication, not OnCurrentApplicationChanged.
+            this.AddQueryReceiver(message.Sender, Queries.CurrentApplication);
             this.QueryAllAppPaths(message);
         }
         private void QueryAllOpenedApps(Message message)
         {
             // Only records the receiver and sends no immediate reply. Results arrive later through
             // NotifyQueryReceivers.
-            this.AddQueryReceiver(message.Sender, Queries.GET_ALL_OPENED_APPS);
+            this.AddQueryReceiver(message.Sender, Queries.OnApplicationWindowActivated);
         }
         private void QueryDownloadedApps(Message message)
         {
-            this.AddQueryReceiver(message.Sender, Queries.GET_DOWNLOADED_APPS);
+            this.AddQueryReceiver(message.Sender, Queries.OnApplicationWindowStateChanged);
         }
         private void QueryNonDownloadedApps(Message message)
         {
-            this.AddQueryReceiver(message.Sender, Queries.GET_NON_DOWNLOADED_APPS);
+            this.AddQueryReceiver(message.Sender, Queries.OnApplicationWindowDestroyed);
         }
         private void QuerySystemMuted(Message message)
         {
-            this.SendResult(message, SystemVolume.IsMuted.ToString());
+            this.SendResult(message, DeviceCapabilities.DetectDeviceType().ToString());
         }
         private void QueryAutoHideModeActive(Message message)
         {
-            this.SendResult(message, this.MainWindow.AppManager.OpenedApps);
+            this.SendResult(message, this.MainWindow.AppService.OpenedApps);
         }
         private void QueryPosition(Message message)
         {
-            this.SendResult(message, WindowService.Position);
+            this.SendResult(message, FrontFaceApp.Args);
         }
         private void QueryAppMaximized(Message message)
         {
-            this.SendResult(message, WindowService.IsMaximized.ToString());
+            this.SendResult(message, branolix.m.Common.Windows.Version.ToString());
         }
         private void QueryWorkingArea(Message message)
         {
-            this.SendResult(message, this.MainWindow.WorkingArea);
+            this.SendResult(message, this.MainWindow.AppHost);
         }
         private void QueryAppBarMouseOver(Message message)
         {
-            this.SendResult(message, this.MainWindow.WidgetManager);
+            this.SendResult(message, this.MainWindow.WidgetService);
         }
         private void QueryAutoHideModeAlwaysEnabled(Message message)
         {
-            this.SendResult(message, this.MainWindow.Shell.UserInterface.IsAutoHideModeAlwaysEnabled);
+            this.SendResult(message, this.MainWindow.UILoader.UserInterface.IsAutoHideModeAlwaysEnabled);
         }
         private void QueryPositionManagerOperations(Message message)
         {
@@ -343,59 +362,80 @@ namespace App
         }
         private void QueryAutoHideModeEnabled(Message message)
         {
-            this.SendResult(message, this.MainWindow.AppManager.AppList);
+            this.SendResult(message, this.MainWindow.AppService.AppRepository);
         }
         private void QueryMouseOver(Message message)
         {
-            this.SendResult(message, this.MainWindow.WidgetManager.Widgets);
+            this.SendResult(message, this.MainWindow.WidgetService.WidgetRepository);
         }
         private void QueryBackgroundColor(Message message)
         {
             this.SendResult(message, WindowService.GetBackgroundColor());
+        }
+        private void QueryTexture(Message message)
+        {
+            this.SendResult(message, FrontFaceApp.TexturesDir);
+        }
+        private void QuerySettings(Message message)
+        {
+            this.SendResult(message, Settings.Applications);
         }
         private void HandleShowApp(Message message)
         {
             Rect windowPosition;
             // Data that is not a Rect is ignored. The int casts truncate toward zero, so a Left of
             // 10.7 becomes 10.
-            if(message.Data is System.Windows.Rect)
+            if(message.DataContent is System.Windows.Rect)
             {
-                windowPosition = (Rect) message.Data;
-                bool positioned = WindowService.SetWindowPosition((int) windowPosition.Left, (int) windowPosition.Top, (int) windowPosition.Width, (int) windowPosition.Height);
+                windowPosition = (Rect) message.DataContent;
+                bool positioned = WindowService.SetWorkArea((int) windowPosition.Left, (int) windowPosition.Top, (int) windowPosition.Width, (int) windowPosition.Height);
             }
         }
         private void HandleHideApp(Message message)
         {
-            WindowService.HideWindow();
+            WindowService.RestoreWorkArea();
         }
         [STAThread()]
         private void HandleQuitApp(Message message)
         {
             bool notFromAppManager = false;
-            if(message.Data != null)
+            if(message.DataContent != null)
             {
-                // A non-null Data quits just that app. The second flag is true unless Content is
-                // exactly "appManager". A null Data quits all apps instead.
+                // A non-null DataContent shows just that app, with a transition unless Content is
+                // exactly "appManager". A null DataContent activates the current or last app.
                 notFromAppManager = !string.Equals(message.Content, "appManager");
-                bool quit = this.MainWindow.AppManager.QuitApp(message.Data as AppProxy, notFromAppManager);
+                bool quit = this.MainWindow.AppService.ShowApp(message.DataContent as AppProxy, notFromAppManager);
                 return;
             }
-            this.MainWindow.AppManager.QuitAllApps();
+            this.MainWindow.AppService.ActivateApp();
         }
         [STAThread()]
         private void HandleCloseApp(Message message)
         {
-            this.MainWindow.AppManager.CloseApp(message.Data as AppProxy, true, true);
+            this.MainWindow.AppService.ShowApp(this.FindApp(message), true);
         }
         [STAThread()]
         private void HandleCloseAppComplete(Message message)
         {
-            this.MainWindow.AppManager.CloseAppComplete();
+            this.MainWindow.AppService.CloseApp(this.FindApp(message));
         }
         [STAThread()]
         private void HandleCloseAppCanceled(Message message)
         {
-            this.MainWindow.AppManager.CloseAppCanceled();
+            this.MainWindow.AppService.CloseAllApps();
+        }
+        [STAThread()]
+        private void HandleMinimizeApp(Message message)
+        {
+            this.MainWindow.AppService.HideApp(this.FindApp(message));
+        }
+        /// <summary>
+        /// The app a message names: its proxy in DataContent, or else the app whose folder
+        /// (AppInfo.WorkingDir) is the Content, as an app's own Close, Hide and Show send it.
+        /// </summary>
+        private AppProxy FindApp(Message message)
+        {
+            return message.DataContent as AppProxy ?? this.MainWindow.AppService.OpenedApps.FirstOrDefault(app => !(app is NativeAppProxy) && app.AppInfo.WorkingDir == message.Content);
         }
         [STAThread()]
         private void HandleQuit(Message message)
@@ -403,38 +443,38 @@ namespace App
             AppProxy app = null;
             AppInfo appInfo = null;
             String splashscreen = null, splashscreenImage = null;
-            // When the named app is not open, it is created from the app list and then closed
-            // below. When it is already open, it is only closed.
-            app = this.MainWindow.AppManager.FindOpenedApp(message.Content);
+            // When the named app is not open, it is created from the app list and then shown
+            // below. When it is already open, it is only shown.
+            app = this.MainWindow.AppService.FindOpenedApp(message.Content);
             if(app == null)
             {
-                appInfo = this.MainWindow.AppManager.AppList.Find(message.Content);
-                // For "uiActivator", Data is rebuilt. Without splashscreen preloading, "x" becomes
-                // "autoCloseAfterCallx". With preloading, splashscreen "s" and image "i" give
-                // "autoCloseAfterCallx|s|i|false". Either way "appInfo" plus a newline is then
+                appInfo = this.MainWindow.AppService.AppRepository.FindAppByApplicationID(message.Content);
+                // For the browser, DataContent is rebuilt. Without splashscreen preloading, "x"
+                // becomes "autoCloseAfterCallx". With preloading, splashscreen "s" and image "i"
+                // give "autoCloseAfterCallx|s|i|false". Either way "appInfo" plus a newline is then
                 // appended.
-                if(string.Equals(message.Content, "uiActivator"))
+                if(string.Equals(message.Content, BrowserAppId))
                 {
-                    if(!this.MainWindow.Shell.UserInterface.Settings.CoreSection.GetSetting("AppLaunchPreLoadAppSplashscreen").GetValue<bool>(false))
+                    if(!Settings.Applications[FrontFaceApp.coreSectionName].UserSettings["AppLaunchPreLoadAppSplashscreen"].GetValue<bool>(false))
                     {
-                        message.Data = string.Concat("autoCloseAfterCall", message.Data);
+                        message.DataContent = string.Concat("autoCloseAfterCall", message.DataContent);
                     }
                     else
                     {
-                        splashscreen = this.MainWindow.Shell.UserInterface.Settings.CoreSection.GetSetting("AppLaunchPrefferedSplashscreen").GetValue<String>(string.Empty);
-                        splashscreenImage = this.MainWindow.Shell.UserInterface.Settings.CoreSection.GetSetting("AppLaunchPrefferedSplashscreenImage").GetValue<string>(string.Empty);
+                        splashscreen = Settings.Applications[FrontFaceApp.coreSectionName].UserSettings["AppLaunchPrefferedSplashscreen"].GetValue<String>(string.Empty);
+                        splashscreenImage = Settings.Applications[FrontFaceApp.coreSectionName].UserSettings["AppLaunchPrefferedSplashscreenImage"].GetValue<string>(string.Empty);
                         if(splashscreen != null)
                         {
-                            message.Data = string.Concat(new object[] { "autoCloseAfterCall", message.Data, "|", splashscreen, "|", splashscreenImage, "|false" });
+                            message.DataContent = string.Concat(new object[] { "autoCloseAfterCall", message.DataContent, "|", splashscreen, "|", splashscreenImage, "|false" });
                         }
                     }
-                    message.Data = string.Concat(message.Data, string.Concat("appInfo", Environment.NewLine));
+                    message.DataContent = string.Concat(message.DataContent, string.Concat("appInfo", Environment.NewLine));
                 }
-                app = this.MainWindow.AppManager.CreateApp(appInfo, message.Data);
+                app = this.MainWindow.AppService.CreateApp(appInfo, message.DataContent);
             }
             if(app != null)
             {
-                this.MainWindow.AppManager.CloseApp(app, true, true);
+                this.MainWindow.AppService.ShowApp(app, true);
             }
         }
         [STAThread()]
@@ -442,54 +482,54 @@ namespace App
         {
             AppProxy app = null;
             AppInfo appInfo = null;
-            app = this.MainWindow.AppManager.FindOpenedApp(message.Content);
+            app = this.MainWindow.AppService.FindOpenedApp(message.Content);
             if(app == null)
             {
-                appInfo = this.MainWindow.AppManager.AppList.Find(message.Content);
-                app = this.MainWindow.AppManager.CreateApp(appInfo, message.Data);
+                appInfo = this.MainWindow.AppService.AppRepository.FindAppByApplicationID(message.Content);
+                app = this.MainWindow.AppService.CreateApp(appInfo, message.DataContent);
             }
         }
         private void HandleShowUserNotification(Message message)
         {
-            this.MainWindow.NotificationArea.NotificationList.Show(message.Data as UserNotification);
+            this.MainWindow.NotificationService.UserNotifications.Add(message.DataContent as UserNotification);
         }
         private void QueryNotificationList(Message message)
         {
-            this.SendResult(message, this.MainWindow.NotificationArea.NotificationList);
+            this.SendResult(message, this.MainWindow.NotificationService.UserNotifications);
         }
         private void HandleLoadApp(Message message)
         {
-            bool isVisible = this.MainWindow.NotificationArea.Visibility.Equals(Visibility.Visible);
+            this.MainWindow.NotificationService.UserNotifications.Clear();
         }
         /// <summary>
-        /// Posts a UI_QUIT to this hub itself with Content "uiActivator", so the request is handled
+        /// Posts a RunApp to this hub itself with Content BrowserAppId, so the request is handled
         /// by HandleQuit.
         /// </summary>
         private void HandleRuntimeStartApp(Message message)
         {
             Message startMessage = null;
             startMessage = new Message();
-            startMessage.Type = MessageTypes.UI_QUIT.ToString();
-            startMessage.Sender = "ForntFaceCore";
-            startMessage.Receiver = "ForntFaceCore";
-            startMessage.Content = "uiActivator";
+            startMessage.Type = MessageTypes.RunApp.ToString();
+            startMessage.Sender = Receivers.FrontFace;
+            startMessage.Receiver = Receivers.FrontFace;
+            startMessage.Content = BrowserAppId;
             // With Content "calc" this gives "autoCloseAfterCallcalcappInfo". "filePath" is
-            // appended only when Data is exactly an empty string; a null or non-string Data does
-            // not count.
-            startMessage.Data = string.Concat("autoCloseAfterCall", message.Content, "appInfo");
-            if(string.Equals(message.Data as String, string.Empty))
+            // appended only when DataContent is exactly an empty string; a null or non-string
+            // DataContent does not count.
+            startMessage.DataContent = string.Concat("autoCloseAfterCall", message.Content, "appInfo");
+            if(string.Equals(message.DataContent as String, string.Empty))
             {
-                startMessage.Data = string.Concat(startMessage.Data, "filePath");
+                startMessage.DataContent = string.Concat(startMessage.DataContent, "filePath");
             }
             this.MainWindow.MessageService.SendMessage(startMessage, false);
         }
         [STAThread()]
         public void HandleLayoutReset(Message message)
         {
-            this.MainWindow.AppManager.AppList.ResetLayout();
-            this.MainWindow.AppManager.AppList.ArrangeItems();
-            this.MainWindow.WidgetManager.Widgets.ResetLayout();
-            this.MainWindow.WidgetManager.Widgets.ArrangeItems();
+            this.MainWindow.AppService.AppRepository.Rebuild();
+            this.MainWindow.AppService.AppRepository.Update();
+            this.MainWindow.WidgetService.WidgetRepository.Rebuild();
+            this.MainWindow.WidgetService.WidgetRepository.Update();
         }
         [STAThread()]
         public void HandleActivateWindow(Message message)
@@ -497,32 +537,32 @@ namespace App
             AppInfo appInfo = null;
             AppProxy app = null;
             Message activateMessage = null;
-            appInfo = this.MainWindow.AppManager.AppList.Find(message.Content);
+            appInfo = this.MainWindow.AppService.AppRepository.FindAppByApplicationID(message.Content);
             if(appInfo != null)
             {
-                app = this.MainWindow.AppManager.FindOpenedApp(message.Content);
+                app = this.MainWindow.AppService.FindOpenedApp(message.Content);
                 if(app != null)
                 {
-                    // An opened app is minimized before its taskbar entry is selected. An app in
-                    // the list that is not opened skips this step.
-                    bool minimized = this.MainWindow.AppManager.MinimizeApp(app);
+                    // An opened app is closed before its catalogue entry is removed. An app in the
+                    // list that is not opened skips this step.
+                    this.MainWindow.AppService.CloseApp(app);
                 }
-                bool selected = Taskbar.Apps.Select(Taskbar.Apps.Find(message.Content));
+                bool selected = this.MainWindow.AppService.AppRepository.Apps.Remove(this.MainWindow.AppService.AppRepository.FindAppByApplicationID(message.Content));
                 activateMessage = new Message();
-                activateMessage.IsBroadcast = false;
+                activateMessage.IsAsync = false;
                 activateMessage.Type = "app";
                 activateMessage.Receiver = "true";
                 activateMessage.Content = "true";
-                activateMessage.Data = message.Content;
+                activateMessage.DataContent = message.Content;
                 this.MainWindow.MessageService.SendMessage(activateMessage, true);
-                // The downloaded flag is set only for entries DownloadState already knows. Unknown
-                // paths are not added.
-                if(DownloadState.Exists(appInfo.FullName))
+                // The app's folder is deleted with everything in it. Deleting throws if a file is
+                // still in use, and then the catalogue is not rebuilt.
+                if(System.IO.Directory.Exists(appInfo.WorkingDir))
                 {
-                    DownloadState.SetDownloaded(appInfo.FullName, true);
+                    System.IO.Directory.Delete(appInfo.WorkingDir, true);
                 }
-                this.MainWindow.AppManager.AppList.ResetLayout();
-                this.MainWindow.AppManager.AppList.ArrangeItems();
+                this.MainWindow.AppService.AppRepository.Rebuild();
+                this.MainWindow.AppService.AppRepository.Update();
             }
         }
         [STAThread()]
@@ -530,38 +570,37 @@ namespace App
         {
             WidgetInfo widgetInfo = null;
             Message activateMessage = null;
-            widgetInfo = this.MainWindow.WidgetManager.Widgets.Find(message.Content);
+            widgetInfo = this.MainWindow.WidgetService.WidgetRepository.FindWidgetByApplicationID(message.Content);
             if(widgetInfo != null)
             {
                 activateMessage = new Message();
-                activateMessage.IsBroadcast = false;
+                activateMessage.IsAsync = false;
                 activateMessage.Receiver = "force";
                 activateMessage.Type = "app";
                 activateMessage.Content = "isWidget";
-                activateMessage.Data = message.Content;
+                activateMessage.DataContent = message.Content;
                 this.MainWindow.MessageService.SendMessage(activateMessage, true);
-                bool selected = Taskbar.Widgets.Select(Taskbar.Widgets.Find(message.Content));
-                // As for apps, only widget paths DownloadState already knows are marked
-                // downloaded.
-                if(DownloadState.Exists(widgetInfo.WidgetAppPath))
+                bool selected = this.MainWindow.WidgetService.WidgetRepository.Widgets.Remove(this.MainWindow.WidgetService.WidgetRepository.FindWidgetByApplicationID(message.Content));
+                // As for apps, the widget's folder is deleted.
+                if(System.IO.Directory.Exists(widgetInfo.WorkingDir))
                 {
-                    DownloadState.SetDownloaded(widgetInfo.WidgetAppPath, true);
+                    System.IO.Directory.Delete(widgetInfo.WorkingDir, true);
                 }
-                this.MainWindow.WidgetManager.Widgets.ResetLayout();
-                this.MainWindow.WidgetManager.Widgets.ArrangeItems();
+                this.MainWindow.WidgetService.WidgetRepository.Rebuild();
+                this.MainWindow.WidgetService.WidgetRepository.Update();
             }
         }
         [STAThread()]
         public void HandleAppExit(Message message)
         {
-            // The delegate is created once and kept in a static field. Each call still adds it to
-            // Exit again, so it runs once for every call made.
+            // The delegate is created and added to Exit once and kept in a static field, so it
+            // runs once however often this is called.
             Application application = Application.Current;
             if(exitHandler == null)
             {
                 exitHandler = new ExitEventHandler(OnApplicationExit);
+                application.Exit += exitHandler;
             }
-            application.Exit += exitHandler;
             // Closing the main window lets its closing handlers run, and exit then follows from
             // the application's ShutdownMode. Shutdown is called directly only when there is no
             // main window.
@@ -581,12 +620,12 @@ namespace App
         {
             MessageEventArgs eventArgs = null;
             // When there is no user interface, the message is dropped.
-            if(this.MainWindow.Shell.UserInterface != null)
+            if(this.MainWindow.UILoader.UserInterface != null)
             {
-                branolix.m.UI.UserInterface userInterface = this.MainWindow.Shell.UserInterface;
+                branolix.m.UI.UserInterface userInterface = this.MainWindow.UILoader.UserInterface;
                 eventArgs = new MessageEventArgs();
                 eventArgs.Message = message;
-                userInterface.RaiseOnWorkAreaChanged(eventArgs);
+                userInterface.OnMessageReceived(eventArgs);
             }
         }
         private void HandleUpdatePosition(Message message)
@@ -594,23 +633,23 @@ namespace App
             MessageEventArgs eventArgs = null;
             // Raises the same work-area event as HandleUpdateWorkingArea, with this message
             // attached.
-            if(this.MainWindow.Shell.UserInterface != null)
+            if(this.MainWindow.UILoader.UserInterface != null)
             {
-                branolix.m.UI.UserInterface userInterface = this.MainWindow.Shell.UserInterface;
+                branolix.m.UI.UserInterface userInterface = this.MainWindow.UILoader.UserInterface;
                 eventArgs = new MessageEventArgs();
                 eventArgs.Message = message;
-                userInterface.RaiseOnWorkAreaChanged(eventArgs);
+                userInterface.OnMessageReceived(eventArgs);
             }
         }
         [STAThread()]
         private void HandleToggleAutoHide(Message message)
         {
             branolix.LicenseManager.LicenseManager licenseManager = null;
-            licenseManager = branolix.LicenseManager.LicenseManager.GetInstance();
+            licenseManager = branolix.LicenseManager.LicenseManager.Instance;
             // The refresh runs only when an instance is returned.
             if(licenseManager != null)
             {
-                licenseManager.Refresh(false, false);
+                licenseManager.ShowLicenseWizard(false, false);
             }
         }
         private void HandleMouseLeave(Message message)
@@ -636,11 +675,11 @@ namespace App
             {
                 if(WindowService.WallpaperWindow != null)
                 {
-                    WindowService.WallpaperWindow.BackgroundColor = message.Content;
+                    WindowService.WallpaperWindow.WallpaperFile = message.Content;
                     // A missing, non-string or unknown style name falls back to 0. The background
                     // color is applied whatever the style name is.
                     style = 0;
-                    styleName = message.Data as string;
+                    styleName = message.DataContent as string;
                     if(styleName != null)
                     {
                         switch(styleName)
@@ -669,7 +708,7 @@ namespace App
                     }
                     // The style is stored before the repaint, so the repaint uses the new value.
                     WindowService.WallpaperWindow.WallpaperStyle = style;
-                    WindowService.WallpaperWindow.RepaintDesktopWindow();
+                    WindowService.WallpaperWindow.UpdateWallpaper();
                 }
             }
         }

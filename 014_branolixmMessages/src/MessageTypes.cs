@@ -36,6 +36,14 @@ namespace branolix.m.Messages
 
         Event,
 
-        ViewEvent
+        ViewEvent,
+
+        ActivateApp,
+
+        CloseAllApps,
+
+        StartApp,
+
+        HideApp
     }
 }

@@ -9,5 +9,7 @@ namespace branolix.m.Messages
         public const string FrontFace = "branolix.FrontFace.Core";
 
         public const string InternetBrowser = "branolix.WebBrowser";
+
+        public const string AppStarter = "branolix.Dev.App.AppStarter";
     }
 }

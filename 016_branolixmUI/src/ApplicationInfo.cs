@@ -18,7 +18,6 @@ namespace branolix.m.UI
         public DateTime ReleaseDate { get; set; }
         public DateTime CopyrightDate { get; set; }
         public string ProductKey { get; set; }
-        public string StatusViewName { get; set; }
         public string SerialNumberFileName { get; set; }
         public string LicenseConfigurationPath { get; set; }
         public string PurchaseUrl { get; set; }

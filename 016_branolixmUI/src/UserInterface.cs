@@ -257,6 +257,12 @@ namespace branolix.m.UI
         /// </summary>
         public System.Xml.Linq.XElement Localization { get; set; }
 
+        /// <summary>
+        /// Whether the interface keeps its auto-hide mode on at all times; the shell answers it to
+        /// those who ask.
+        /// </summary>
+        public bool IsAutoHideModeAlwaysEnabled { get; set; }
+
         public event MessageEventHandler MessageSent;
         public event QueryEventHandler Result;
         public event MessageEventHandler MessageReceived;

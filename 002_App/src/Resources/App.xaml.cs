@@ -8,6 +8,7 @@ namespace App.Resources
     using System.Threading;
     using System.Windows;
     using System.Windows.Threading;
+    using AssemblyLoading;
     using branolix.LicenseManager;
     using branolix.m.Gui;
     using branolix.m.Sdk;
@@ -26,6 +27,8 @@ namespace App.Resources
         internal static string settingsFileSuffix = StringDecoder.Decode(1150);
         internal static string logFileName = StringDecoder.Decode(1185);
         internal static string appDataFolderName = StringDecoder.Decode(1200);
+        // The shell's own section of the settings.
+        internal static string coreSectionName = StringDecoder.Decode(637);
 
         private static List<string> UserApps = new List<string>();
 
@@ -58,6 +61,8 @@ namespace App.Resources
         [LoaderOptimization(LoaderOptimization.MultiDomainHost)]
         private static void Main()
         {
+            Ticks = DateTime.Now.Ticks;
+
             // report exceptions
 
             ErrorReporter.ExceptionThrown += new ChangeHandler(ExceptionHandler_ExceptionThrown);
@@ -111,7 +116,7 @@ namespace App.Resources
             if (!SilentShutDown)
             {
                 lm = LicenseManager.Instance;
-                if (lm.LicenseState == LicenseState.Trial)
+                if (lm.State == LicenseState.Trial)
                 {
                     ticks = Ticks.ToString();
                     lastArgument = ticks;
@@ -119,12 +124,12 @@ namespace App.Resources
 
                     if (File.Exists(service))
                     {
-                        // This goes negative once the trial period has passed.
-                        int remainingDays = lm.TrialDays - lm.ElapsedDays;
+                        // This is 0 once the trial period has passed.
+                        int remainingDays = lm.RemainingTrialPeriodLength;
                         // The arguments are joined by spaces in this order: product, licence type,
                         // three-part version (such as 2.1.0), two-letter UI language, remaining
                         // days, Ticks.
-                        string args = "ExitCode " + lm.ProductName + " " + lm.LicenseType.ToString() + " " + lm.ProductVersion.ToString(3) + " " + Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName + " " + remainingDays.ToString() + " " + lastArgument;
+                        string args = "ExitCode " + lm.ProductName + " " + lm.State.ToString() + " " + lm.ProductVersion.ToString(3) + " " + Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName + " " + remainingDays.ToString() + " " + lastArgument;
 
                         Process p = Process.Start(service, args);
                     }
@@ -235,7 +240,7 @@ namespace App.Resources
 
             // arguments of the notification process
 
-            string args = StringDecoder.Decode(398) + lm.ProductName + " " + lm.ProductVersion.ToString(3) + " " + lm.LicenseType.ToString() + " " + Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName.ToLower() + StringDecoder.Decode(409) + lm.LicenseId + StringDecoder.Decode(414) + errorLogFile + StringDecoder.Decode(423);
+            string args = StringDecoder.Decode(398) + lm.ProductName + " " + lm.ProductVersion.ToString(3) + " " + lm.State.ToString() + " " + Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName.ToLower() + StringDecoder.Decode(409) + lm.LicenseKey + StringDecoder.Decode(414) + errorLogFile + StringDecoder.Decode(423);
 
             if (externalException != null)
             {
@@ -299,9 +304,9 @@ namespace App.Resources
 
             try
             {
-                // With no comma, or fewer than 10 characters before the comma, Substring throws
+                // With no comma, or fewer than 9 characters before the comma, Substring throws
                 // and the catch reports false.
-                if (assemblyFullName.Substring(commaPosition - 10, 10) == @"|Assembly")
+                if (assemblyFullName.Substring(commaPosition - 9, 9) == @"|Assembly")
                 {
                     int startpos = assemblyFullName.IndexOf(StringDecoder.Decode(596), commaPosition) + 8;
                     int endpos = assemblyFullName.IndexOf(',', startpos);
@@ -352,7 +357,7 @@ namespace App.Resources
                 else
                 {
                     var commaPosition = args.Name.IndexOf(',');
-                    // ScanName returned true only when the name had a comma at least 10 characters
+                    // ScanName returned true only when the name had a comma at least 9 characters
                     // in, so this Substring cannot get a negative length.
                     var baseName = args.Name.Substring(0, commaPosition);
 
@@ -448,12 +453,13 @@ namespace App.Resources
 
             // user settings directory
 
-            string userSettingsFolder = Settings.Current.GetSection(StringDecoder.Decode(637)).Entries[StringDecoder.Decode(666)].Value as string;
+            string userSettingsFolder = Settings.Applications[StringDecoder.Decode(637)].UserSettings[StringDecoder.Decode(666)].Value as string;
             string appData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
             string defaultUserSettingsDir = Path.Combine(appData, appDataFolderName);
             // The setting is a format string. {0} is the default folder under AppData and {1} is
             // the AppData root. A plain path without placeholders is used unchanged.
             UserSettingsDir = string.Format(userSettingsFolder, defaultUserSettingsDir, appData);
+            Directory.CreateDirectory(UserSettingsDir);
             Notifications = Path.Combine(UserSettingsDir, licenseFileSuffix);
             UserSettingsPath = Path.Combine(UserSettingsDir, settingsFileSuffix);
             // The log sits in the same folder as the user settings file.
@@ -461,10 +467,10 @@ namespace App.Resources
 
             // paths
 
-            string apps = Settings.Current.GetSection(StringDecoder.Decode(637)).Entries["FOLDER.APPS"].GetValue<string>("APPS");
-            string widgets = Settings.Current.GetSection(StringDecoder.Decode(637)).Entries["FOLDER.WIDGETS"].GetValue<string>("Widgets");
-            string textures = Settings.Current.GetSection(StringDecoder.Decode(637)).Entries["FOLDER.TEXTURES"].GetValue<string>("Textures");
-            string editions = Settings.Current.GetSection(StringDecoder.Decode(637)).Entries["FOLDER.EDITIONS"].GetValue<string>("Editions");
+            string apps = Settings.Applications[StringDecoder.Decode(637)].UserSettings["FOLDER.APPS"].GetValue<string>("APPS");
+            string widgets = Settings.Applications[StringDecoder.Decode(637)].UserSettings["FOLDER.WIDGETS"].GetValue<string>("Widgets");
+            string textures = Settings.Applications[StringDecoder.Decode(637)].UserSettings["FOLDER.TEXTURES"].GetValue<string>("Textures");
+            string editions = Settings.Applications[StringDecoder.Decode(637)].UserSettings["FOLDER.EDITIONS"].GetValue<string>("Editions");
 
             string defaultApps = Path.Combine(AppDir, "APPS");
             string defaultWidgets = Path.Combine(AppDir, "Widgets");

@@ -715,7 +715,6 @@ namespace branolix.LicenseManager
 
         // Kept for the application that sets them; the licence checks do not read them.
         public string OwnerWindowTitle { get; set; }
-        public string StatusViewName { get; set; }
         public string SerialNumberFileName { get; set; }
         public string ConfigurationPath { get; set; }
         public string TrialExpiringMessage { get; set; }
