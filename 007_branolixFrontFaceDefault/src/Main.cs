@@ -692,6 +692,8 @@ namespace branolix.FrontFace.Default
 			Messenger.registerQuery(this, Queries.UserNotifications);
 			Messenger.registerQuery(this, Queries.CurrentApplicationTitle);
 			Messenger.registerQuery(this, Queries.CurrentApplication);
+			Messenger.registerQuery(this, Queries.OnCurrentApplicationTitleChanged);
+			Messenger.registerQuery(this, Queries.OnCurrentApplicationChanged);
 			Messenger.registerQuery(this, Queries.AppRepository);
 
 			string themeSource = string.Format(StringTable.ReadString(2157), Configuration.Settings[StringTable.ReadString(2148)].GetValue<string>(StringTable.ReadString(2317)));
