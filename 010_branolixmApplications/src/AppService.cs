@@ -94,7 +94,7 @@ namespace branolix.m.Applications
                     return;
                 this.currentApp = value;
                 if (this.CurrentAppChanged != null)
-                    this.CurrentAppChanged(this, new AppEventArgs { App = value, AppIndex = this.OpenedApps.IndexOf(value) });
+                    this.CurrentAppChanged(this, new AppEventArgs { App = value });
                 this.OnCurrentAppTitleChanged();
             }
         }
@@ -252,7 +252,7 @@ namespace branolix.m.Applications
                 return;
             NativeAppProxy nativeApp = this.currentApp as NativeAppProxy;
             string title = nativeApp != null ? nativeApp.Title : this.currentApp != null ? this.currentApp.Title : null;
-            this.CurrentAppTitleChanged(this, new AppTitleEventArgs { App = this.currentApp, Title = title });
+            this.CurrentAppTitleChanged(this, new AppTitleEventArgs { Title = title });
         }
 
         void app_PropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -98,7 +98,7 @@ namespace branolix.m.Applications
 
             // A null result means the widget could not be loaded; nothing is subscribed or listed
             // in that case.
-            widgetProxy = WidgetProxy.Load(AppDomain.CurrentDomain, widgetInfo.FilePath, guiThread);
+            widgetProxy = WidgetProxy.Load(widgetInfo.FilePath, guiThread);
 
             // succesfull Loaded Widget
             if (widgetProxy != null)

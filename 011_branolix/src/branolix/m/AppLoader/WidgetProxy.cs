@@ -29,7 +29,7 @@ namespace branolix.m.AppLoader
         /// whose dispatcher the widget keeps.
         /// </summary>
         /// <returns>the loaded widget, null if an error occured</returns>
-        public static WidgetProxy Load(AppDomain appDomain, string widgetPath, Thread guiThread)
+        public static WidgetProxy Load(string widgetPath, Thread guiThread)
         {
             try
             {
