@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Windows.Media;
 using branolix.m.Native;
-using branolix.m.Sdk;
 
 namespace branolix.Dev.AppStarter
 {
@@ -29,7 +28,7 @@ namespace branolix.Dev.AppStarter
                 {
                     try
                     {
-                        icon = ShellNative.GetFileIcon(folderPath, 48);
+                        icon = Interop.GetFileIcon(folderPath, 48);
                         if (icon.CanFreeze)
                         {
                             icon.Freeze();

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Windows.Media;
 using branolix.m.Native;
-using branolix.m.Sdk;
 
 namespace branolix.Dev.AppStarter
 {
@@ -37,7 +36,7 @@ namespace branolix.Dev.AppStarter
                 {
                     try
                     {
-                        icon = ShellNative.GetFileIcon(filePath, 48);
+                        icon = Interop.GetFileIcon(filePath, 48);
                         // Only freezable images are frozen, so they can be used across threads.
                         if (icon.CanFreeze)
                         {

@@ -50,8 +50,6 @@ namespace branolix.MailChecker
         /// </summary>
         public void Connect()
         {
-            if (client.IsConnected)
-                client.Disconnect(false);
             client.Connect(PopServer, port, useSSL ? SecureSocketOptions.SslOnConnect : SecureSocketOptions.StartTlsWhenAvailable);
             client.Authenticate(Username, Password);
         }

@@ -37,9 +37,6 @@ namespace App.InputDialogs
         public string CustomTitle;
         public string InitialUrl;
         public string PersistenceFilePath;
-        private bool usePersistence;
-        private string lastUrl;
-        private string exceptionSite;
 
         /// <summary>
         /// A browser shown in ownerWindow, searching through searchUrlFormat ({0} takes the escaped
@@ -85,9 +82,6 @@ namespace App.InputDialogs
         public BrowserControl(string url, BrowseMode browseMode, System.Windows.Window ownerWindow, string persistenceFilePath, bool usePersistence, string lastUrl, string exceptionSite)
             : this(url, ViewMode.Standard, ownerWindow, App2.AppInfo.Settings["SearchUrlFormat"].Value, false, string.Empty, url) {
             PersistenceFilePath = persistenceFilePath;
-            this.usePersistence = usePersistence;
-            this.lastUrl = lastUrl;
-            this.exceptionSite = exceptionSite;
         }
 
         private void wfWebBrowser_PreviewKeyDown(object sender, System.Windows.Forms.PreviewKeyDownEventArgs e) {
