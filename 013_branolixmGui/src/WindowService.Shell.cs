@@ -6,18 +6,12 @@ namespace branolix.m.Gui
     {
         /// <summary>
         /// Ends the Windows shell (explorer.exe, and the Vista sidebar when asked) so that this
-        /// application can take its place; RestoreWindowsShell starts explorer again. hideOnly only
-        /// hides the desktop and the taskbar.
+        /// application can take its place; RestoreWindowsShell starts explorer again. Its only
+        /// caller hides the shell itself instead when it is to be hidden only (hideOnly).
         /// </summary>
         /// <returns>true when every shell process could be ended.</returns>
         private static bool UnregisterWindowWithBranolix(bool shutdownSideBar, bool hideOnly)
         {
-            if (hideOnly)
-            {
-                HideWindowsShell();
-                return true;
-            }
-
             bool result = true;
             foreach (string name in shutdownSideBar ? new[] { "explorer", "sidebar" } : new[] { "explorer" })
             {

@@ -13,7 +13,7 @@ namespace branolix.m.Sdk
         /// </summary>
         public string GetDefaultLanguage()
         {
-            return System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+            return Helper.GetLanguage(true);
         }
 
         /// <summary>

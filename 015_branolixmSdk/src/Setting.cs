@@ -21,8 +21,8 @@ namespace branolix.m.Sdk
         /// </summary>
         private static readonly Dictionary<string, Type> valueTypes = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase)
         {
-            { "bool", typeof(bool) }, { "boolean", typeof(bool) }, { "int", typeof(int) }, { "integer", typeof(int) },
-            { "double", typeof(double) }, { "enum", typeof(EnumValue) }, { "applist", typeof(AppList) }, { "filepath", typeof(FilePath) }
+            { "bool", typeof(bool) }, { "int", typeof(int) }, { "enum", typeof(EnumValue) }, { "applist", typeof(AppList) },
+            { "filepath", typeof(FilePath) }
         };
 
         private string value;

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace branolix.m.Sdk.SdkHelper
 {
     /// <summary>
@@ -27,12 +25,11 @@ namespace branolix.m.Sdk.SdkHelper
     }
 
     /// <summary>
-    /// Keeps the list of running widget instances: a widget registers under its id when it is
-    /// initialized and leaves the list when it is disposed.
+    /// Registers a widget under its id when it is initialized; the id is the receiver of its
+    /// message types. Nothing is held for it, so unregistering has nothing to release.
     /// </summary>
     public class WidgetPlatform
     {
-        private static readonly List<Widget> runningWidgets = new List<Widget>();
         private readonly Widget widget;
 
         internal WidgetPlatform(Widget widget)
@@ -43,15 +40,10 @@ namespace branolix.m.Sdk.SdkHelper
         public void RegisterWidget(string widgetId)
         {
             widget.WidgetID = widgetId;
-            lock (runningWidgets)
-                if (!runningWidgets.Contains(widget))
-                    runningWidgets.Add(widget);
         }
 
         public void UnregisterWidget()
         {
-            lock (runningWidgets)
-                runningWidgets.Remove(widget);
         }
     }
 }

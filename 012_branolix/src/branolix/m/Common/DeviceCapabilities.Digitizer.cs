@@ -1,4 +1,3 @@
-using System;
 using System.Runtime.InteropServices;
 
 namespace branolix.m.Common
@@ -15,11 +14,11 @@ namespace branolix.m.Common
         private static extern int GetSystemMetrics(int nIndex);
 
         /// <summary>
-        /// The digitizer capabilities Windows reports; none where there is no user32.
+        /// The digitizer capabilities Windows reports.
         /// </summary>
         private static int Digitizer()
         {
-            return Environment.OSVersion.Platform == PlatformID.Win32NT ? GetSystemMetrics(SM_DIGITIZER) : 0;
+            return GetSystemMetrics(SM_DIGITIZER);
         }
 
         public static bool StylusDeviceExists()

@@ -40,8 +40,10 @@ namespace branolix.m.Native
             public int dwFlags;
         }
 
-        [DllImport("user32.dll")]
-        public static extern IntPtr GetForegroundWindow();
+        public static IntPtr GetForegroundWindow()
+        {
+            return NativeMethods.GetForegroundWindow();
+        }
 
         /// <summary>
         /// Returns the id of the thread that created the window; the out parameter takes the id
@@ -53,14 +55,18 @@ namespace branolix.m.Native
         [DllImport("user32.dll")]
         public static extern bool AttachThreadInput(IntPtr idAttach, IntPtr idAttachTo, bool fAttach);
 
-        [DllImport("user32.dll")]
-        public static extern bool SetForegroundWindow(IntPtr hWnd);
+        public static bool SetForegroundWindow(IntPtr hWnd)
+        {
+            return NativeMethods.SetForegroundWindow(hWnd);
+        }
 
         [DllImport("user32.dll")]
         public static extern IntPtr SetFocus(IntPtr hWnd);
 
-        [DllImport("user32.dll")]
-        public static extern bool IsIconic(IntPtr hWnd);
+        public static bool IsIconic(IntPtr hWnd)
+        {
+            return NativeMethods.IsIconic(hWnd);
+        }
 
         public static int ShowWindow(IntPtr hWnd, ShowWindowStyles nCmdShow)
         {
@@ -72,8 +78,10 @@ namespace branolix.m.Native
             return NativeMethods.FindWindow(lpClassName, lpWindowName);
         }
 
-        [DllImport("user32.dll")]
-        public static extern int SendMessage(IntPtr hWnd, int msg, int wParam, int lParam);
+        public static int SendMessage(IntPtr hWnd, int msg, int wParam, int lParam)
+        {
+            return NativeMethods.SendMessage(hWnd, msg, wParam, lParam).ToInt32();
+        }
 
         [DllImport("user32.dll")]
         public static extern IntPtr MonitorFromWindow(IntPtr hwnd, int dwFlags);
