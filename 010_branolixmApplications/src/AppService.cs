@@ -113,6 +113,7 @@ namespace branolix.m.Applications
             if (appInfo == null)
                 return null;
 
+            this.DropEndedApps();
             if (appInfo.Type == AppType.Win32)
             {
                 NativeAppProxy nativeApp = NativeAppProxy.Start(appInfo, args as string);
@@ -158,18 +159,21 @@ namespace branolix.m.Applications
 
         public AppProxy FindOpenedApp(string applicationId)
         {
+            this.DropEndedApps();
             return this.OpenedApps.FirstOrDefault(app => app.ApplicationID == applicationId);
         }
 
         /// <summary>
-        /// Makes the app current; the UI of an app that is no Win32 app replaces the current one's
-        /// in the AppHost. False when the app has no UI.
+        /// Makes the app current; a Win32 app's window is brought to the front, the UI of any
+        /// other replaces the current one's in the AppHost. False when the app has no UI.
         /// </summary>
         public bool ShowApp(AppProxy app, bool useTransition = false)
         {
             if (app == null)
                 return false;
-            if (!(app is NativeAppProxy))
+            if (app is NativeAppProxy)
+                this.WindowManager.Attach((app as NativeAppProxy).WindowHandle);
+            else
             {
                 AppProxy previous = this.AppHost.CurrentApp;
                 if (!this.AppHost.ShowAppUI(app, useTransition))
@@ -234,6 +238,15 @@ namespace branolix.m.Applications
             if (app != null && !app.IsShown)
                 this.ShowApp(app);
             return app;
+        }
+
+        /// <summary>
+        /// Closes the Win32 apps whose process has ended, so that they are started anew.
+        /// </summary>
+        private void DropEndedApps()
+        {
+            foreach (NativeAppProxy app in this.OpenedApps.OfType<NativeAppProxy>().Where(app => app.HasExited).ToList())
+                this.CloseApp(app);
         }
 
         public void StartWindowMonitoring()

@@ -133,7 +133,7 @@ namespace branolix.m.AppLoader
 
         public List<MessageType> MessageTypes { get { return (_app.MessageTypes); } }
 
-        public string ApplicationName { get { return (_app.ApplicationName); } set { _app.ApplicationName = value; } }
+        public virtual string ApplicationName { get { return (_app.ApplicationName); } set { _app.ApplicationName = value; } }
 
         public string CompanyName { get { return (_app.CompanyName); } set { _app.CompanyName = value; } }
 

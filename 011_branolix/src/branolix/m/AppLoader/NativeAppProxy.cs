@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Threading;
 using branolix.m.Common;
 using branolix.m.Sdk;
 using static branolix.m.Native.Interop;
@@ -18,6 +19,10 @@ namespace branolix.m.AppLoader
 
         private IntPtr _windowHandle;
 
+        private string _applicationName;
+
+        private Timer _backgroundTimer;
+
         /// <summary>
         /// Starts the app's file in its folder, with the given arguments or else the app's own;
         /// null if it cannot be started.
@@ -28,7 +33,7 @@ namespace branolix.m.AppLoader
             {
                 ProcessStartInfo startInfo = new ProcessStartInfo(appInfo.FilePath, arguments ?? appInfo.Arguments);
                 startInfo.WorkingDirectory = appInfo.WorkingDir;
-                return new NativeAppProxy { _process = Process.Start(startInfo), _applicationId = appInfo.ApplicationId };
+                return new NativeAppProxy { _process = Process.Start(startInfo), _applicationId = appInfo.ApplicationId, _applicationName = System.IO.Path.GetFileNameWithoutExtension(appInfo.FilePath) };
             }
             catch (Exception exception)
             {
@@ -38,6 +43,23 @@ namespace branolix.m.AppLoader
         }
 
         public override string ApplicationID { get { return _applicationId; } set { _applicationId = value; } }
+
+        /// <summary>
+        /// The name of its program file, as a .NET app's name is that of its assembly.
+        /// </summary>
+        public override string ApplicationName { get { return _applicationName; } set { _applicationName = value; } }
+
+        /// <summary>
+        /// A Win32 app has no background service, so its period stays 0.
+        /// </summary>
+        public override int BackgroundServicePeriod { get { return 0; } set { } }
+
+        public override Timer BackgroundTimer { get { return _backgroundTimer; } set { _backgroundTimer = value; } }
+
+        /// <summary>
+        /// Whether its process has ended.
+        /// </summary>
+        public bool HasExited { get { return _process.HasExited; } }
 
         /// <summary>
         /// The process's main window; kept once found, so it still names the window while that is
