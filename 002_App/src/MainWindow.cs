@@ -544,6 +544,9 @@ namespace App
                                    case ApplicationOptions.RestoreShellToDefault:
                                         Log.Default("AppLoader is runnig in debug mode");
                                         continue;
+                                   case ApplicationOptions.HideMouseCursor:
+                                        branolix.m.Gui.WindowService.HideCursor();
+                                        continue;
                                    default:
                                         continue;
                               }

@@ -124,7 +124,7 @@ namespace App
             Subscribe(Queries.DeviceType, this.QuerySystemMuted);
             Subscribe(Queries.RunningAppsList, this.QueryAutoHideModeActive);
             Subscribe(Queries.WindowsVersion, this.QueryAppMaximized);
-            Subscribe(Queries.AppHost, this.QueryWorkingArea);
+            Subscribe(Queries.OverlayElement, this.QueryWorkingArea);
             Subscribe(Queries.CommandLineArguments, this.QueryPosition);
             Subscribe(Queries.AppRepository, this.QueryAutoHideModeEnabled);
             Subscribe(Queries.WidgetRepository, this.QueryMouseOver);

@@ -386,10 +386,18 @@ namespace branolix.m.UI
         }
 
         /// <summary>
-        /// Called by the shell once the interface's workers are subscribed: the interface is loaded.
+        /// The queries the interface registered while it loaded; Activate sends them.
+        /// </summary>
+        internal List<Queries> RegisteredQueries { get; } = new List<Queries>();
+
+        /// <summary>
+        /// Called by the shell once the interface's workers are subscribed: the registered queries
+        /// are sent, so that their answers reach the interface, and the interface is loaded.
         /// </summary>
         public void Activate()
         {
+            foreach (Queries query in RegisteredQueries)
+                SendQuery(query);
             OnLoaded();
         }
 

@@ -16,11 +16,12 @@ namespace branolix.m.UI
         }
 
         /// <summary>
-        /// Asks the shell for the query; the shell answers now or whenever it changes.
+        /// Asks the shell for the query once the interface is activated; the shell answers then or
+        /// whenever it changes.
         /// </summary>
         public static void registerQuery(UserInterface ui, Queries query)
         {
-            ui.SendQuery(query);
+            ui.RegisteredQueries.Add(query);
         }
     }
 
