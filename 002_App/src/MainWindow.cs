@@ -317,7 +317,7 @@ namespace App
                     UserInterface ui = this.UILoader.UserInterface;
                     lm.ApplicationId = ui.ApplicationInfo.ProductId;
                     lm.SetProductVersion(ui.ApplicationInfo.Version.Major, ui.ApplicationInfo.Version.Minor, ui.ApplicationInfo.Version.Build);
-                    lm.ProductName = ui.ApplicationTitle;
+                    lm.ProductName = ui.ApplicationInfo.ProductName;
                     lm.SerialNumberFileName = ui.ApplicationInfo.SerialNumberFileName;
                     lm.TrialExpiringMessage = ui.ApplicationInfo.TrialExpiringMessage;
                     lm.TrialPeriodLength = ui.ApplicationInfo.TrialDays;

@@ -49,8 +49,10 @@ namespace branolix.Tests.Activation
             lm.CountEffectiveUseDaysOnly = false;
             typeof(LicenseManager).GetField("startDate", Private).SetValue(lm, DateTime.Now.AddDays(-27));
             Assert.Equal(3, lm.RemainingTrialPeriodLength);
+            Assert.False(lm.IsExpired);
             typeof(LicenseManager).GetField("startDate", Private).SetValue(lm, DateTime.Now.AddDays(-40));
             Assert.Equal(0, lm.RemainingTrialPeriodLength);
+            Assert.True(lm.IsExpired);
 
             lm.CountEffectiveUseDaysOnly = true;
             for (int i = 1; i <= 25; i++)
@@ -72,43 +74,30 @@ namespace branolix.Tests.Activation
         }
 
         [Fact]
-        public void Activating_with_a_product_key_ends_on_the_error_page_when_the_licence_server_declines_and_cancelling_quits()
+        public void Without_a_trial_a_declined_activation_leaves_the_start_refused()
         {
             LicenseManager lm = SharedLicenseManager();
-            RestartMode? requested = null;
-            ApplicationRestartRequestedHandler onRestart = (s, e) => requested = e.RestartMode;
-            lm.ApplicationRestartRequested += onRestart;
+            // As the default user interface hands it over: no trial.
+            lm.TrialAvailable = false;
             string result = null;
-            bool onActivationPage = false, errorShown = false, successShown = true;
+            bool errorShown = false;
 
-            try
-            {
-                Run(lm, true, false,
-                    wizard => { Field<CheckBox>(wizard, "activateOption").Checked = true; return Next(wizard); },
-                    wizard => Next(wizard),
-                    wizard => { Field<TextBox>(wizard, "productKeyBox").Text = "TEST-KEY"; return Next(wizard); },
-                    wizard =>
-                    {
-                        onActivationPage = Field<Wizard>(wizard, "wizard").SelectedPage == Field<WizardPage>(wizard, "activationPage");
-                        if (!onActivationPage)
-                            return false;
-                        result = Field<object>(wizard, "activationResult").ToString();
-                        errorShown = Field<PictureBox>(wizard, "errorPictureBox").Visible;
-                        successShown = Field<PictureBox>(wizard, "completeLogo").Visible;
-                        return WizardButton(wizard, "finishButton");
-                    });
-            }
-            finally
-            {
-                lm.ApplicationRestartRequested -= onRestart;
-            }
+            Run(lm, false, false,
+                wizard => { Field<CheckBox>(wizard, "activateOption").Checked = true; return Next(wizard); },
+                wizard => Next(wizard),
+                wizard => { Field<TextBox>(wizard, "productKeyBox").Text = "TEST-KEY"; return Next(wizard); },
+                wizard =>
+                {
+                    if (Field<Wizard>(wizard, "wizard").SelectedPage != Field<WizardPage>(wizard, "activationPage"))
+                        return false;
+                    result = Field<object>(wizard, "activationResult").ToString();
+                    errorShown = Field<PictureBox>(wizard, "errorPictureBox").Visible;
+                    return WizardButton(wizard, "finishButton");
+                });
 
-            Assert.True(onActivationPage);
             Assert.Equal("Declined", result);
             Assert.True(errorShown);
-            Assert.False(successShown);
             Assert.Equal(LicenseState.Unlicensed, lm.State);
-            Assert.Equal(RestartMode.Quit, requested);
             Assert.True(lm.IsExpired);
         }
 

@@ -703,13 +703,15 @@ namespace branolix.LicenseManager
 
         /// <summary>
         /// The application may not run on: the user cancelled the wizard or a restart is under
-        /// way, or the licence has expired.
+        /// way, the licence has expired, or there is neither an activated licence nor a trial
+        /// with days left.
         /// </summary>
         public bool IsExpired
 		{
             get
 			{
-                return this.isCanceled || this.state == LicenseState.Expired || this.expirationDate.Date < DateTime.Today;
+                return this.isCanceled || this.state == LicenseState.Expired || this.expirationDate.Date < DateTime.Today
+                    || (this.state != LicenseState.Activated && (this.trialPeriodLength == 0 || RemainingTrialPeriodLength <= 0));
             }
         }
 
