@@ -449,26 +449,20 @@ namespace App
             if(app == null)
             {
                 appInfo = this.MainWindow.AppService.AppRepository.FindAppByApplicationID(message.Content);
-                // For the browser, DataContent is rebuilt. Without splashscreen preloading, "x"
-                // becomes "autoCloseAfterCallx". With preloading, splashscreen "s" and image "i"
-                // give "autoCloseAfterCallx|s|i|false". Either way "appInfo" plus a newline is then
-                // appended.
+                // The browser (021) is started with its descriptor's arguments and an address in
+                // DataContent under --url; without an address the descriptor's arguments apply
+                // alone. 021 has no argument for the splash screen, so its settings are read only.
                 if(string.Equals(message.Content, BrowserAppId))
                 {
-                    if(!Settings.Applications[FrontFaceApp.coreSectionName].UserSettings["AppLaunchPreLoadAppSplashscreen"].GetValue<bool>(false))
-                    {
-                        message.DataContent = string.Concat("autoCloseAfterCall", message.DataContent);
-                    }
-                    else
+                    if(Settings.Applications[FrontFaceApp.coreSectionName].UserSettings["AppLaunchPreLoadAppSplashscreen"].GetValue<bool>(false))
                     {
                         splashscreen = Settings.Applications[FrontFaceApp.coreSectionName].UserSettings["AppLaunchPrefferedSplashscreen"].GetValue<String>(string.Empty);
                         splashscreenImage = Settings.Applications[FrontFaceApp.coreSectionName].UserSettings["AppLaunchPrefferedSplashscreenImage"].GetValue<string>(string.Empty);
-                        if(splashscreen != null)
-                        {
-                            message.DataContent = string.Concat(new object[] { "autoCloseAfterCall", message.DataContent, "|", splashscreen, "|", splashscreenImage, "|false" });
-                        }
                     }
-                    message.DataContent = string.Concat(message.DataContent, string.Concat("appInfo", Environment.NewLine));
+                    if(message.DataContent != null && appInfo != null)
+                    {
+                        message.DataContent = string.Concat(appInfo.Arguments, " --url \"", message.DataContent, "\"");
+                    }
                 }
                 app = this.MainWindow.AppService.CreateApp(appInfo, message.DataContent);
             }
@@ -513,14 +507,8 @@ namespace App
             startMessage.Sender = Receivers.FrontFace;
             startMessage.Receiver = Receivers.FrontFace;
             startMessage.Content = BrowserAppId;
-            // With Content "calc" this gives "autoCloseAfterCallcalcappInfo". "filePath" is
-            // appended only when DataContent is exactly an empty string; a null or non-string
-            // DataContent does not count.
-            startMessage.DataContent = string.Concat("autoCloseAfterCall", message.Content, "appInfo");
-            if(string.Equals(message.DataContent as String, string.Empty))
-            {
-                startMessage.DataContent = string.Concat(startMessage.DataContent, "filePath");
-            }
+            // The address, which RunApp hands to the browser under --url.
+            startMessage.DataContent = message.Content;
             this.MainWindow.MessageService.SendMessage(startMessage, false);
         }
         [STAThread()]
