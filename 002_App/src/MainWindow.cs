@@ -181,7 +181,7 @@ namespace App
           /// suspended, Closing cancels the close. RestartAndUpgrade only closes and starts
           /// nothing.
           /// </summary>
-          private void licenseManager_ApplicationRestartRequested(object o, ApplicationRestartRequestedEventArgs e)
+          internal void licenseManager_ApplicationRestartRequested(object o, ApplicationRestartRequestedEventArgs e)
           {
                if (e.RestartMode == RestartMode.Restart)
                {

@@ -95,6 +95,11 @@ namespace App
             Subscribe(MessageTypes.RestoreWorkArea, this.HandleHideApp);
             Subscribe(MessageTypes.UserNotification, this.HandleShowUserNotification);
             Subscribe(MessageTypes.OpenURL, this.HandleRuntimeStartApp);
+            Subscribe(MessageTypes.HandleUserNotification, this.HandleUserNotificationClick);
+            // The settings app (020) restores the defaults: the user settings go, then the shell
+            // restarts.
+            SubscribeNamed("STRT", this.HandleRestoreDefaultSettings, "task.execute.app.settings");
+            SubscribeNamed("shutdown", this.HandleRestartShell, "task.execute.app.settings");
             // The app starter (005) asks to start an app under its own name.
             SubscribeNamed(MessageTypes.StartApp.ToString(), this.HandleQuit, Receivers.AppStarter);
             SubscribeNamed(MessageTypes.ExecuteApplication.ToString(), this.HandleQuit, Receivers.AppStarter);
@@ -486,6 +491,27 @@ namespace App
         private void HandleShowUserNotification(Message message)
         {
             this.MainWindow.NotificationService.UserNotifications.Add(message.DataContent as UserNotification);
+        }
+        /// <summary>
+        /// A notification clicked in the user interface goes to the open app that sent it, if any.
+        /// </summary>
+        private void HandleUserNotificationClick(Message message)
+        {
+            UserNotification notification = message.DataContent as UserNotification;
+            AppProxy app = this.MainWindow.AppService.OpenedApps.FirstOrDefault(a => notification != null && a.ApplicationName == notification.Sender);
+            if(app != null)
+            {
+                this.MessageService.SendMessage(new Message { Type = MessageTypes.HandleUserNotification.ToString(), Sender = Receivers.FrontFace, Receiver = app.ApplicationName, ReceiverInstance = app.ApplicationInstance, DataContent = notification }, false);
+            }
+        }
+        private void HandleRestoreDefaultSettings(Message message)
+        {
+            System.IO.File.Delete(FrontFaceApp.UserSettingsPath);
+        }
+        [STAThread()]
+        private void HandleRestartShell(Message message)
+        {
+            this.MainWindow.licenseManager_ApplicationRestartRequested(this, new branolix.LicenseManager.ApplicationRestartRequestedEventArgs(branolix.LicenseManager.RestartMode.Restart));
         }
         private void QueryNotificationList(Message message)
         {

@@ -65,7 +65,8 @@ namespace branolix.FrontFace.Default.SidebarControls {
 				message2.IsAsync = false;
 				message2.Receiver = StringTable.ReadString(28);
 				messageBus2.SendMessage(message2);
-				mainUserInterface.Main.SendMessage(MessageTypes.UserNotification, selectedItem.Data, "", selectedItem, true);
+				// The shell hands the click on to the app that sent the notification.
+				mainUserInterface.Main.SendMessage(MessageTypes.HandleUserNotification, Receivers.FrontFace, "", selectedItem, true);
 				mainUserInterface.CloseNotificationArea();
 			}
 		}
