@@ -66,6 +66,10 @@ namespace branolix.Dev.AppStarter
                 if (appData != null)
                     RecentlyUsedApps.Add(appData);
             }
+
+            // The screen may already show its first view, built before the apps were known.
+            if (userInterface != null)
+                userInterface.OnAppsLoaded();
         }
 
         public override FrameworkElement GetUserInterface()

@@ -516,6 +516,16 @@ namespace branolix.Dev.AppStarter
 
 		bool categoryFirstLoaded = true;
 
+		/// <summary>
+		/// The shell has handed over its apps: the store button and the first view follow them.
+		/// </summary>
+		public void OnAppsLoaded()
+		{
+			if (appStarter.appRepos.FindAppByApplicationID("branolix.Dev.App.AppStore") == null)
+				btnAppStore.Visibility = Visibility.Collapsed;
+			OnMyFavoritesClick();
+		}
+
 		public void OnMyFavoritesClick()
 		{
 			ClearDragResizePanel();

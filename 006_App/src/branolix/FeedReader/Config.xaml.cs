@@ -28,6 +28,7 @@ namespace branolix.FeedReader
         {
             if (app.AddFeed(NewUrl.Text) != null)
             {
+                app.UpdateNewsFeeds();
                 app.SaveSettings();
                 NewUrl.Text = string.Empty;
             }
@@ -38,6 +39,7 @@ namespace branolix.FeedReader
             if (Feeds.SelectedItem is FeedReaderApplication.Feed feed)
             {
                 app.Feeds.Remove(feed);
+                app.UpdateNewsFeeds();
                 app.SaveSettings();
             }
         }

@@ -254,7 +254,7 @@ namespace branolix.FeedReader
         /// Rebuilds newsFeeds from Feeds and leaves out entries whose URL fails to parse. The
         /// vendor feed is always added last.
         /// </summary>
-        private void UpdateNewsFeeds()
+        internal void UpdateNewsFeeds()
         {
             newsFeeds.Clear();
             foreach (Feed Item in Feeds)

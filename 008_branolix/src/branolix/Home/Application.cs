@@ -137,7 +137,7 @@ namespace branolix.Home
             this.EnumWindows();
             foreach (IntPtr window in windows)
             {
-                if (hide)
+                if (!hide)
                 {
                     int set = Interop.ShowWindow(window, Interop.ShowWindowStyles.SW_SHOW);
                     int set2 = Interop.ShowWindow(window, Interop.ShowWindowStyles.SW_SHOW);
