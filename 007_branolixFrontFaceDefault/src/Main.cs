@@ -366,7 +366,7 @@ namespace branolix.FrontFace.Default
 					bool showHomeButton = Configuration.Parameters[StringTable.ReadString(1739)].GetValue<bool>(false);
 					if (showHomeButton)
 					{
-						if (IsLicensed)
+						if (IsHomeAppEnabled(this))
 						{
 							// The button is hidden while the home app itself is current.
 							bool isHomeApp = String.Equals((CurrentApp as NativeAppProxy).ApplicationID, StringTable.ReadString(1766));
@@ -667,7 +667,7 @@ namespace branolix.FrontFace.Default
 				}
 			}
 
-			if (IsLicensed)
+			if (IsHomeAppEnabled(this))
 			{
 				AppID homeAppId = Configuration.Parameters[StringTable.ReadString(2933)].GetValue<AppID>(null);
 				if (homeAppId != null)

@@ -183,6 +183,15 @@ namespace branolix.m.UI
         public bool IsLicensed { get; set; }
 
         /// <summary>
+        /// Whether the interface offers its home app: the licence level the shell handed over.
+        /// </summary>
+        protected static bool IsHomeAppEnabled(UserInterface ui)
+        {
+            // Which level enables it is not written down: any licensed level (not 0) does.
+            return ui.ApplicationInfo.LicenseLevel != 0;
+        }
+
+        /// <summary>
         /// Product and licence data the shell hands to the licence manager. The interface fills it
         /// in ApplyLicenseInfo, which UILoader calls right after creating it.
         /// </summary>
