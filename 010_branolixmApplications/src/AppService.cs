@@ -113,7 +113,6 @@ namespace branolix.m.Applications
             if (appInfo == null)
                 return null;
 
-            this.DropEndedApps();
             if (appInfo.Type == AppType.Win32)
             {
                 NativeAppProxy nativeApp = NativeAppProxy.Start(appInfo, args as string);
@@ -241,7 +240,8 @@ namespace branolix.m.Applications
         }
 
         /// <summary>
-        /// Closes the Win32 apps whose process has ended, so that they are started anew.
+        /// Closes the Win32 apps whose process has ended, so that a lookup (which comes before each
+        /// start) no longer finds them and they are started anew.
         /// </summary>
         private void DropEndedApps()
         {

@@ -711,7 +711,7 @@ namespace branolix.LicenseManager
             get
 			{
                 return this.isCanceled || this.state == LicenseState.Expired || this.expirationDate.Date < DateTime.Today
-                    || (this.state != LicenseState.Activated && (this.trialPeriodLength == 0 || RemainingTrialPeriodLength <= 0));
+                    || (this.state != LicenseState.Activated && (!this.TrialAvailable || RemainingTrialPeriodLength <= 0));
             }
         }
 
