@@ -524,7 +524,10 @@ namespace App
                                         // AllowsTransparency can only be changed before the window
                                         // is first shown.
                                         this.WindowStyle = System.Windows.WindowStyle.None;
-                                        this.AllowsTransparency = true;
+                                        if (new WindowInteropHelper(this).Handle == IntPtr.Zero)
+                                        {
+                                             this.AllowsTransparency = true;
+                                        }
                                         continue;
                                    // Event handlers are attached only if StartWindowMonitoring has
                                    // produced a WindowManager. Clearing the flag removes the same
@@ -580,7 +583,10 @@ namespace App
                                    break;
                               case ApplicationOptions.Transparent:
                                    {
-                                        this.AllowsTransparency = false;
+                                        if (new WindowInteropHelper(this).Handle == IntPtr.Zero)
+                                        {
+                                             this.AllowsTransparency = false;
+                                        }
                                    }
                                    break;
                               case ApplicationOptions.HandleNativeApps:
