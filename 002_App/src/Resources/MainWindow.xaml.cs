@@ -3,6 +3,7 @@ using System.Collections.Specialized;
 using System.Diagnostics;
 using System.IO;
 using System.Windows;
+using System.Windows.Interop;
 using System.Windows.Threading;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Metro.ColorTables;
@@ -319,7 +320,8 @@ namespace App.Resources {
                                 // WPF requires WindowStyle.None before AllowsTransparency can be
                                 // true, so this order matters.
                                 WindowStyle = WindowStyle.None;
-                                AllowsTransparency = true;
+                                if (new WindowInteropHelper(this).Handle == IntPtr.Zero)
+                                    AllowsTransparency = true;
                                 break;
                             case ApplicationOptions.AllowPageSwitch:
                                 // Enabled before Start so the service runs with switching allowed.
@@ -349,7 +351,8 @@ namespace App.Resources {
                             Topmost = false;
                             break;
                         case ApplicationOptions.CaptionButtons:
-                            AllowsTransparency = false;
+                            if (new WindowInteropHelper(this).Handle == IntPtr.Zero)
+                                AllowsTransparency = false;
                             break;
                         case ApplicationOptions.AllowPageSwitch:
                             // The current app is closed before switching is disabled; the close
