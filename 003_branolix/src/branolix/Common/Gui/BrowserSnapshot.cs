@@ -64,7 +64,9 @@ namespace branolix.Common.Gui
 
 			Cursor.Current = Cursors.Default;
 
-			return form._bitmap!=null?form._bitmap.GetThumbnailImage(width,height,null,IntPtr.Zero) as Bitmap:null;
+			Bitmap result = form._bitmap!=null?form._bitmap.GetThumbnailImage(width,height,null,IntPtr.Zero) as Bitmap:null;
+			form.Dispose();
+			return result;
 		}
 		
 		protected override void Dispose( bool disposing )
