@@ -91,10 +91,12 @@ namespace branolix.Common.Gui
 		{
 			WindowStateStore windowStateStore = new WindowStateStore(
 				this.namePrepend + this.ParentForm.Name);
-			windowStateStore.Left = this.ParentForm.Left;
-			windowStateStore.Top = this.ParentForm.Top;
-			windowStateStore.Width = this.ParentForm.Width;
-			windowStateStore.Height = this.ParentForm.Height;
+			Rectangle bounds = this.ParentForm.WindowState == FormWindowState.Normal
+				? this.ParentForm.Bounds : this.ParentForm.RestoreBounds;
+			windowStateStore.Left = bounds.Left;
+			windowStateStore.Top = bounds.Top;
+			windowStateStore.Width = bounds.Width;
+			windowStateStore.Height = bounds.Height;
 			windowStateStore.WindowState = this.ParentForm.WindowState;
 			windowStateStore.Extras = this.extras;
 			windowStateStore.Save();
