@@ -350,7 +350,7 @@ namespace branolix.FeedReader
                         foreach (SyndicationItem item in newNewsItems)
                         {
                             Note = new UserNotification();
-                            Note.Title = item.Title.Text;
+                            Note.Title = item.Title?.Text ?? string.Empty;
 
                             if (item.Links.Count > 0)
                             {
