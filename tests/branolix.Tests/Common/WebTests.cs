@@ -78,6 +78,9 @@ namespace branolix.Tests.Common
                 server.Set("feed.xml", "not a feed");
                 Assert.Empty(restarted.UpdateFeed());
                 Assert.Equal(3, restarted.Feed.Items.Count());
+
+                server.Set("feed.xml", Rss().Replace("</channel>", "<item><description>untitled</description></item></channel>"), "application/rss+xml");
+                Assert.Single(restarted.UpdateFeed());
             }
             File.Delete(cache);
         }

@@ -85,7 +85,7 @@ namespace branolix.m.Common
                             }
                         }
 
-                        if (oldItem.Title.Text == newItem.Title.Text)
+                        if ((oldItem.Title == null ? null : oldItem.Title.Text) == (newItem.Title == null ? null : newItem.Title.Text))
                         {
                             foundId = true;
                             break;
