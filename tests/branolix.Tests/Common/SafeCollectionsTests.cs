@@ -19,9 +19,10 @@ namespace branolix.Tests.Common
             Assert.True(list.Remove(1));
             Assert.False(list.Remove(7));
             list.RemoveAt(5);
+            list[0] = 3;
             list.Clear();
 
-            Assert.Equal(new[] { "Add", "Add", "Reset", "Reset" }, actions);
+            Assert.Equal(new[] { "Add", "Add", "Reset", "Replace", "Reset" }, actions);
             Assert.Empty(list);
         }
 

@@ -151,16 +151,17 @@ namespace branolix.m.Common
             }
             else
             {
-                // BeginInvoke returns at once, so Result is usually still null here and the method
-                // returns false even when the item is later removed.
+                // Invoke waits until the dispatcher has run the removal, so its result is
+                // returned to the caller.
                 var operation =
-                    this._currentDispatcher.BeginInvoke(
+                    this._currentDispatcher.Invoke(
+                        DispatcherPriority.Normal,
                         new Func<T, bool>(RemoveLocked),
                         item);
 
-                if (operation != null && operation.Result != null)
+                if (operation != null)
                 {
-                    return (bool)operation.Result;
+                    return (bool)operation;
                 }
 
                 return false;
@@ -198,14 +199,20 @@ namespace branolix.m.Common
 
         public IEnumerator<T> GetEnumerator()
         {
-            // Returns the inner enumerator with no lock, so a write during iteration can make it
-            // throw.
-            return _list.GetEnumerator();
+            // Returns an enumerator over a copy taken under the reader lock, so a write during
+            // iteration does not affect it.
+            _lock.AcquireReaderLock(-1);
+
+            var snapshot = _list.ToList();
+
+            _lock.ReleaseReaderLock();
+
+            return snapshot.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return _list.GetEnumerator();
+            return this.GetEnumerator();
         }
 
         public int IndexOf(T item)
@@ -295,24 +302,43 @@ namespace branolix.m.Common
                 return result;
             }
 
-            // The setter runs on the calling thread without marshalling and raises no
-            // CollectionChanged, so bound views do not see replacements.
+            // The setter runs on the dispatcher thread like the other mutations and raises a
+            // Replace CollectionChanged, so bound views see replacements.
             set
             {
-                _lock.AcquireWriterLock(-1);
-
-                // Setting past the end is silently ignored.
-                if (_list.Count == 0 || _list.Count <= index)
+                if (Thread.CurrentThread == _currentDispatcher.Thread)
                 {
-                    _lock.ReleaseWriterLock();
-
-                    return;
+                    this.SetLocked(index, value);
                 }
-
-                _list[index] = value;
-
-                _lock.ReleaseWriterLock();
+                else
+                {
+                    _currentDispatcher.BeginInvoke(new Action(() => this.SetLocked(index, value)));
+                }
             }
+        }
+
+        private void SetLocked(int index, T value)
+        {
+            _lock.AcquireWriterLock(-1);
+
+            // Setting past the end is silently ignored.
+            if (_list.Count == 0 || _list.Count <= index)
+            {
+                _lock.ReleaseWriterLock();
+
+                return;
+            }
+
+            var oldItem = _list[index];
+
+            _list[index] = value;
+
+            if (_collectionChanged != null)
+            {
+                _collectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, oldItem, index));
+            }
+
+            _lock.ReleaseWriterLock();
         }
     }
 }
