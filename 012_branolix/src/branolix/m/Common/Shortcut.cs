@@ -59,6 +59,8 @@ namespace branolix.m.Common
                 key = e.SystemKey;
             }
 
+            _pressedKeys.RemoveAll(k => !Keyboard.IsKeyDown(k));
+
             if (!_pressedKeys.Contains(key))
             {
                 _pressedKeys.Add(key);
