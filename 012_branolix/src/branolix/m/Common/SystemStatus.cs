@@ -21,11 +21,8 @@ namespace branolix.m.Common
         {
             var percentage = GetRemainingBatteryLifeInPercent();
 
-            // Integer division: maxBars 3 gives 33, so 100 percent yields ceil(3.03) = 4 bars;
-            // maxBars over 100 gives 0 and divides by zero.
-            var onePercent = 100 / maxBars;
-
-            var bars = percentage / onePercent;
+            // Bars scale directly from the percentage, so 100 percent yields exactly maxBars.
+            var bars = percentage * maxBars / 100f;
 
             return (int)Math.Ceiling(bars);
         }
@@ -70,11 +67,9 @@ namespace branolix.m.Common
         {
             var percentage = GetWifiSignalStrengthInPercent();
 
-            var onePercent = 100 / maxBars;
-
             // Any nonzero strength rounds up to at least one bar, e.g. 10 percent with 5 bars
             // gives ceil(0.5) = 1.
-            var bars = percentage / onePercent;
+            var bars = percentage * maxBars / 100f;
 
             return (int)Math.Ceiling(bars);
         }
