@@ -26,6 +26,10 @@ namespace branolix.Tests.Common
 
                 Assert.Equal("hello", resource.Content);
                 Assert.Equal(5, resource.Size);
+
+                var missing = WebUtilities.GetHttpResource(new Uri(server.BaseUri, "missing.txt"), null, null);
+                Assert.Equal(-1, missing.Size);
+                Assert.Equal("", missing.Content);
             }
         }
 
@@ -37,6 +41,7 @@ namespace branolix.Tests.Common
 
             Assert.Equal("local", WebUtilities.GetHttpResource(new Uri(file), null, null).Content);
             File.Delete(file);
+            Assert.Equal(-1, WebUtilities.GetHttpResource(new Uri(file), null, null).Size);
         }
 
         [Fact]
@@ -54,6 +59,7 @@ namespace branolix.Tests.Common
                 server.Set("r.txt", "54321", lastModified: stamp.AddDays(1));
                 Assert.Equal(HttpResourceStatus.Modified, WebUtilities.GetHttpResourceStatus(seen, null, null));
                 Assert.Equal(HttpResourceStatus.Undefined, WebUtilities.GetHttpResourceStatus(DateTime.MinValue, 0, new Uri(Path.GetTempPath()), null, null));
+                Assert.Equal(HttpResourceStatus.Undefined, WebUtilities.GetHttpResourceStatus(seen.LastMofified, seen.Size, new Uri(server.BaseUri, "missing.txt"), null, null));
             }
         }
 

@@ -113,7 +113,19 @@ namespace branolix.m.Common
                 request.Proxy = proxy;
             }
 
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            HttpWebResponse response;
+            try
+            {
+                response = (HttpWebResponse)request.GetResponse();
+            }
+            catch (WebException ex)
+            {
+                if (ex.Status != WebExceptionStatus.ProtocolError || ex.Response == null)
+                {
+                    throw;
+                }
+                response = (HttpWebResponse)ex.Response;
+            }
             try
             {
                 // The headers stay readable after Close, so the checks below still work; the
@@ -241,6 +253,10 @@ namespace branolix.m.Common
             if (resource.Scheme == Uri.UriSchemeFile)
             {
                 // Immediate return for local files.
+                if (!File.Exists(Uri.UnescapeDataString(resource.LocalPath)))
+                {
+                    return new HttpResource(resource, DateTime.MinValue, -1, String.Empty, new Byte[0]);
+                }
                 FileWebResponse response = (FileWebResponse)request.GetResponse();
                 try
                 {
@@ -291,7 +307,19 @@ namespace branolix.m.Common
             else
             {
                 // Deal with remote resources.
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                HttpWebResponse response;
+                try
+                {
+                    response = (HttpWebResponse)request.GetResponse();
+                }
+                catch (WebException ex)
+                {
+                    if (ex.Status != WebExceptionStatus.ProtocolError || ex.Response == null)
+                    {
+                        throw;
+                    }
+                    response = (HttpWebResponse)ex.Response;
+                }
                 try
                 {
                     if (response.StatusCode >= HttpStatusCode.BadRequest)
