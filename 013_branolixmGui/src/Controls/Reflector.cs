@@ -97,8 +97,10 @@ namespace branolix.m.Gui.Controls
             drawingContext.PushOpacity(0.3);
             // Assigning the brush here picks up a replaced Child.
             reflectionBrush.Visual = Child;
-            ((ScaleTransform)reflectionBrush.RelativeTransform).CenterX = 3.0 * ActualHeight / 4.0;
-            ((ScaleTransform)reflectionBrush.RelativeTransform).CenterY = ActualWidth / 2.0;
+            // A relative transform works in the brush's unit square, so the flip centre is its
+            // middle.
+            ((ScaleTransform)reflectionBrush.RelativeTransform).CenterX = 0.5;
+            ((ScaleTransform)reflectionBrush.RelativeTransform).CenterY = 0.5;
             drawingContext.DrawRectangle(
                 reflectionBrush,
                 null,
