@@ -3,6 +3,6 @@ namespace Sentinels {
 	/// Sealed, so no other type can derive from this class.
 	/// </summary>
 	internal sealed class Singleton {
-		protected internal static readonly Singleton Instance;
+		protected internal static readonly Singleton Instance = new Singleton();
 	}
 }
