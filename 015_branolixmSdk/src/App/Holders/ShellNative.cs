@@ -18,7 +18,7 @@ namespace branolix.m.Sdk {
 		{
 			public IntPtr IconHandle;
 
-			public IntPtr ImageListHandle;
+			public int ImageListHandle;
 			public uint Attributes;
 			[MarshalAs(UnmanagedType.ByValTStr, SizeConst=260)]
 			public string DisplayName;
