@@ -435,7 +435,7 @@ namespace branolix.m.Sdk
         }
 
         /// <summary>
-        /// receiverInstance is accepted but never copied onto the message.
+        /// receiverInstance is copied onto the message to address one specific widget instance.
         /// </summary>
         public void SendMessage(string Type, String Content, String Receiver, string receiverInstance = null)
         {
@@ -443,6 +443,7 @@ namespace branolix.m.Sdk
             message.Type = Type;
             message.Content = Content;
             message.Receiver = Receiver;
+            message.ReceiverInstance = receiverInstance;
 
             this.SendMessage(message);
         }
@@ -454,6 +455,7 @@ namespace branolix.m.Sdk
             message.Content = Content;
             message.DataContent = DataContent;
             message.Receiver = Receiver;
+            message.ReceiverInstance = receiverInstance;
 
             this.SendMessage(message);
         }
@@ -466,6 +468,7 @@ namespace branolix.m.Sdk
             message.DataContent = DataContent;
             message.ReferencedMessage = ReferencedMessage;
             message.Receiver = Receiver;
+            message.ReceiverInstance = receiverInstance;
 
             this.SendMessage(message);
         }
