@@ -156,7 +156,7 @@ namespace branolix.m.UI
                 foreach (var folder in folders)
                 {
                     string folderName = Path.GetFileName(folder);
-                    if (folder != LANG_PATH && folderName.ToLower() != IGNORE_PATH)
+                    if (folderName.ToLower() != LANG_PATH && folderName.ToLower() != IGNORE_PATH)
                     {
                         var parts = folderName.Split(new string[] { "--" }, System.StringSplitOptions.RemoveEmptyEntries);
                         if (parts == null || parts.Count() <= 1)
@@ -209,9 +209,9 @@ namespace branolix.m.UI
                             {
                                 var nameIndex = index.ToString(string.Format(StringResolver.Get(53), digits));
                                 var parentFolder = Path.GetDirectoryName(folder);
-                                // Replace changes every occurrence of the old index text in the
-                                // name, not only the leading one.
-                                var newFolder = Path.Combine(parentFolder, folderName.Replace(parts[0], nameIndex));
+                                // Only the leading occurrence of the old index text in the name
+                                // is replaced.
+                                var newFolder = Path.Combine(parentFolder, ReplaceFirst(folderName, parts[0], nameIndex));
                                 // A failed move, such as a name clash or a locked folder, is
                                 // silently skipped and the rest are still renamed.
                                 try
@@ -243,7 +243,7 @@ namespace branolix.m.UI
             foreach (var folder in folders)
             {
                 string folderName = Path.GetFileName(folder);
-                if (folder != LANG_PATH && folderName.ToLower() != IGNORE_PATH)
+                if (folderName.ToLower() != LANG_PATH && folderName.ToLower() != IGNORE_PATH)
                 {
                     nextIndex += 1;
                     var nameIndex = nextIndex.ToString(string.Format(StringResolver.Get(53), digits));
@@ -269,7 +269,7 @@ namespace branolix.m.UI
             foreach (var folder in folders)
             {
                 string folderName = Path.GetFileName(folder);
-                if (folder != LANG_PATH && folderName.ToLower() != IGNORE_PATH)
+                if (folderName.ToLower() != LANG_PATH && folderName.ToLower() != IGNORE_PATH)
                 {
                     var parts = folderName.Split(new string[] { "--" }, System.StringSplitOptions.RemoveEmptyEntries);
                     if (parts == null || parts.Count() <= 1)
@@ -368,7 +368,7 @@ namespace branolix.m.UI
                     }
                     else if (parts.Length == 3)
                     {
-                        folder = ReplaceFirst(folder, "--" + parts[2], string.Empty);
+                        folder = folder.Substring(0, folder.Length - parts[2].Length - 2);
                     }
                 }
                 else
@@ -389,12 +389,12 @@ namespace branolix.m.UI
                         }
                         else
                         {
-                            folder = ReplaceFirst(folder, parts[1], newColor);
+                            folder = folder.Substring(0, folder.Length - parts[1].Length) + newColor;
                         }
                     }
                     else if (parts.Length == 3)
                     {
-                        folder = ReplaceFirst(folder, parts[2], newColor);
+                        folder = folder.Substring(0, folder.Length - parts[2].Length) + newColor;
                     }
                 }
 
