@@ -472,7 +472,7 @@ namespace branolix.m.UI
         {
             string location = GetType().Assembly.Location;
             string assemblyName = Path.GetFileNameWithoutExtension(location);
-            string xamlFile = Path.Combine(Path.GetDirectoryName(location), assemblyName + "MainUI.xaml");
+            string xamlFile = Path.Combine(Path.GetDirectoryName(location), assemblyName + ".MainUI.xaml");
 
             LoadUI(xamlFile);
         }
@@ -481,7 +481,7 @@ namespace branolix.m.UI
         {
             // FileMode.Open throws if the file is missing. A root element that is not a UIElement
             // sets MainUI to null instead of throwing.
-            using (FileStream fs = new FileStream(xaml, FileMode.Open))
+            using (FileStream fs = new FileStream(xaml, FileMode.Open, FileAccess.Read))
             {
                 MainUI = System.Windows.Markup.XamlReader.Load(fs) as UIElement;
 
