@@ -46,6 +46,14 @@ namespace branolix.RunningApps
         void UserControl1_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             updateButtonsPerPage();
+            if (currentPage >= totalPages)
+            {
+                currentPage = Math.Max(totalPages - 1, 0);
+            }
+            if (ourCollectionView != null)
+            {
+                ourCollectionView.View.Refresh();
+            }
         }
 
         /// <summary>
