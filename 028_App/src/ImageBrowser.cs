@@ -14,7 +14,7 @@ namespace App
         /// Field order and types must match the shell's SHFILEOPSTRUCT exactly. The strings marshal
         /// as pointers to wide strings, matching the Unicode entry point.
         /// </summary>
-        [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Pack = 1, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+        [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
         public struct ShellFileOperation
         {
             public System.IntPtr OwnerWindow;
@@ -489,7 +489,8 @@ namespace App
             // Only the first byte of the drop-effect stream is read. 2 comes from a cut and 5 from
             // a copy, as written by CopyFilesToClipboard. Any other value leaves the clipboard
             // untouched and nothing happens.
-            switch (dropEffect = dropEffectStream.ReadByte())
+            // Without a drop-effect entry the list is treated as a copy.
+            switch (dropEffect = dropEffectStream != null ? dropEffectStream.ReadByte() : 5)
             {
                 case 2:
                 case 5:
