@@ -435,7 +435,7 @@ namespace branolix.Controls.WeatherChart
                             {
                                 // Each field has its own try, so a missing node or bad value keeps
                                 // the previous value instead of aborting the whole parse.
-                                try { observationTime = Convert.ToDateTime(observationTimeNode.InnerText); }
+                                try { observationTime = Convert.ToDateTime(observationTimeNode.InnerText, CultureInfo.InvariantCulture); }
                                 catch { }
                             }
                             XmlNode currentIconNode = currentobservationNode.SelectSingleNode("icon");
