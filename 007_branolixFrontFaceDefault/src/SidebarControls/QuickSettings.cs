@@ -244,7 +244,7 @@ namespace branolix.FrontFace.Default.SidebarControls
                 // shows the icon.
                 if (value == null || value == false)
                 {
-                    this.UpdateVolumeIcon(e.MuteChanged, e.Volume);
+                    this.UpdateVolumeIcon(e.IsMute, e.Volume);
                 }
                 else
                 {

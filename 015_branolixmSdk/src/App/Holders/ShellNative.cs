@@ -18,7 +18,7 @@ namespace branolix.m.Sdk {
 		{
 			public IntPtr IconHandle;
 
-			public int ImageListHandle;
+			public int IconIndex;
 			public uint Attributes;
 			[MarshalAs(UnmanagedType.ByValTStr, SizeConst=260)]
 			public string DisplayName;

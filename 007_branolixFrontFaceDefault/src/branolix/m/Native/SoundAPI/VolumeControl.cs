@@ -16,7 +16,7 @@ namespace branolix.m.Native.SoundAPI
             /// <summary>
             /// Whether the device is muted now.
             /// </summary>
-            public bool MuteChanged { get; set; }
+            public bool IsMute { get; set; }
 
             public int Volume { get; set; }
         }
@@ -29,7 +29,7 @@ namespace branolix.m.Native.SoundAPI
             endpointVolume.OnVolumeNotification += delegate(AudioVolumeNotificationData data)
             {
                 if (VolumeChanged != null)
-                    VolumeChanged(this, new VolumeChangedEventArgs { MuteChanged = data.Muted, Volume = (int)Math.Round(data.MasterVolume * 100) });
+                    VolumeChanged(this, new VolumeChangedEventArgs { IsMute = data.Muted, Volume = (int)Math.Round(data.MasterVolume * 100) });
             };
         }
 
