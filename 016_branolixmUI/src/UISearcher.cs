@@ -24,13 +24,13 @@ namespace branolix.m.UI
         /// returns null, when the assembly is no compiled user interface</returns>
         public static UIInfo IsUI(string assemblyPath)
         {
-            AppDomain searcherDomain = AppDomain.CreateDomain(StringResolver.c5aade459203845eb87d0236402291bdb(396));
-            searcherDomain.SetData(StringResolver.c5aade459203845eb87d0236402291bdb(431), assemblyPath);
+            AppDomain searcherDomain = AppDomain.CreateDomain(StringResolver.Get(396));
+            searcherDomain.SetData(StringResolver.Get(431), assemblyPath);
             // DoCallBack runs SearchUserInterface inside the new domain, so the plug-in assembly
             // is loaded there and not into the calling domain, which could not unload it.
             searcherDomain.DoCallBack(SearchUserInterface);
             // The result must be read before Unload; data stored in the domain is gone afterwards.
-            object receiver = searcherDomain.GetData(StringResolver.c5aade459203845eb87d0236402291bdb(456));
+            object receiver = searcherDomain.GetData(StringResolver.Get(456));
             // Unloading the domain also unloads the loaded plug-in assembly and frees its memory.
             AppDomain.Unload(searcherDomain);
 
@@ -40,7 +40,7 @@ namespace branolix.m.UI
             {
                 (receiver as UIInfo).Path = assemblyPath;
                 (receiver as UIInfo).Directory = Path.GetDirectoryName(assemblyPath);
-                (receiver as UIInfo).PreviewImagePath = System.IO.Path.Combine((receiver as UIInfo).Directory, StringResolver.c5aade459203845eb87d0236402291bdb(479));
+                (receiver as UIInfo).PreviewImagePath = System.IO.Path.Combine((receiver as UIInfo).Directory, StringResolver.Get(479));
                 return receiver as UIInfo;
             }
             else
@@ -52,16 +52,16 @@ namespace branolix.m.UI
         {
             // Clearing the slot first means that a failed load or an assembly without the
             // attribute reads back as null.
-            AppDomain.CurrentDomain.SetData(StringResolver.c5aade459203845eb87d0236402291bdb(456), null);
+            AppDomain.CurrentDomain.SetData(StringResolver.Get(456), null);
             try
             {
-                var document = Assembly.LoadFrom((AppDomain.CurrentDomain.GetData(StringResolver.c5aade459203845eb87d0236402291bdb(431)) as string));
+                var document = Assembly.LoadFrom((AppDomain.CurrentDomain.GetData(StringResolver.Get(431)) as string));
                 // Only the first UserInterfaceAttribute is used; any further ones are ignored.
                 var attribute = document.GetCustomAttributes(typeof(UserInterfaceAttribute), true).FirstOrDefault() as UserInterfaceAttribute;
 
                 if (attribute != null)
                 {
-                    AppDomain.CurrentDomain.SetData(StringResolver.c5aade459203845eb87d0236402291bdb(456), new UIInfo
+                    AppDomain.CurrentDomain.SetData(StringResolver.Get(456), new UIInfo
                         {
                             Name = attribute.Name,
                             ID = attribute.ID,

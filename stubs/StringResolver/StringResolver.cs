@@ -9,10 +9,5 @@ namespace Assemblies
         {
             return "s" + n;
         }
-
-        public static string c5aade459203845eb87d0236402291bdb(int n)
-        {
-            return Get(n);
-        }
     }
 }
