@@ -497,11 +497,10 @@ namespace App
                     isCut = dropEffect == 2;
                     fileOperation = new ShellFileOperation();
 
-                    fileOperation.Operation = isCut ? 1 : 2;
-                    // 0x4040 is FOF_ALLOWUNDO | FOF_WANTNUKEWARNING. Operation 1 is FO_MOVE and 2
-                    // is FO_COPY, so a cut becomes a move into the current folder. Without
+                    fileOperation.Operation = isCut ? FO_MOVE : FO_COPY;
+                    // A cut becomes a move into the current folder. Without
                     // FOF_NOCONFIRMATION the shell still asks before overwriting.
-                    fileOperation.Flags = 0x4040;
+                    fileOperation.Flags = FOF_ALLOWUNDO | FOF_WANTNUKEWARNING;
 
                     foreach (var file in files)
                     {
@@ -528,7 +527,7 @@ namespace App
 
             fileOperation = new ShellFileOperation();
 
-            fileOperation.Operation = 3;
+            fileOperation.Operation = FO_DELETE;
             // FOF_ALLOWUNDO sends the files to the Recycle Bin, and the shell still asks for
             // confirmation.
             fileOperation.Flags = FOF_ALLOWUNDO;
@@ -586,10 +585,10 @@ namespace App
                 ImportTargetDir = FBDialog.SelectedPath;
                 fileOperation = new ShellFileOperation();
 
-                fileOperation.Operation = 2;
+                fileOperation.Operation = FO_COPY;
                 // Copies with undo and a warning if a file cannot be recycled. The current folder
                 // is not refreshed, because the copies go elsewhere.
-                fileOperation.Flags = 0x40 | 0x4000;
+                fileOperation.Flags = FOF_ALLOWUNDO | FOF_WANTNUKEWARNING;
 
                 foreach (var selectedItem in thumbList.SelectedItems)
                 {
