@@ -67,9 +67,8 @@ namespace branolix.MailChecker
 		[System.STAThread]
 		public override void BackgroundService()
 		{
-			int val = default(int), num = default(int), num2 = default(int);
-			string input = null;
-			Exception ex = null;
+			int mailCount = default(int), mailboxSize = default(int), newMailCount = default(int);
+			string notificationTitle = null;
 			if (mailClient != null)
 			{
 				if (!(mailClient.PopServer == string.Empty))
@@ -86,30 +85,29 @@ namespace branolix.MailChecker
 								}
 								if (mailClient.Pop3ConnectionState == Pop3ConnectionStateEnum.Connected)
 								{
-									val = 0;
-									num = 0;
-									bool mailboxStats = mailClient.GetMailboxStats(out val, out num);
+									mailCount = 0;
+									mailboxSize = 0;
+									bool mailboxStats = mailClient.GetMailboxStats(out mailCount, out mailboxSize);
 									if (lastMailCount < 0)
 									{
 										lastMailCount = 0;
 									}
-									if (val <= lastMailCount)
+									if (mailCount <= lastMailCount)
 									{
-										lastMailCount = val;
+										lastMailCount = mailCount;
 									}
 									else
 									{
-										num2 = val - lastMailCount;
-										lastMailCount = val;
-										input = string.Format(resx.GetString("Strings.STR_NOTIFICATION_NEWMAIL"), num2.ToString(), lastMailCount.ToString());
-										SendNewMailNotification(input);
+										newMailCount = mailCount - lastMailCount;
+										lastMailCount = mailCount;
+										notificationTitle = string.Format(resx.GetString("Strings.STR_NOTIFICATION_NEWMAIL"), newMailCount.ToString(), lastMailCount.ToString());
+										SendNewMailNotification(notificationTitle);
 									}
 								}
 								mailClient.Disconnect();
 							}
-							catch (Exception ex2)
+							catch (Exception ex)
 							{
-								ex = ex2;
 								MessageBoxResult mbResult = MessageBox.Show(resx.GetString("Strings.STR_ERROR_WITH_MAILACCOUNT") + "\n\n" + ex.Message);
 								base.BackgroundServicePeriod = 0;
 							}
@@ -136,30 +134,30 @@ namespace branolix.MailChecker
 
 		public void ApplySettings()
 		{
-			string s = default(string);
-			int num = default(int);
-			bool flag = default(bool);
-			string s2 = null;
-			string s3 = null;
-			int num2 = default(int);
-			int num3 = default(int);
-			s = base.Settings.UserSettings["ServerSetting"].Value;
-			num = base.Settings.UserSettings["ServerPortSetting"].GetValue
+			string server = default(string);
+			int port = default(int);
+			bool useSSL = default(bool);
+			string user = null;
+			string password = null;
+			int interval = default(int);
+			int mailCount = default(int);
+			server = base.Settings.UserSettings["ServerSetting"].Value;
+			port = base.Settings.UserSettings["ServerPortSetting"].GetValue
 			<int>(995);
-			flag = base.Settings.UserSettings["ServerSSLSetting"].GetValue
+			useSSL = base.Settings.UserSettings["ServerSSLSetting"].GetValue
 			<bool>(true);
-			s2 = base.Settings.UserSettings["ServerUserSetting"].Value;
-			s3 = Helper.Decrypt(base.Settings.UserSettings["ServerPasswordSetting"]
+			user = base.Settings.UserSettings["ServerUserSetting"].Value;
+			password = Helper.Decrypt(base.Settings.UserSettings["ServerPasswordSetting"]
 			.GetValue<string>(string.Empty), EncryptionPassword, EncryptionIv);
-			num2 = base.Settings.UserSettings["ServerRefreshIntervalSetting"].GetValue
+			interval = base.Settings.UserSettings["ServerRefreshIntervalSetting"].GetValue
 			<int>(60000);
-			num3 = base.Settings.UserSettings["ServerNotificationMinCountSetting"].GetValue
+			mailCount = base.Settings.UserSettings["ServerNotificationMinCountSetting"].GetValue
 			<int>(0);
-			if (num2 < 60000)
+			if (interval < 60000)
 			{
-				num2 = 60000;
+				interval = 60000;
 			}
-			ApplySettings(s, num, flag, s2, s3, num3, num2);
+			ApplySettings(server, port, useSSL, user, password, mailCount, interval);
 		}
 
 		private void OnMailClientWarning(string message, string detail)
@@ -169,12 +167,12 @@ namespace branolix.MailChecker
 
 		private void SendNewMailNotification(string title)
 		{
-			UserNotification tmp_e;
-			tmp_e = new UserNotification();
-			tmp_e.Title = title;
-			tmp_e.Data = base.Settings.UserSettings["UserNotificationDataSetting"].Value;
-			tmp_e.Icon = notificationIcon;
-			base.SendUserNotification(tmp_e);
+			UserNotification notification;
+			notification = new UserNotification();
+			notification.Title = title;
+			notification.Data = base.Settings.UserSettings["UserNotificationDataSetting"].Value;
+			notification.Icon = notificationIcon;
+			base.SendUserNotification(notification);
 		}
 	}
 }

@@ -23,11 +23,11 @@ namespace branolix.MailChecker
 
             // The interval is stored in milliseconds and shown in whole minutes, so 300000 shows
             // as 5 and anything under 60000 rounds to 0 before the clamp below.
-            int r = app.Settings.UserSettings["ServerRefreshIntervalSetting"].GetValue<int>(60000) / 60000;
+            int interval = app.Settings.UserSettings["ServerRefreshIntervalSetting"].GetValue<int>(60000) / 60000;
 
-            if (r <= 0) r = 1;
+            if (interval <= 0) interval = 1;
 
-            intervalTextBox.Text = r.ToString();
+            intervalTextBox.Text = interval.ToString();
 
             folderTextBox.Text = app.Settings.UserSettings["InboxFolder"].Value;
 
@@ -38,10 +38,10 @@ namespace branolix.MailChecker
         {
             app.Settings.UserSettings["ServerSetting"].SetValue(userNameTextBox.Text);
 
-            int p = 0;
+            int port = 0;
             // Unparsable port text is saved as 0.
-            int.TryParse(portTextBox.Text, out p);
-            app.Settings.UserSettings["ServerPortSetting"].SetValue(p);
+            int.TryParse(portTextBox.Text, out port);
+            app.Settings.UserSettings["ServerPortSetting"].SetValue(port);
 
             app.Settings.UserSettings["ServerSSLSetting"].SetValue(useSslCheckBox.IsChecked.Value);
 
@@ -49,18 +49,18 @@ namespace branolix.MailChecker
 
             app.Settings.UserSettings["ServerPasswordSetting"].SetValue(Helper.Encrypt(passwordBox.Password, MailCheckerApplication.EncryptionPassword, MailCheckerApplication.EncryptionIv));
 
-            int r = 1;
+            int interval = 1;
 
-            // A failed parse sets r to 0, discarding the initial 1, and the clamp below turns that
-            // into 1 minute.
-            int.TryParse(intervalTextBox.Text, out r);
+            // A failed parse sets interval to 0, discarding the initial 1, and the clamp below
+            // turns that into 1 minute.
+            int.TryParse(intervalTextBox.Text, out interval);
 
-            if (r <= 0) r = 1;
+            if (interval <= 0) interval = 1;
 
             // For example, 5 minutes is stored as 300000.
-            r = r * 60000;
+            interval = interval * 60000;
 
-            app.Settings.UserSettings["ServerRefreshIntervalSetting"].SetValue(r);
+            app.Settings.UserSettings["ServerRefreshIntervalSetting"].SetValue(interval);
 
             app.Settings.UserSettings["InboxFolder"].SetValue(folderTextBox.Text);
 
