@@ -196,7 +196,7 @@ namespace App.InputDialogs
                 var child = System.Windows.Media.VisualTreeHelper.GetChild(parent, i);
                 if (child is System.Windows.FrameworkElement)
                     if (((FrameworkElement)child).Name == name)
-                        return (FrameworkElement)child as System.Windows.FrameworkElement;
+                        return (FrameworkElement)child;
                 var found = FindChildByName(child, name);
                 if (found != null)
                     return found;
@@ -370,41 +370,41 @@ namespace App.InputDialogs
 
         [DllImport("urlmon.dll", EntryPoint = "CoInternetSetFeatureEnabled")]
         [return: MarshalAs(UnmanagedType.Error)]
-        private static extern int CoInternetSetFeatureEnabled(BrowserControl.ControlId feature, [MarshalAs(UnmanagedType.U4)] int flags, bool enable);
+        private static extern int CoInternetSetFeatureEnabled(BrowserControl.InternetFeature feature, [MarshalAs(UnmanagedType.U4)] int flags, bool enable);
 
         public void Save() {
         }
 
-        private enum ControlId
+        private enum InternetFeature
         {
-            Code01 = 1,
-            Code02 = 2,
-            Code03 = 3,
-            Code04 = 4,
-            Code05 = 5,
-            Code06 = 6,
-            Code07 = 7,
-            Code08 = 8,
-            Code09 = 9,
-            Code10 = 10,
-            Code11 = 11,
-            Code12 = 12,
-            Code13 = 13,
-            Code14 = 14,
-            Code15 = 15,
-            Code16 = 16,
-            Code17 = 17,
-            Code18 = 18,
-            Code19 = 19,
-            Code20 = 20,
-            Code21 = 21,
-            Code22 = 22,
-            Code23 = 23,
-            Code24 = 24,
-            Code25 = 25,
-            Code26 = 26,
-            Code27 = 27,
-            Code28 = 28,
+            ZoneElevation = 1,
+            MimeHandling = 2,
+            MimeSniffing = 3,
+            WindowRestrictions = 4,
+            WebOCPopupManagement = 5,
+            Behaviors = 6,
+            DisableMkProtocol = 7,
+            LocalMachineLockdown = 8,
+            SecurityBand = 9,
+            RestrictActiveXInstall = 10,
+            ValidateNavigateUrl = 11,
+            RestrictFileDownload = 12,
+            AddonManagement = 13,
+            ProtocolLockdown = 14,
+            HttpUsernamePasswordDisable = 15,
+            SafeBindToObject = 16,
+            UncSavedFileCheck = 17,
+            GetUrlDomFilePathUnencoded = 18,
+            TabbedBrowsing = 19,
+            SslUx = 20,
+            DisableNavigationSounds = 21,
+            DisableLegacyCompression = 22,
+            ForceAddrAndStatus = 23,
+            XmlHttp = 24,
+            DisableTelnetProtocol = 25,
+            Feeds = 26,
+            BlockInputPrompts = 27,
+            EntryCount = 28,
         }
     }
 }

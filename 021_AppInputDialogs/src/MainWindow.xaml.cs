@@ -112,8 +112,7 @@ namespace App.InputDialogs {
 
                 // Check for different messages
                 switch (msg) {
-                    // WM_SYSCOMMAND
-                    case 0x0112:
+                    case (int)Interop.WindowMessages.WM_SYSCOMMAND:
 
                         // Handle restore requests (SC_RESTORE)
                         if (wParam.ToInt32() == 61728)

@@ -52,12 +52,12 @@ namespace App
 
             // The window handle does not exist until SourceInitialized, so the hook cannot be
             // added in the constructor.
-            SourceInitialized += MainWindow_SourceInitialized;
+            SourceInitialized += FolderBrowserWindow_SourceInitialized;
             Stylus.SetIsTouchFeedbackEnabled(this, false);
             Stylus.SetIsTapFeedbackEnabled (this, false);
         }
 
-        private void MainWindow_SourceInitialized(object sender, EventArgs e)
+        private void FolderBrowserWindow_SourceInitialized(object sender, EventArgs e)
         {
             IntPtr handle = new WindowInteropHelper(this).Handle;
             HwndSource.FromHwnd(handle).AddHook(WndProc);
@@ -69,11 +69,9 @@ namespace App
         private static System.IntPtr WndProc(System.IntPtr hwnd, int msg, System.IntPtr wParam, System.IntPtr lParam, ref bool handled)
         {
             System.IntPtr targetWindow = default;
-            int message = default;
-            message = msg;
-            if (message != 36)
+            if (msg != 36)
             {
-                if (message == 274)
+                if (msg == (int)Interop.WindowMessages.WM_SYSCOMMAND)
                 {
                     // For this wParam, default processing is suppressed even when no target window
                     // is found.
