@@ -33,7 +33,7 @@ namespace branolix.m.Gui
         /// the previous setting.
         /// </summary>
         Int32 _isTiled = 0;
-        bool _timerStarted = false;
+        bool _imageLoadPending = false;
         String _wallpaperImageFile;
         bool _useSystemWallpaper = true;
         Int32 _windowPosChanging = 70;
@@ -96,7 +96,7 @@ namespace branolix.m.Gui
         {
             // This is cleared even for a cancelled load, so a later update does not cancel a load
             // that has already finished.
-            _timerStarted = false;
+            _imageLoadPending = false;
 
             if( !arg.Cancelled )
             {
@@ -165,7 +165,7 @@ namespace branolix.m.Gui
             // the box is removed and disposed. After that a fresh box replaces it.
             if( _wallpaperImage != null )
             {
-                if( _timerStarted )
+                if( _imageLoadPending )
                 {
                     _wallpaperImage.CancelAsync(); //Cancel any previous image load
                 }
@@ -242,7 +242,7 @@ namespace branolix.m.Gui
                 {
                     if( _wallpaperImage != null )
                     {
-                        if( _timerStarted )
+                        if( _imageLoadPending )
                         {
                             _wallpaperImage.CancelAsync(); //Cancel any previous image load
                         }
@@ -253,13 +253,13 @@ namespace branolix.m.Gui
                 {
                     if( _wallpaperImage != null )
                     {
-                        if( _timerStarted )
+                        if( _imageLoadPending )
                         {
                             _wallpaperImage.CancelAsync(); //Cancel any previous image load
                         }
                         // This is set before the load starts, so a new update can cancel a load
                         // that is still pending.
-                        _timerStarted = true;
+                        _imageLoadPending = true;
                         _wallpaperImage.LoadAsync( Path ); //Start loading image
                     }
                 }

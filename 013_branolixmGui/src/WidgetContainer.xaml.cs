@@ -12,7 +12,7 @@ namespace branolix.m.Gui
     {
         #region Members
 
-        private bool disposed;
+        private bool editMode;
         private bool hasSettingsButton;
         private bool removable;
 
@@ -41,7 +41,7 @@ namespace branolix.m.Gui
             this.ColSpan = colSpan;
             this.RowSpan = rowSpan;
 
-            disposed = false;
+            editMode = false;
         }
 
         #endregion
@@ -54,18 +54,18 @@ namespace branolix.m.Gui
 
         public bool EditMode
         {
-            get { return this.disposed; }
+            get { return this.editMode; }
             set
             {
                 // The event fires only on a real change, but visibility is reapplied on every set.
                 // Assigning the current value again picks up new HasSettingsButton or Removable
                 // flags.
-                bool changed = this.disposed != value;
-                this.disposed = value;
+                bool changed = this.editMode != value;
+                this.editMode = value;
 
                 // Entering edit mode only shows buttons and never hides them, so a flag cleared
                 // while in edit mode does not hide its button.
-                if (this.disposed)
+                if (this.editMode)
                 {
                     this.contentGrid.Visibility = System.Windows.Visibility.Collapsed;
 

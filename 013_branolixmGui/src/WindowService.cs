@@ -53,7 +53,7 @@ namespace branolix.m.Gui
         /// <summary>
         /// A field to store the window type to apply once the window is loaded.
         /// </summary>
-        private WindowType windowTypeOld;
+        private WindowType pendingWindowType;
 
         /// <summary>
         /// A field to store whether the application runs as the Windows shell.
@@ -63,12 +63,12 @@ namespace branolix.m.Gui
         /// <summary>
         /// A field to store whether the taskbar was hidden.
         /// </summary>
-        private static bool canvasWasRegistered = false;
+        private static bool taskBarHidden = false;
 
         /// <summary>
         /// A field to store whether the Windows shell was hidden.
         /// </summary>
-        private static bool taskBarWasShown = false;
+        private static bool windowsShellHidden = false;
 
         /// <summary>
         /// A field to store the initial work area.
@@ -103,7 +103,7 @@ namespace branolix.m.Gui
         /// <summary>
         /// A field to store the former parent handle of the window.
         /// </summary>
-        IntPtr hWndCoveringAppbar = IntPtr.Zero;
+        IntPtr hWndFormerParent = IntPtr.Zero;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="WindowService"/> class.
@@ -148,7 +148,7 @@ namespace branolix.m.Gui
             }
 
             // The handle is IntPtr.Zero while the native window does not exist yet; it is read again
-            // on Loaded. While it is zero the reparenting in CheckWindowAppbarHitpoints is skipped.
+            // on Loaded. While it is zero the reparenting in SetDesktopParent is skipped.
             this.hWnd = new WindowInteropHelper(window).Handle;
             if (this.window.IsLoaded)
             {
@@ -158,7 +158,7 @@ namespace branolix.m.Gui
             {
                 // Window state and placement are applied on Loaded when the window is not loaded
                 // yet.
-                this.windowTypeOld = type;
+                this.pendingWindowType = type;
                 this.window.Loaded += new RoutedEventHandler(window_Loaded);
             }
             
@@ -175,7 +175,7 @@ namespace branolix.m.Gui
         void window_Loaded(object sender, RoutedEventArgs e)
         {
             this.hWnd = new WindowInteropHelper(window).Handle;
-            this.Type = windowTypeOld;
+            this.Type = pendingWindowType;
         }
 
         /// <summary>
@@ -193,19 +193,19 @@ namespace branolix.m.Gui
                 switch (value)
                 {
                     case WindowType.Normal:
-                        CheckWindowAppbarHitpoints(false);
+                        SetDesktopParent(false);
                         this.window.WindowStyle = WindowStyle.SingleBorderWindow;
                         this.window.WindowState = WindowState.Normal;
                         this.window.Topmost = true;
                         break;
                     case WindowType.Fullscreen:
-                        CheckWindowAppbarHitpoints(false);
+                        SetDesktopParent(false);
                         this.window.WindowStyle = WindowStyle.None;
                         this.window.WindowState = WindowState.Maximized;
                         this.window.Topmost = true;
                         break;
                     case WindowType.Fullarea:
-                        CheckWindowAppbarHitpoints(false);
+                        SetDesktopParent(false);
                         this.window.WindowStyle = WindowStyle.None;
                         this.window.WindowState = WindowState.Normal;
                         // Fills the primary screen's working area instead of maximizing.
@@ -216,7 +216,7 @@ namespace branolix.m.Gui
                         this.window.Topmost = true;
                        break;
                     case WindowType.Kiosk:
-                        CheckWindowAppbarHitpoints(false);
+                        SetDesktopParent(false);
                         this.window.WindowStyle = WindowStyle.None;
                         this.window.WindowState = WindowState.Maximized;
                         this.window.Topmost = true;
@@ -234,12 +234,12 @@ namespace branolix.m.Gui
                         this.window.Height = SystemParameters.PrimaryScreenHeight;
                         // Reparents into the desktop list view after the size is set. The return
                         // value is not used.
-                        bool showTaskBar = CheckWindowAppbarHitpoints(true);
-                        Int32 uCurExStyle = NativeMethods.GetWindowLong(hWnd, -20);
+                        SetDesktopParent(true);
+                        Int32 uCurExStyle = NativeMethods.GetWindowLong(hWnd, (int)GWLIndex.GWL_EXSTYLE);
                         // -20 selects the extended style. Adding WS_EX_TOOLWINDOW and clearing
                         // WS_EX_APPWINDOW keeps the reparented desktop window off the taskbar and
                         // out of Alt+Tab. The cast to uint lets the uint mask clear the bit.
-                        Int32 uRet = NativeMethods.SetWindowLong(hWnd, -20, (uint)(uCurExStyle | WS_EX_TOOLWINDOW) & ~WS_EX_APPWINDOW);
+                        Int32 uRet = NativeMethods.SetWindowLong(hWnd, (int)GWLIndex.GWL_EXSTYLE, (uint)(uCurExStyle | WS_EX_TOOLWINDOW) & ~WS_EX_APPWINDOW);
                         break;
                 }
             }
@@ -262,7 +262,7 @@ namespace branolix.m.Gui
         /// <param name="e">The <see cref="UnhandledExceptionEventArgs"/> instance containing the event data.</param>
         private void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
-            if (canvasWasRegistered)
+            if (taskBarHidden)
             {
                 // Runs only when the process is about to end, so the taskbar is not left hidden.
                 if (e.IsTerminating)
@@ -279,7 +279,7 @@ namespace branolix.m.Gui
         /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
         private void WindowClosed(object sender, EventArgs e)
         {
-            if (canvasWasRegistered)
+            if (taskBarHidden)
             {
                 ShowTaskBar();
             }
@@ -288,18 +288,18 @@ namespace branolix.m.Gui
         /// <summary>
         /// Attaches the window to the desktop list view or restores its former parent.
         /// </summary>
-        /// <param name="showTaskBar">if set to <c>true</c>, attaches the window to the desktop; otherwise restores its former parent.</param>
-        private bool CheckWindowAppbarHitpoints(bool showTaskBar)
+        /// <param name="attachToDesktop">if set to <c>true</c>, attaches the window to the desktop; otherwise restores its former parent.</param>
+        private bool SetDesktopParent(bool attachToDesktop)
         {
-            if (showTaskBar)
+            if (attachToDesktop)
             {
                 if (this.hWnd != IntPtr.Zero)
                 {
                     // The former parent is stored only the first time. Without this check, a
                     // second switch to Desktop would overwrite it with the desktop list view.
-                    if (hWndCoveringAppbar == IntPtr.Zero)
+                    if (hWndFormerParent == IntPtr.Zero)
                     {
-                        hWndCoveringAppbar = NativeMethods.GetParent(hWnd);
+                        hWndFormerParent = NativeMethods.GetParent(hWnd);
                     }
 
                     // Walks Progman, then SHELLDLL_DefView, then SysListView32. If any step finds
@@ -320,11 +320,11 @@ namespace branolix.m.Gui
 
             // Restores only when a former parent was stored. Every type except Desktop calls this,
             // so leaving Desktop mode undoes the reparenting.
-            if (hWndCoveringAppbar != IntPtr.Zero)
+            if (hWndFormerParent != IntPtr.Zero)
             {
                 if (this.hWnd != IntPtr.Zero)
                 {
-                    IntPtr retval = NativeMethods.SetParent(hWnd, hWndCoveringAppbar);
+                    IntPtr retval = NativeMethods.SetParent(hWnd, hWndFormerParent);
                     return true;
                 }
             }
@@ -561,7 +561,7 @@ namespace branolix.m.Gui
 
             // When the shell was only hidden, it is shown again. The registry, the wallpaper and
             // explorer are left alone.
-            if (WindowService.taskBarWasShown)
+            if (WindowService.windowsShellHidden)
             {
                 WindowService.ShowWindowsShell();
                 return;
@@ -607,7 +607,7 @@ namespace branolix.m.Gui
         {
             // The flag is set before hiding, so RestoreWindowsShell(string) takes the show-only
             // path.
-            WindowService.taskBarWasShown = true;
+            WindowService.windowsShellHidden = true;
             WindowService.HideDesktop();
             WindowService.HideTaskBar();
         }
@@ -617,7 +617,7 @@ namespace branolix.m.Gui
         /// </summary>
         public static void ShowWindowsShell()
         {
-            WindowService.taskBarWasShown = false;
+            WindowService.windowsShellHidden = false;
             WindowService.ShowDesktop();
             WindowService.ShowTaskBar();
         }
@@ -748,7 +748,7 @@ namespace branolix.m.Gui
             int br = NativeMethods.ShowWindow(taskSelectWnd, SW_SHOW);
             int bo = NativeMethods.ShowWindow(taskBtnWnd, SW_SHOW);
 
-            canvasWasRegistered = false;
+            taskBarHidden = false;
         }
 
         public static void HideTaskBar()
@@ -761,7 +761,7 @@ namespace branolix.m.Gui
 
             // While this flag is set, WindowClosed and a terminating unhandled exception show the
             // taskbar again.
-            canvasWasRegistered = true;
+            taskBarHidden = true;
         }
 
         /// <summary>
