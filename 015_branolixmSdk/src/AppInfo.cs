@@ -331,20 +331,20 @@ namespace branolix.m.Sdk
                     // For other types environment variables in File are expanded; a valid path is
                     // used as is, otherwise it is combined with WorkingDir, falling back to the
                     // expanded value if combining throws.
-                    var workingdir = Environment.ExpandEnvironmentVariables(this.File);
+                    var expandedFile = Environment.ExpandEnvironmentVariables(this.File);
 
-                    if (ShellNative.IsValidPath(workingdir))
+                    if (ShellNative.IsValidPath(expandedFile))
                     {
-                        return workingdir;
+                        return expandedFile;
                     }
 
                     try
                     {
-                        return Path.Combine(this.WorkingDir, workingdir);
+                        return Path.Combine(this.WorkingDir, expandedFile);
                     }
                     catch
                     {
-                        return workingdir;
+                        return expandedFile;
                     }
                 }
             }

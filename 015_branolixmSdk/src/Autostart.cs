@@ -71,7 +71,7 @@ namespace branolix.m.Sdk {
         /// An empty entry yields an empty list; a trailing line break adds no extra empty line.
         /// </summary>
         private List<String> getLines() {
-            String content = Converter.ByteArrayToString(PathManager.GetAndCreateIf(PathManager.Instance.GetProductDataPath("FrontFace")).GetAndCreateIf("Autostart"));
+            String content = Converter.ReadAllText(PathManager.GetAndCreateIf(PathManager.Instance.GetProductDataPath("FrontFace")).GetAndCreateIf("Autostart"));
 
             StringReader reader = new StringReader(content);
 

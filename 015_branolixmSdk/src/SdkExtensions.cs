@@ -130,7 +130,7 @@ namespace branolix.m.Sdk
         /// <summary>
         /// The text content of the file.
         /// </summary>
-        internal static string ByteArrayToString(string path)
+        internal static string ReadAllText(string path)
         {
             return File.ReadAllText(path);
         }

@@ -57,10 +57,10 @@ namespace branolix.m.Sdk
         public static bool AllowSaving = true;
 
         /// <summary>
-        /// Application descriptions are read from the file's document part. loadxmldef reads the
-        /// widget definitions from the same file.
+        /// Application descriptions are read from the file's document part. loadWidgetSettings reads
+        /// the widget definitions from the same file.
         /// </summary>
-        private static bool loadxml(string fileName, bool defaultSettings = false, bool force = false)
+        private static bool loadAppSettings(string fileName, bool defaultSettings = false, bool force = false)
         {
 
             return ApplicationsList.LoadAppSettings(Applications, fileName, defaultSettings, force);
@@ -68,7 +68,7 @@ namespace branolix.m.Sdk
 
         }
 
-        private static bool loadxmldef(string fileName, bool defaultSettings = false, bool force = false)
+        private static bool loadWidgetSettings(string fileName, bool defaultSettings = false, bool force = false)
         {
 
             return ApplicationsList.LoadWidgetSettings(Widgets, fileName, defaultSettings, force);
@@ -87,8 +87,8 @@ namespace branolix.m.Sdk
         public static void Load(string fileName, bool defaultSettings,bool force=false)
         {
             _loading = true;
-            var resultxml = loadxml(fileName, defaultSettings,force);
-            var resultdef = loadxmldef(fileName, defaultSettings, force);
+            var resultxml = loadAppSettings(fileName, defaultSettings,force);
+            var resultdef = loadWidgetSettings(fileName, defaultSettings, force);
             _loading = false;
 
 
@@ -103,17 +103,17 @@ namespace branolix.m.Sdk
             // The user file is read first, then branding, then defaults. Branding and default
             // files are passed with defaultSettings true, so the merge logic in the lists can tell
             // them apart from user data.
-            var resultxml = loadxml(userFileName, false, false);
-            var resultdef = loadxmldef(userFileName, false, false);
+            var resultxml = loadAppSettings(userFileName, false, false);
+            var resultdef = loadWidgetSettings(userFileName, false, false);
 
              if (brandingFileName != "")
              {
-                 var resultblxml = loadxml(brandingFileName, true, false);
-                 var resultbldef = loadxmldef(brandingFileName, true, false);
+                 var resultblxml = loadAppSettings(brandingFileName, true, false);
+                 var resultbldef = loadWidgetSettings(brandingFileName, true, false);
              }
 
-            var resultdxml = loadxml(defaultFileName, true, false);
-            var resultddef = loadxmldef(defaultFileName, true, false);
+            var resultdxml = loadAppSettings(defaultFileName, true, false);
+            var resultddef = loadWidgetSettings(defaultFileName, true, false);
 
             _loading = false;
             // This runs after _loading is reset so the guard in Save lets it through. It writes
@@ -421,9 +421,9 @@ namespace branolix.m.Sdk
 
             // A resource with empty or whitespace text counts as missing, so it falls through to
             // the English lookup.
-            var mmm = resources.FirstOrDefault();
+            var localizedText = resources.FirstOrDefault();
 
-            if ((string.IsNullOrWhiteSpace(mmm)))
+            if ((string.IsNullOrWhiteSpace(localizedText)))
             {
                 // The retry in "en" runs at most once, because the "en" call returns the key
                 // instead of recursing again.
@@ -440,7 +440,7 @@ namespace branolix.m.Sdk
 
 
 
-            return mmm;
+            return localizedText;
 
 
 

@@ -340,8 +340,8 @@ namespace branolix.m.Sdk
 
         public DialogResult ShowDialog(string title, object content)
         {
-			var sc = new ChildWindow();
-            sc.Title = title;
+			var childWindow = new ChildWindow();
+            childWindow.Title = title;
             if (content is FrameworkElement)
             {
 				// A WPF element can have only one logical parent, so content still hosted by an
@@ -350,15 +350,15 @@ namespace branolix.m.Sdk
 				if ((content as FrameworkElement).Parent is ChildWindow)
 					((content as FrameworkElement).Parent as ChildWindow).Content = null;
             }
-            sc.Content = content;
+            childWindow.Content = content;
 
-            return sc.Show();
+            return childWindow.Show();
         }
 
         public DialogResult ShowDialog(string title, object content, DialogButtons buttons)
         {
-			var sc = new ChildWindow();
-            sc.Title = title;
+			var childWindow = new ChildWindow();
+            childWindow.Title = title;
             if (content is FrameworkElement)
             {
 				// Detaches content still hosted in an earlier ChildWindow, since an element can
@@ -366,15 +366,15 @@ namespace branolix.m.Sdk
 				if ((content as FrameworkElement).Parent is ChildWindow)
 					((content as FrameworkElement).Parent as ChildWindow).Content = null;
             }
-            sc.Content = content;
+            childWindow.Content = content;
 
-            return sc.Show(buttons);
+            return childWindow.Show(buttons);
         }
 
         public DialogResult ShowDialog(string title, object content, DialogButtons buttons, string customButton)
         {
-			var sc = new ChildWindow();
-            sc.Title = title;
+			var childWindow = new ChildWindow();
+            childWindow.Title = title;
             if (content is FrameworkElement)
             {
 				// Detaches content still hosted in an earlier ChildWindow, since an element can
@@ -382,9 +382,9 @@ namespace branolix.m.Sdk
 				if ((content as FrameworkElement).Parent is ChildWindow)
 					((content as FrameworkElement).Parent as ChildWindow).Content = null;
             }
-            sc.Content = content;
+            childWindow.Content = content;
 
-            return sc.Show(buttons, customButton);
+            return childWindow.Show(buttons, customButton);
         }
 
         public virtual void BackgroundService()
@@ -558,8 +558,7 @@ namespace branolix.m.Sdk
         public event SettingChangedEventHandler SettingChanged;
         internal void SettingChangedMessage(Message m)
         {
-			// A non-string Content becomes a null setting name because of the "as" cast.
-			OnSettingChanged(new SettingChangedEventArgs(m.Content as string, m.DataContent));
+			OnSettingChanged(new SettingChangedEventArgs(m.Content, m.DataContent));
         }
 
         public void OnSettingChanged(SettingChangedEventArgs e)

@@ -40,12 +40,12 @@ namespace branolix.m.Common
 
             // The reader is created outside the try block, so a bad address or an unreachable host
             // can throw out of UpdateFeed.
-            XmlReader httpClient = XmlReader.Create(_url.AbsoluteUri);
+            XmlReader feedReader = XmlReader.Create(_url.AbsoluteUri);
             SyndicationFeed newFeed;
 
             try
             {
-                newFeed = SyndicationFeed.Load(httpClient);
+                newFeed = SyndicationFeed.Load(feedReader);
             }
             catch (Exception)
             {
@@ -56,7 +56,7 @@ namespace branolix.m.Common
             finally
             {
                 // Closing the reader frees the connection for the next download.
-                httpClient.Close();
+                feedReader.Close();
             }
 
             if (_feed != null)

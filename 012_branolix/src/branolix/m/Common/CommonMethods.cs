@@ -200,11 +200,11 @@ namespace branolix.m.Common
         {
             if (settings.ContainsKey(key))
             {
-                settings[key] = SResolve(value).ToString();
+                settings[key] = ColorToUInt(value).ToString();
             }
             else
             {
-                settings.Add(key, SResolve(value).ToString());
+                settings.Add(key, ColorToUInt(value).ToString());
             }
         }
 
@@ -269,7 +269,7 @@ namespace branolix.m.Common
             return System.Windows.Media.Color.FromArgb(a, r, g, b);
         }
 
-        private static uint SResolve(Color c)
+        private static uint ColorToUInt(Color c)
         {
             // Inverse of Color(uint); the byte fields widen to int before shifting, so the cast to
             // uint keeps alpha in the top byte even when it is 128 or more.
