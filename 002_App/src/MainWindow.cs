@@ -28,7 +28,7 @@ namespace App
           private const int SC_RESTORE = 0xF120;
           private const int RestoreRequestMessage = 1690;
 
-          private bool myParent = false;
+          private bool isSuspended = false;
           private List<IntPtr> desktopWindows;
 
           /// <summary>
@@ -80,7 +80,7 @@ namespace App
                     // value.
                     this.AppService.WindowHooking = Settings.Applications[FrontFaceApp.coreSectionName].UserSettings[Strings.WindowHooking].GetValue<bool>(false);
                }
-               this.AppService.CurrentAppChanged += new branolix.m.Applications.AppService.CurrentAppChangedEventHandler(AppService_CurrentAppIndexChanged);
+               this.AppService.CurrentAppChanged += new branolix.m.Applications.AppService.CurrentAppChangedEventHandler(AppService_CurrentAppChanged);
                this.AppService.CurrentAppTitleChanged += new branolix.m.Applications.AppService.CurrentAppTitleChangedEventHandler(AppService_CurrentAppTitleChanged);
                Log.Verbose(LogMessages.AppServiceInitialized);
 
@@ -138,7 +138,7 @@ namespace App
 
           /// <summary>
           /// Both restore paths end in RelaunchApplication. A system-menu or taskbar SC_RESTORE
-          /// relaunches directly. RestoreRequestMessage is honoured only while suspended (myParent
+          /// relaunches directly. RestoreRequestMessage is honoured only while suspended (isSuspended
           /// true) and is turned into SC_RESTORE. handled is never set, so WPF still does its own
           /// processing of every message.
           /// </summary>
@@ -151,7 +151,7 @@ namespace App
                          this.RelaunchApplication();
                     }
                }
-               else if (msg == RestoreRequestMessage && this.myParent)
+               else if (msg == RestoreRequestMessage && this.isSuspended)
                {
                     IntPtr handle = new WindowInteropHelper(this).Handle;
                     // SendMessage to this window from its own thread calls the window procedure
@@ -164,11 +164,11 @@ namespace App
 
           /// <summary>
           /// While suspended, closing is refused so the window stays available to be restored.
-          /// RelaunchApplication clears myParent only as its last step.
+          /// RelaunchApplication clears isSuspended only as its last step.
           /// </summary>
           private void MainWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
           {
-               if (this.myParent)
+               if (this.isSuspended)
                {
                     e.Cancel = true;
                }
@@ -223,7 +223,7 @@ namespace App
                this.MessageHandler.NotifyQueryReceivers(e.Title, Queries.CurrentApplicationTitle);
           }
 
-          private void AppService_CurrentAppIndexChanged(object sender, AppEventArgs e)
+          private void AppService_CurrentAppChanged(object sender, AppEventArgs e)
           {
                this.MessageHandler.NotifyQueryReceivers(e.App, Queries.CurrentApplication);
           }
@@ -423,7 +423,7 @@ namespace App
           /// Adds the user interface view to rootGrid. Call once per loaded user interface, because
           /// a WPF element can have only one parent panel.
           /// </summary>
-          public void UpdateWindowTitle()
+          public void AttachUserInterface()
           {
                Log.Verbose(LogMessages.AttachingUserInterface);
                if (this.UILoader.UserInterface != null)
@@ -627,7 +627,7 @@ namespace App
           }
 
           /// <summary>
-          /// Order matters here. myParent is set first so that close attempts are cancelled and the
+          /// Order matters here. isSuspended is set first so that close attempts are cancelled and the
           /// restore message is honoured. The window is then unhosted and the shell and desktop
           /// windows are brought back, and only then is an app activated. RelaunchApplication
           /// undoes these steps in roughly the reverse order.
@@ -635,12 +635,12 @@ namespace App
           public void SuspendApplication(bool hideWindow)
           {
                AppProxy proxy = null;
-               this.myParent = true;
+               this.isSuspended = true;
                this.WindowState = System.Windows.WindowState.Minimized;
                this.AppService.Hosted = false;
                branolix.m.Gui.WindowService.SetHostWindow(IntPtr.Zero);
                branolix.m.Gui.WindowService.RestoreWindowsShell();
-               this.UnhookWindow(true);
+               this.SetDesktopWindowsVisible(true);
                proxy = this.AppService.ActivateApp();
                if (proxy is NativeAppProxy)
                {
@@ -666,7 +666,7 @@ namespace App
           }
 
           /// <summary>
-          /// Requires a loaded user interface; ui is used without a null check. myParent is cleared
+          /// Requires a loaded user interface; ui is used without a null check. isSuspended is cleared
           /// only after Show, so closing stays blocked until the relaunch has finished.
           /// </summary>
           public void RelaunchApplication()
@@ -696,16 +696,16 @@ namespace App
                // This blocks the UI thread for 500 ms after activation, before the desktop windows
                // are hidden again.
                Thread.Sleep(500);
-               this.UnhookWindow(false);
+               this.SetDesktopWindowsVisible(false);
                this.AppService.StartApplicationStartUpMethods(proxy, true, true);
                this.Show();
-               this.myParent = false;
+               this.isSuspended = false;
           }
 
           /// <summary>
           /// Collects top-level windows of class WorkerW, plus the Progman window titled "Program
           /// Manager". &amp;&amp; binds tighter than ||, so the title test applies only to Progman.
-          /// Requires desktopWindows to exist; UnhookWindow creates it before calling here.
+          /// Requires desktopWindows to exist; SetDesktopWindowsVisible creates it before calling here.
           /// </summary>
           public void RefreshWindowHandles()
           {
@@ -732,14 +732,14 @@ namespace App
           /// relaunching and hosting). The list is rebuilt on every call because these handles can
           /// change between calls.
           /// </summary>
-          private void UnhookWindow(bool windowCoverage)
+          private void SetDesktopWindowsVisible(bool visible)
           {
                this.desktopWindows = new List<IntPtr>();
                this.RefreshWindowHandles();
 
                foreach (IntPtr hWnd in this.desktopWindows)
                {
-                    if (windowCoverage)
+                    if (visible)
                     {
                          int showResult = NativeMethods.ShowWindow(hWnd, ShowWindowStyles.SW_SHOW);
                          int unhookResult = NativeMethods.ShowWindow(hWnd, ShowWindowStyles.SW_SHOW);
@@ -758,7 +758,7 @@ namespace App
           {
                if (e.Action == NotifyCollectionChangedAction.Add)
                {
-                    bool notificationShown = this.NotificationService.Save(FrontFaceApp.Notifications);
+                    bool notificationsSaved = this.NotificationService.Save(FrontFaceApp.Notifications);
                }
           }
      }

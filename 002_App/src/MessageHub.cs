@@ -85,55 +85,55 @@ namespace App
         /// </summary>
         public void RegisterMessageHandlers()
         {
-            Subscribe(MessageTypes.RunApp, this.HandleQuit);
-            Subscribe(MessageTypes.ActivateApp, this.HandleQuitApp);
-            Subscribe(MessageTypes.ShowApp, this.HandleCloseApp);
-            Subscribe(MessageTypes.CloseApp, this.HandleCloseAppComplete);
-            Subscribe(MessageTypes.CloseAllApps, this.HandleCloseAppCanceled);
-            Subscribe(MessageTypes.HideApp, this.HandleMinimizeApp);
-            Subscribe(MessageTypes.SetWorkArea, this.HandleShowApp);
-            Subscribe(MessageTypes.RestoreWorkArea, this.HandleHideApp);
+            Subscribe(MessageTypes.RunApp, this.HandleRunApp);
+            Subscribe(MessageTypes.ActivateApp, this.HandleActivateApp);
+            Subscribe(MessageTypes.ShowApp, this.HandleShowApp);
+            Subscribe(MessageTypes.CloseApp, this.HandleCloseApp);
+            Subscribe(MessageTypes.CloseAllApps, this.HandleCloseAllApps);
+            Subscribe(MessageTypes.HideApp, this.HandleHideApp);
+            Subscribe(MessageTypes.SetWorkArea, this.HandleSetWorkArea);
+            Subscribe(MessageTypes.RestoreWorkArea, this.HandleRestoreWorkArea);
             Subscribe(MessageTypes.UserNotification, this.HandleShowUserNotification);
-            Subscribe(MessageTypes.OpenURL, this.HandleRuntimeStartApp);
+            Subscribe(MessageTypes.OpenURL, this.HandleOpenUrl);
             Subscribe(MessageTypes.HandleUserNotification, this.HandleUserNotificationClick);
             // The settings app (020) restores the defaults: the user settings go, then the shell
             // restarts.
             SubscribeNamed("STRT", this.HandleRestoreDefaultSettings, "task.execute.app.settings");
             SubscribeNamed("shutdown", this.HandleRestartShell, "task.execute.app.settings");
             // The app starter (005) asks to start an app under its own name.
-            SubscribeNamed(MessageTypes.StartApp.ToString(), this.HandleQuit, Receivers.AppStarter);
-            SubscribeNamed(MessageTypes.ExecuteApplication.ToString(), this.HandleQuit, Receivers.AppStarter);
+            SubscribeNamed(MessageTypes.StartApp.ToString(), this.HandleRunApp, Receivers.AppStarter);
+            SubscribeNamed(MessageTypes.ExecuteApplication.ToString(), this.HandleRunApp, Receivers.AppStarter);
             // The running-apps list (019) names the event in Receiver and sends the app in DataContent.
-            SubscribeNamed(MessageTypes.Event.ToString(), this.HandleCloseApp, "ShowRunningApp");
-            SubscribeNamed(MessageTypes.ViewEvent.ToString(), this.HandleCloseAppComplete, "CloseRunningApp");
-            SubscribeNamed("uiLoadApp", this.HandleLoadApp);
-            SubscribeNamed("systemVolumeChanged", this.HandleSystemVolumeChanged);
+            SubscribeNamed(MessageTypes.Event.ToString(), this.HandleShowApp, "ShowRunningApp");
+            SubscribeNamed(MessageTypes.ViewEvent.ToString(), this.HandleCloseApp, "CloseRunningApp");
+            SubscribeNamed("uiLoadApp", this.HandleClearNotifications);
+            SubscribeNamed("systemVolumeChanged", this.HandlePreloadApp);
             SubscribeNamed("setWallpaper", this.HandleAppExit);
-            SubscribeNamed("showDesktop", this.HandleActivateWindow);
-            SubscribeNamed("changeWallpaperStyle", this.HandleWidgetActivate);
-            SubscribeNamed("openFileInDefaultApp", this.HandleLayoutReset);
+            SubscribeNamed("showDesktop", this.HandleRemoveApp);
+            SubscribeNamed("changeWallpaperStyle", this.HandleRemoveWidget);
+            SubscribeNamed("openFileInDefaultApp", this.HandleReloadRepositories);
             SubscribeNamed("updateWorkingArea", this.HandleUpdateWorkingArea);
             SubscribeNamed("updatePosition", this.HandleUpdatePosition);
             SubscribeNamed("toggleAutoHide", this.HandleToggleAutoHide);
-            SubscribeNamed("mouseLeave", this.HandleMouseLeave);
-            SubscribeNamed("closeShell", this.HandleCloseShell);
-            SubscribeNamed("changeBackgroundColor", this.HandleChangeBackgroundColor);
-            SubscribeNamed("logOff", this.HandleRestart);
-            Subscribe(Queries.CurrentApplicationTitle, this.QueryAppList);
-            Subscribe(Queries.CurrentApplication, this.QueryAllAppPaths);
-            Subscribe(Queries.OnCurrentApplicationTitleChanged, this.QueryOpenedApps);
-            Subscribe(Queries.OnCurrentApplicationChanged, this.QueryActiveApp);
-            Subscribe(Queries.OnApplicationWindowActivated, this.QueryAllOpenedApps);
-            Subscribe(Queries.OnApplicationWindowStateChanged, this.QueryDownloadedApps);
-            Subscribe(Queries.OnApplicationWindowDestroyed, this.QueryNonDownloadedApps);
-            Subscribe(Queries.DeviceType, this.QuerySystemMuted);
-            Subscribe(Queries.RunningAppsList, this.QueryAutoHideModeActive);
-            Subscribe(Queries.WindowsVersion, this.QueryAppMaximized);
-            Subscribe(Queries.OverlayElement, this.QueryWorkingArea);
-            Subscribe(Queries.CommandLineArguments, this.QueryPosition);
-            Subscribe(Queries.AppRepository, this.QueryAutoHideModeEnabled);
-            Subscribe(Queries.WidgetRepository, this.QueryMouseOver);
-            Subscribe(Queries.WidgetService, this.QueryAppBarMouseOver);
+            SubscribeNamed("mouseLeave", this.HandleSuspend);
+            SubscribeNamed("closeShell", this.HandleRelaunch);
+            SubscribeNamed("changeBackgroundColor", this.HandleSetWallpaper);
+            SubscribeNamed("logOff", this.HandleBringShellToFront);
+            Subscribe(Queries.CurrentApplicationTitle, this.QueryCurrentAppTitle);
+            Subscribe(Queries.CurrentApplication, this.QueryCurrentApp);
+            Subscribe(Queries.OnCurrentApplicationTitleChanged, this.SubscribeCurrentAppTitle);
+            Subscribe(Queries.OnCurrentApplicationChanged, this.SubscribeCurrentApp);
+            Subscribe(Queries.OnApplicationWindowActivated, this.SubscribeAppWindowActivated);
+            Subscribe(Queries.OnApplicationWindowStateChanged, this.SubscribeAppWindowStateChanged);
+            Subscribe(Queries.OnApplicationWindowDestroyed, this.SubscribeAppWindowDestroyed);
+            Subscribe(Queries.DeviceType, this.QueryDeviceType);
+            Subscribe(Queries.RunningAppsList, this.QueryRunningApps);
+            Subscribe(Queries.WindowsVersion, this.QueryWindowsVersion);
+            Subscribe(Queries.OverlayElement, this.QueryAppHost);
+            Subscribe(Queries.CommandLineArguments, this.QueryCommandLineArguments);
+            Subscribe(Queries.AppRepository, this.QueryAppRepository);
+            Subscribe(Queries.WidgetRepository, this.QueryWidgetRepository);
+            Subscribe(Queries.WidgetService, this.QueryWidgetService);
             Subscribe(Queries.UserNotifications, this.QueryNotificationList);
             Subscribe(Queries.Texture, this.QueryTexture);
             Subscribe(Queries.SettingsRequest, this.QuerySettings);
@@ -142,7 +142,7 @@ namespace App
             SubscribeNamed("GET_IS_AUTO_HIDE_MODE_ALWAYS_ENABLED", this.QueryAutoHideModeAlwaysEnabled);
             SubscribeNamed("GET_BACKGROUND_COLOR", this.QueryBackgroundColor);
             // Sent by the user interface once its view is built (UserInterface.LoadUI).
-            SubscribeNamed("acceptuixaml", this.QueryPositionManagerOperations);
+            SubscribeNamed("acceptuixaml", this.HandleAttachUserInterface);
         }
         /// <summary>
         /// The enum member name becomes the message name, so senders must use that exact name.
@@ -260,7 +260,7 @@ namespace App
         {
             this.SendResult(message, this.MainWindow.WidgetService.WidgetRepository.Widgets);
         }
-        private void QueryAppList(Message message)
+        private void QueryCurrentAppTitle(Message message)
         {
             AppProxy activeApp = null;
             try
@@ -292,7 +292,7 @@ namespace App
                 this.SendResult(message, string.Empty);
             }
         }
-        private void QueryAllAppPaths(Message message)
+        private void QueryCurrentApp(Message message)
         {
             // With no manager or no opened apps, no reply is sent.
             if(this.MainWindow.AppService == null)
@@ -305,55 +305,55 @@ namespace App
             }
             this.SendResult(message, this.MainWindow.AppService.CurrentApp);
         }
-        private void QueryOpenedApps(Message message)
+        private void SubscribeCurrentAppTitle(Message message)
         {
             // The receiver is stored under CurrentApplicationTitle, not
             // OnCurrentApplicationTitleChanged. Only NotifyQueryReceivers calls made with
             // CurrentApplicationTitle reach it.
             this.AddQueryReceiver(message.Sender, Queries.CurrentApplicationTitle);
-            this.QueryAppList(message);
+            this.QueryCurrentAppTitle(message);
         }
-        private void QueryActiveApp(Message message)
+        private void SubscribeCurrentApp(Message message)
         {
             // The receiver is stored under CurrentApplication, not OnCurrentApplicationChanged.
             this.AddQueryReceiver(message.Sender, Queries.CurrentApplication);
-            this.QueryAllAppPaths(message);
+            this.QueryCurrentApp(message);
         }
-        private void QueryAllOpenedApps(Message message)
+        private void SubscribeAppWindowActivated(Message message)
         {
             // Only records the receiver and sends no immediate reply. Results arrive later through
             // NotifyQueryReceivers.
             this.AddQueryReceiver(message.Sender, Queries.OnApplicationWindowActivated);
         }
-        private void QueryDownloadedApps(Message message)
+        private void SubscribeAppWindowStateChanged(Message message)
         {
             this.AddQueryReceiver(message.Sender, Queries.OnApplicationWindowStateChanged);
         }
-        private void QueryNonDownloadedApps(Message message)
+        private void SubscribeAppWindowDestroyed(Message message)
         {
             this.AddQueryReceiver(message.Sender, Queries.OnApplicationWindowDestroyed);
         }
-        private void QuerySystemMuted(Message message)
+        private void QueryDeviceType(Message message)
         {
             this.SendResult(message, DeviceCapabilities.DetectDeviceType().ToString());
         }
-        private void QueryAutoHideModeActive(Message message)
+        private void QueryRunningApps(Message message)
         {
             this.SendResult(message, this.MainWindow.AppService.OpenedApps);
         }
-        private void QueryPosition(Message message)
+        private void QueryCommandLineArguments(Message message)
         {
             this.SendResult(message, FrontFaceApp.Args);
         }
-        private void QueryAppMaximized(Message message)
+        private void QueryWindowsVersion(Message message)
         {
             this.SendResult(message, branolix.m.Common.Windows.Version.ToString());
         }
-        private void QueryWorkingArea(Message message)
+        private void QueryAppHost(Message message)
         {
             this.SendResult(message, this.MainWindow.AppHost);
         }
-        private void QueryAppBarMouseOver(Message message)
+        private void QueryWidgetService(Message message)
         {
             this.SendResult(message, this.MainWindow.WidgetService);
         }
@@ -361,15 +361,15 @@ namespace App
         {
             this.SendResult(message, this.MainWindow.UILoader.UserInterface.IsAutoHideModeAlwaysEnabled);
         }
-        private void QueryPositionManagerOperations(Message message)
+        private void HandleAttachUserInterface(Message message)
         {
-            this.MainWindow.UpdateWindowTitle();
+            this.MainWindow.AttachUserInterface();
         }
-        private void QueryAutoHideModeEnabled(Message message)
+        private void QueryAppRepository(Message message)
         {
             this.SendResult(message, this.MainWindow.AppService.AppRepository);
         }
-        private void QueryMouseOver(Message message)
+        private void QueryWidgetRepository(Message message)
         {
             this.SendResult(message, this.MainWindow.WidgetService.WidgetRepository);
         }
@@ -385,7 +385,7 @@ namespace App
         {
             this.SendResult(message, Settings.Applications);
         }
-        private void HandleShowApp(Message message)
+        private void HandleSetWorkArea(Message message)
         {
             Rect windowPosition;
             // Data that is not a Rect is ignored. The int casts truncate toward zero, so a Left of
@@ -396,12 +396,12 @@ namespace App
                 bool positioned = WindowService.SetWorkArea((int) windowPosition.Left, (int) windowPosition.Top, (int) windowPosition.Width, (int) windowPosition.Height);
             }
         }
-        private void HandleHideApp(Message message)
+        private void HandleRestoreWorkArea(Message message)
         {
             WindowService.RestoreWorkArea();
         }
         [STAThread()]
-        private void HandleQuitApp(Message message)
+        private void HandleActivateApp(Message message)
         {
             bool notFromAppManager = false;
             if(message.DataContent != null)
@@ -415,22 +415,22 @@ namespace App
             this.MainWindow.AppService.ActivateApp();
         }
         [STAThread()]
-        private void HandleCloseApp(Message message)
+        private void HandleShowApp(Message message)
         {
             this.MainWindow.AppService.ShowApp(this.FindApp(message), true);
         }
         [STAThread()]
-        private void HandleCloseAppComplete(Message message)
+        private void HandleCloseApp(Message message)
         {
             this.MainWindow.AppService.CloseApp(this.FindApp(message));
         }
         [STAThread()]
-        private void HandleCloseAppCanceled(Message message)
+        private void HandleCloseAllApps(Message message)
         {
             this.MainWindow.AppService.CloseAllApps();
         }
         [STAThread()]
-        private void HandleMinimizeApp(Message message)
+        private void HandleHideApp(Message message)
         {
             this.MainWindow.AppService.HideApp(this.FindApp(message));
         }
@@ -443,7 +443,7 @@ namespace App
             return message.DataContent as AppProxy ?? this.MainWindow.AppService.OpenedApps.FirstOrDefault(app => !(app is NativeAppProxy) && app.AppInfo.WorkingDir == message.Content);
         }
         [STAThread()]
-        private void HandleQuit(Message message)
+        private void HandleRunApp(Message message)
         {
             AppProxy app = null;
             AppInfo appInfo = null;
@@ -477,7 +477,7 @@ namespace App
             }
         }
         [STAThread()]
-        private void HandleSystemVolumeChanged(Message message)
+        private void HandlePreloadApp(Message message)
         {
             AppProxy app = null;
             AppInfo appInfo = null;
@@ -517,15 +517,15 @@ namespace App
         {
             this.SendResult(message, this.MainWindow.NotificationService.UserNotifications);
         }
-        private void HandleLoadApp(Message message)
+        private void HandleClearNotifications(Message message)
         {
             this.MainWindow.NotificationService.UserNotifications.Clear();
         }
         /// <summary>
         /// Posts a RunApp to this hub itself with Content BrowserAppId, so the request is handled
-        /// by HandleQuit.
+        /// by HandleRunApp.
         /// </summary>
-        private void HandleRuntimeStartApp(Message message)
+        private void HandleOpenUrl(Message message)
         {
             Message startMessage = null;
             startMessage = new Message();
@@ -538,7 +538,7 @@ namespace App
             this.MainWindow.MessageService.SendMessage(startMessage, false);
         }
         [STAThread()]
-        public void HandleLayoutReset(Message message)
+        public void HandleReloadRepositories(Message message)
         {
             this.MainWindow.AppService.AppRepository.Rebuild();
             this.MainWindow.AppService.AppRepository.Update();
@@ -546,7 +546,7 @@ namespace App
             this.MainWindow.WidgetService.WidgetRepository.Update();
         }
         [STAThread()]
-        public void HandleActivateWindow(Message message)
+        public void HandleRemoveApp(Message message)
         {
             AppInfo appInfo = null;
             AppProxy app = null;
@@ -580,7 +580,7 @@ namespace App
             }
         }
         [STAThread()]
-        public void HandleWidgetActivate(Message message)
+        public void HandleRemoveWidget(Message message)
         {
             WidgetInfo widgetInfo = null;
             Message activateMessage = null;
@@ -625,7 +625,7 @@ namespace App
             }
             Application.Current.Shutdown();
         }
-        public void HandleRestart(Message message)
+        public void HandleBringShellToFront(Message message)
         {
             WindowService.MainWindowInfo.AllowSetForeground(true);
             WindowService.MainWindowInfo.MakeForeground();
@@ -666,21 +666,21 @@ namespace App
                 licenseManager.ShowLicenseWizard(false, false);
             }
         }
-        private void HandleMouseLeave(Message message)
+        private void HandleSuspend(Message message)
         {
-            // TryParse always overwrites mouseEntered. A null or unparsable Content therefore
+            // TryParse always overwrites hideWindow. A null or unparsable Content therefore
             // yields false, not the true set just above.
-            bool mouseEntered = false;
-            mouseEntered = true;
-            bool parsed = bool.TryParse(message.Content, out mouseEntered);
-            this.MainWindow.SuspendApplication(mouseEntered);
+            bool hideWindow = false;
+            hideWindow = true;
+            bool parsed = bool.TryParse(message.Content, out hideWindow);
+            this.MainWindow.SuspendApplication(hideWindow);
         }
-        private void HandleCloseShell(Message message)
+        private void HandleRelaunch(Message message)
         {
             this.MainWindow.RelaunchApplication();
         }
         [STAThread()]
-        private void HandleChangeBackgroundColor(Message message)
+        private void HandleSetWallpaper(Message message)
         {
             int style = 0;
             String styleName = null;
@@ -715,7 +715,7 @@ namespace App
                             }
                             case "STRETECH":
                             {
-                                style = 2;
+                                style = WallpaperWindow.STRETCHED;
                                 break;
                             }
                         }
