@@ -72,7 +72,7 @@ namespace Singletons
             // arrow keydowns are never passed to the editor, only to base.
             if (message.Msg == WM_KEYDOWN)
             {
-                var wParam = ((IntPtr) message.WParam);
+                var wParam = message.WParam;
                 var key = ((Keys) ((int) wParam));
 
                 // Kludge to identify a backspace...

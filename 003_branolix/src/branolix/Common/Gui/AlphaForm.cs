@@ -10,10 +10,10 @@ namespace branolix.Common.Gui {
     /// </summary>
     public class AlphaForm : Form {
         /// <summary>
-        /// _currentBitmap keeps the image without text, and _orgBitmap is what actually gets drawn.
+        /// _orgBitmap keeps the image without text, and _currentBitmap is what actually gets drawn.
         /// </summary>
-        private Bitmap _currentBitmap;
         private Bitmap _orgBitmap;
+        private Bitmap _currentBitmap;
         private byte _opacity;
 
         public AlphaForm() {
@@ -36,10 +36,10 @@ namespace branolix.Common.Gui {
         /// <param name="bitmap">The bitmap to associate.</param>
         /// <param name="opacity">An overall opacity to be applied to the bitmap</param>
         public void SetBitmap(Bitmap bitmap, byte opacity) {
-            _orgBitmap = bitmap;
+            _currentBitmap = bitmap;
 
             // The clone keeps a text-free base, so SetText can redraw on a fresh copy.
-            _currentBitmap = (Bitmap)bitmap.Clone();
+            _orgBitmap = (Bitmap)bitmap.Clone();
             _opacity = opacity;
 
             updateAlpha();
@@ -57,8 +57,8 @@ namespace branolix.Common.Gui {
         public void SetText(string text, Font font, Brush brush, Rectangle rect) {
             // Drawing starts from the clean copy each time, so a new text replaces the previous
             // one instead of piling up on top of it.
-            _orgBitmap = (Bitmap)_currentBitmap.Clone();
-            Graphics gr = Graphics.FromImage(_orgBitmap);
+            _currentBitmap = (Bitmap)_orgBitmap.Clone();
+            Graphics gr = Graphics.FromImage(_currentBitmap);
             gr.DrawString(text, font, brush, rect.ToRectangleF());
             gr.Dispose();
             updateAlpha();
@@ -137,12 +137,12 @@ namespace branolix.Common.Gui {
         private void updateAlpha()
         {
             // This is checked on every update because SetText and SetOpacity draw again from
-            // _orgBitmap.
-            if (_orgBitmap.PixelFormat != PixelFormat.Format32bppArgb)
+            // _currentBitmap.
+            if (_currentBitmap.PixelFormat != PixelFormat.Format32bppArgb)
                 throw new ApplicationException("The bitmap must be 32bpp with alpha-channel.");
 
-            Width = _orgBitmap.Width;
-            Height = _orgBitmap.Height;
+            Width = _currentBitmap.Width;
+            Height = _currentBitmap.Height;
 
             IntPtr screenDc = Win32.User32.GetDC(IntPtr.Zero);
             IntPtr memDc = Win32.GDI32.CreateCompatibleDC(screenDc);
@@ -151,10 +151,10 @@ namespace branolix.Common.Gui {
 
             try
             {
-                hBitmap = _orgBitmap.GetHbitmap(Color.FromArgb(0));
+                hBitmap = _currentBitmap.GetHbitmap(Color.FromArgb(0));
                 oldBitmap = Win32.GDI32.SelectObject(memDc, hBitmap);
 
-                Win32.Size size = new Win32.Size(_orgBitmap.Width, _orgBitmap.Height);
+                Win32.Size size = new Win32.Size(_currentBitmap.Width, _currentBitmap.Height);
                 Win32.Point pointSource = new Win32.Point(0, 0);
                 // The layered window is positioned at the form's current Left and Top.
                 Win32.Point topPos = new Win32.Point(Left, Top);
@@ -194,7 +194,7 @@ namespace branolix.Common.Gui {
             {
                 CreateParams ret = base.CreateParams;
                 // UpdateLayeredWindow only works on windows created with this extended style.
-                ret.ExStyle = ret.ExStyle | (int)0x00080000;
+                ret.ExStyle = ret.ExStyle | 0x00080000;
                 return ret;
             }
         }

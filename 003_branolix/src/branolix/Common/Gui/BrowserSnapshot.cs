@@ -31,8 +31,8 @@ namespace branolix.Common.Gui
 			form.webbrowser1.Width = 1024;
 			// The browser height keeps the requested aspect ratio at a fixed width of 1024, so the
 			// thumbnail is scaled and not cropped. For example, 200x150 gives 150/200*1024 = 768.
-			int zoomFactor=(int)((float)height / (float)width * (float)form.webbrowser1.Width);
-			form.webbrowser1.Height=zoomFactor;
+			int browserHeight=(int)((float)height / (float)width * (float)form.webbrowser1.Width);
+			form.webbrowser1.Height=browserHeight;
 			
 		    form.retryCount = 0;
 			// go to page

@@ -257,7 +257,7 @@ namespace branolix.Common.Gui
 		}
 
 		// --------------------------------------------------------
-		private int eExpandFolderNode ( NodeCollection nodeList, string folder )
+		private int eAddFolderNode ( NodeCollection nodeList, string folder )
 		{
 			// -----------------------------------------------------
 			if ( nodeList == null )
@@ -310,9 +310,7 @@ namespace branolix.Common.Gui
 			node.Cells.Add( new Cell( string.Empty ) );
             node.Cells.Add(new Cell(di.LastWriteTime.ToString()));
 
-			int nodeIdx = nodeList.Add( node );
-
-			return nodeIdx;
+			return nodeList.Add( node );
 		}
 
 		// --------------------------------------------------------
@@ -333,7 +331,7 @@ namespace branolix.Common.Gui
 				// still lets the matching files be added, and the reverse.
 				foreach ( string dir in Directory.GetDirectories( folder ) )
 				{
-					int res = this.eExpandFolderNode( nodeList, dir );
+					int res = this.eAddFolderNode( nodeList, dir );
 				}
 			}
 			catch
@@ -399,9 +397,7 @@ namespace branolix.Common.Gui
 
 			node.Cells.Add( new Cell( fi.LastWriteTime.ToString() ) );
 
-            int nodeIndex = nodeList.Add(node);
-
-			return nodeIndex;
+			return nodeList.Add(node);
 		}
 
 		// --------------------------------------------------------
@@ -431,8 +427,6 @@ namespace branolix.Common.Gui
 		        node.ImageIndex = manager.GetFileIcon(updriveInfo.Name);
 		        node.Tag = updriveInfo.Name;
 
-		        int nodeIndex = -1;
-
 		        // -----------------------------------------------------
 		        Cell cell;
 		        node.Cells.Add( new Cell( "" ) );
@@ -441,8 +435,7 @@ namespace branolix.Common.Gui
 		        cell.StringValue = updriveInfo.DriveType.ToString();
 		        node.Cells.Add( cell );
 
-                nodeIndex = nodeList.Add(node);
-		        return nodeIndex;
+		        return nodeList.Add(node);
 			}
 			catch {}
 
@@ -492,7 +485,7 @@ namespace branolix.Common.Gui
 				{
 					// A root that is not a drive becomes a single top-level folder node. A result
 					// of -1 (filtered, empty or unreadable) leaves the tree empty.
-					int resIndex = this.eExpandFolderNode( this.Nodes, this.pathRoot );
+					int resIndex = this.eAddFolderNode( this.Nodes, this.pathRoot );
 
 					if ( resIndex >= 0 )
 						findNode = this.Nodes[resIndex];

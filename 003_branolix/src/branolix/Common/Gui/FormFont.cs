@@ -109,16 +109,16 @@ namespace branolix.Common.Gui
                 {
                     
                     bool customSize = true;
-                    bool customStyle = true;
+                    bool plainStyle = true;
                     // Only a size strictly between 8 and 9 points counts as custom; exactly 8 or 9
                     // is kept as the control's own size.
                     if (ctrl.Font.Size <= 8f || ctrl.Font.Size >= 9f)
                         customSize = false;
                     if (ctrl.Font.Bold || ctrl.Font.Italic || ctrl.Font.Strikeout || ctrl.Font.Underline)
-                        customStyle = false;
+                        plainStyle = false;
 
                     // A custom size with no style flags takes the selected font unchanged.
-                    if (customSize && !(customStyle == false))
+                    if (customSize && !(plainStyle == false))
                     {
                         /* use the font we selected with our size, style and family */
                         ctrl.Font = _fontInUse;
@@ -129,7 +129,7 @@ namespace branolix.Common.Gui
                     {
                         FontStyle fs = FontStyle.Regular;
 
-                        if (!customStyle)
+                        if (!plainStyle)
                         {
                             if (ctrl.Font.Italic)
                                 fs |= FontStyle.Italic;
