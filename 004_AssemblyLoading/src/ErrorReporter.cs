@@ -4,7 +4,7 @@ using System.Windows.Threading;
 
 namespace AssemblyLoading
 {
-    public delegate void ChangeHandler(object sender, ExceptionEventArgs e);
+    public delegate void ExceptionThrownHandler(object sender, ExceptionEventArgs e);
 
     /// <summary>
     /// An exception that no handler caught; a receiver that has dealt with it sets IsHandled.
@@ -30,7 +30,7 @@ namespace AssemblyLoading
             Dispatcher.CurrentDispatcher.UnhandledException += delegate(object sender, DispatcherUnhandledExceptionEventArgs e) { e.Handled = Raise(sender, e.Exception); };
         }
 
-        public static event ChangeHandler ExceptionThrown;
+        public static event ExceptionThrownHandler ExceptionThrown;
 
         /// <summary>
         /// Writes the report: the time, the system and the exception with its inner exceptions and
@@ -57,7 +57,7 @@ namespace AssemblyLoading
         {
             ExceptionEventArgs e = new ExceptionEventArgs();
             e.ExceptionData = exception;
-            ChangeHandler handler = ExceptionThrown;
+            ExceptionThrownHandler handler = ExceptionThrown;
             if (handler != null)
                 handler(sender, e);
             return e.IsHandled;

@@ -278,21 +278,21 @@ namespace branolix.Dev.AppStarter
 				subPath = string.Empty;
 			}
 
-			string userSearchPath = Path.Combine(publicPath, subPath);
-			string publicSearchPath = Path.Combine(userPath, subPath);
+			string publicSearchPath = Path.Combine(publicPath, subPath);
+			string userSearchPath = Path.Combine(userPath, subPath);
 
 			List<string> publicFiles, publicDirs;
-			if (!string.IsNullOrEmpty(userSearchPath) && Directory.Exists(userSearchPath))
+			if (!string.IsNullOrEmpty(publicSearchPath) && Directory.Exists(publicSearchPath))
 			{
-				publicFiles = Directory.EnumerateFiles(userSearchPath).ToList();
+				publicFiles = Directory.EnumerateFiles(publicSearchPath).ToList();
 			}
 			else
 			{
 				publicFiles = new List<string>();
 			}
-			if (!string.IsNullOrEmpty(userSearchPath) && Directory.Exists(userSearchPath))
+			if (!string.IsNullOrEmpty(publicSearchPath) && Directory.Exists(publicSearchPath))
 			{
-				publicDirs = Directory.EnumerateDirectories(userSearchPath).ToList();
+				publicDirs = Directory.EnumerateDirectories(publicSearchPath).ToList();
 			}
 			else
 			{
@@ -302,9 +302,9 @@ namespace branolix.Dev.AppStarter
 			var publicFileList = publicFiles.ToList();
 
 			List<string> privateFiles;
-			if (!string.IsNullOrEmpty(publicSearchPath) && Directory.Exists(publicSearchPath))
+			if (!string.IsNullOrEmpty(userSearchPath) && Directory.Exists(userSearchPath))
 			{
-				privateFiles = Directory.EnumerateFiles(publicSearchPath).ToList();
+				privateFiles = Directory.EnumerateFiles(userSearchPath).ToList();
 			}
 			else
 			{
@@ -350,9 +350,9 @@ namespace branolix.Dev.AppStarter
 
 
 			List<string> privateDirs;
-			if (!string.IsNullOrEmpty(publicSearchPath) && Directory.Exists(publicSearchPath))
+			if (!string.IsNullOrEmpty(userSearchPath) && Directory.Exists(userSearchPath))
 			{
-				privateDirs = Directory.EnumerateDirectories(publicSearchPath).ToList();
+				privateDirs = Directory.EnumerateDirectories(userSearchPath).ToList();
 			}
 			else
 			{

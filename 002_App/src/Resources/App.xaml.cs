@@ -65,7 +65,7 @@ namespace App.Resources
 
             // report exceptions
 
-            ErrorReporter.ExceptionThrown += new ChangeHandler(ExceptionHandler_ExceptionThrown);
+            ErrorReporter.ExceptionThrown += new ExceptionThrownHandler(ExceptionHandler_ExceptionThrown);
 
             // check if single instance start
 
