@@ -79,7 +79,7 @@ namespace branolix.FrontFace.Default
             }
 
             // The handler is attached whether or not parsing succeeded.
-            m_mainUserInterface.CurrentAppChanged += new EventHandler(m_mainUserInterface_PropertyChanged);
+            m_mainUserInterface.CurrentAppChanged += new EventHandler(m_mainUserInterface_CurrentAppChanged);
 
         }
 
@@ -113,7 +113,7 @@ namespace branolix.FrontFace.Default
             return returnValue;
         }
 
-        private void m_mainUserInterface_PropertyChanged(object sender, EventArgs e)
+        private void m_mainUserInterface_CurrentAppChanged(object sender, EventArgs e)
         {
             if (m_mainUserInterface.CurrentApp is NativeAppProxy)
             {
@@ -133,10 +133,10 @@ namespace branolix.FrontFace.Default
                         int minVersion = -1;
                         int maxVersion = -1;
 
-                        if (!string.IsNullOrEmpty(shortcut.CommandPermissionsFrom))
-                            int.TryParse(shortcut.CommandPermissionsFrom, out minVersion);
-                        if (!string.IsNullOrEmpty(shortcut.CommandPermissionTo))
-                            int.TryParse(shortcut.CommandPermissionTo, out maxVersion);
+                        if (!string.IsNullOrEmpty(shortcut.VersionFrom))
+                            int.TryParse(shortcut.VersionFrom, out minVersion);
+                        if (!string.IsNullOrEmpty(shortcut.VersionTo))
+                            int.TryParse(shortcut.VersionTo, out maxVersion);
 
                         // Bounds are inclusive. With VersionFrom 3 and no VersionTo, a
                         // MaxFunctionVersion of 5 shows the shortcut and 2 hides it.
@@ -194,8 +194,8 @@ namespace branolix.FrontFace.Default
             retObj.Text = (element.Attribute("Text") != null ? element.Attribute("Text").Value : string.Empty);
             retObj.Modifier = (element.Attribute("Modifier") != null ? element.Attribute("Modifier").Value : string.Empty);
             retObj.Key = (element.Attribute("Key") != null ? element.Attribute("Key").Value : string.Empty);
-            retObj.CommandPermissionsFrom = (element.Attribute("VersionFrom") != null ? element.Attribute("VersionFrom").Value : string.Empty);
-            retObj.CommandPermissionTo = (element.Attribute("VersionTo") != null ? element.Attribute("VersionTo").Value : string.Empty);
+            retObj.VersionFrom = (element.Attribute("VersionFrom") != null ? element.Attribute("VersionFrom").Value : string.Empty);
+            retObj.VersionTo = (element.Attribute("VersionTo") != null ? element.Attribute("VersionTo").Value : string.Empty);
             retObj.ScriptSendType = checkNonLocalized(element.Attribute("ScriptType"));
 
             return retObj;

@@ -88,9 +88,9 @@ namespace branolix.FrontFace.Default {
 
             // The background list is refreshed before binding. With no manager, the list has no
             // data context and stays empty.
-            if (this.userInterface.BackgroundApplicationsManager != null) {
-                this.userInterface.BackgroundApplicationsManager.Refresh();
-                this.shortcutList.DataContext = this.userInterface.BackgroundApplicationsManager;
+            if (this.userInterface.CurrentAppShortcuts != null) {
+                this.userInterface.CurrentAppShortcuts.Refresh();
+                this.shortcutList.DataContext = this.userInterface.CurrentAppShortcuts;
             }
         }
 

@@ -153,7 +153,7 @@ namespace branolix.FrontFace.Default
 		/// <summary>
 		/// The shell stands in for the Windows shell, so leaving it restores that shell.
 		/// </summary>
-		public bool IsNtSecurity
+		public bool ReplacesWindowsShell
 		{
 			get { return (ApplicationOptions & ApplicationOptions.ShutdownWindowsShell) != 0; }
 		}
@@ -161,7 +161,7 @@ namespace branolix.FrontFace.Default
 		/// <summary>
 		/// The shortcuts of the current app's ACM entry; null while there is none.
 		/// </summary>
-		public ICollectionView BackgroundApplicationsManager
+		public ICollectionView CurrentAppShortcuts
 		{
 			get { return _ACMManager != null && _ACMManager.CurrentApplication != null ? _ACMManager.CurrentApplication.ShortcutsFiltered : null; }
 		}
@@ -267,10 +267,10 @@ namespace branolix.FrontFace.Default
         {
         }
 
-        private void updateNCDButtonMainUIwborder(bool bload=true)
+        private void sendWorkAreaBesideSideBar(bool sideBarOnRight=true)
         {
             Rect wa;
-            if (bload)
+            if (sideBarOnRight)
             {
                 double dLeft = 0, dTop = 0;
                 System.Drawing.Rectangle screen = System.Windows.Forms.SystemInformation.VirtualScreen;
@@ -569,12 +569,12 @@ namespace branolix.FrontFace.Default
 			{
 				_MainUI.SideBar.SetValue(DockPanel.DockProperty, Dock.Left);
 				_MainUI.SideBarPanel.HorizontalAlignment = HorizontalAlignment.Left;
-				updateNCDButtonMainUIwborder(false);
+				sendWorkAreaBesideSideBar(false);
 				return;
 			}
 			_MainUI.SideBar.SetValue(DockPanel.DockProperty, Dock.Right);
 			_MainUI.SideBarPanel.HorizontalAlignment = HorizontalAlignment.Right;
-			updateNCDButtonMainUIwborder(true);
+			sendWorkAreaBesideSideBar(true);
 		}
 
 		private void ApplyStatusPanelVisibility()

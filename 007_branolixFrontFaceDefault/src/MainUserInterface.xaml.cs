@@ -102,7 +102,7 @@ namespace branolix.FrontFace.Default
             appControlExpander.IsExpanded = false;
         }
 
-        public void OptionsControlMouseLeave()
+        public void CloseDevicesArea()
         {
             devicesExpander.IsExpanded = false;
         }
@@ -111,7 +111,7 @@ namespace branolix.FrontFace.Default
         {
             CloseNotificationArea();
             closeApplicationCommandBarUI();
-            OptionsControlMouseLeave();
+            CloseDevicesArea();
             settingsExpander.IsExpanded = false;
         }
 
@@ -132,7 +132,7 @@ namespace branolix.FrontFace.Default
         /// <summary>
         /// Leaving for Windows restores the Windows shell.
         /// </summary>
-        public void DetermineSwitchSettings()
+        public void RequestShellRestore()
         {
             Main.RestoreShell = true;
         }

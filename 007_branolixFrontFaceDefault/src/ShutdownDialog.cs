@@ -27,8 +27,8 @@ namespace branolix.FrontFace.Default {
             this.userInterface = userInterface;
 
             // Exit and restore-shell are mutually exclusive. Exactly one of them is visible,
-            // depending on IsNtSecurity.
-            if (userInterface.IsNtSecurity) {
+            // depending on ReplacesWindowsShell.
+            if (userInterface.ReplacesWindowsShell) {
                 exitButton.Visibility = Visibility.Hidden;
                 restoreShellButton.Visibility = Visibility.Visible;
             } else {

@@ -34,10 +34,10 @@ namespace branolix.FrontFace.Default.SidebarControls
       ShortcutButtonThree.DataContext = new ACMShortcut() { Key = "showShortcuts", Description = resourceManager.GetString("showShortcutPageDescription"), SettingComTypeFullName = "showMenuPageSpecialSettings", Title = "showShortcutPageTitle" };
 
       // Without a collection the list stays unbound and empty.
-      if (m_mainUserInterface.Main.BackgroundApplicationsManager != null)
+      if (m_mainUserInterface.Main.CurrentAppShortcuts != null)
       {
-        m_mainUserInterface.Main.BackgroundApplicationsManager.Refresh();
-        ShortcutsListBox.DataContext = m_mainUserInterface.Main.BackgroundApplicationsManager;
+        m_mainUserInterface.Main.CurrentAppShortcuts.Refresh();
+        ShortcutsListBox.DataContext = m_mainUserInterface.Main.CurrentAppShortcuts;
       }
     }
 
@@ -103,13 +103,13 @@ namespace branolix.FrontFace.Default.SidebarControls
         return;
 
       ACMShortcut shortcut = (sender as System.Windows.Controls.Button).DataContext as ACMShortcut;
-      AppProxy trayManager = m_mainUserInterface.Main.CurrentApp;
+      AppProxy currentApp = m_mainUserInterface.Main.CurrentApp;
       if(shortcut != null)
       {
         // The shortcut runs only against a native window handle, so nothing runs for other proxy
         // types, yet the command bar still closes below.
-        if (trayManager is NativeAppProxy)
-          shortcut.ExecuteShortcut((trayManager as NativeAppProxy).WindowHandle);
+        if (currentApp is NativeAppProxy)
+          shortcut.ExecuteShortcut((currentApp as NativeAppProxy).WindowHandle);
       }
       m_mainUserInterface.closeApplicationCommandBarUI();
     }

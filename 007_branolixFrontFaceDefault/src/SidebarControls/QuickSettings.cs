@@ -90,7 +90,7 @@ namespace branolix.FrontFace.Default.SidebarControls
                     // BatteryLifePercent is a fraction from 0 to 1, so 0.75 becomes 75.
                     float batteryPower = HK.SystemInformation.PowerStatus.BatteryLifePercent * 100;
 
-                    ResourceManager res_man = new ResourceManager((string)Querying.Querys_BatteryStringTable, this.GetType().Assembly);
+                    ResourceManager res_man = new ResourceManager(Querying.Querys_BatteryStringTable, this.GetType().Assembly);
 
                     // BatteryLifeRemaining is -1 when the remaining time is unknown, for example
                     // on AC power. Then only the percentage is shown.
@@ -248,7 +248,7 @@ namespace branolix.FrontFace.Default.SidebarControls
                 }
                 else
                 {
-                    this.CollapseChild(this.volumeButton);
+                    this.ShowVolumeLevel(this.volumeButton);
                 }
             }
         }
@@ -281,7 +281,7 @@ namespace branolix.FrontFace.Default.SidebarControls
                     PasswordBox passwordInputField = new PasswordBox();
                     passwordInputField.Margin = new Thickness(8);
 
-                    ResourceManager res_man = new ResourceManager((string)Querying.Querys_StringTable, this.GetType().Assembly);
+                    ResourceManager res_man = new ResourceManager(Querying.Querys_StringTable, this.GetType().Assembly);
                     DialogResult pwdResult = this.mainUi.ShowMessage(res_man.GetString(DefResource.Disclosure_Password_Description),
                         passwordInputField, DialogButtons.Ok, "");
 
@@ -310,13 +310,13 @@ namespace branolix.FrontFace.Default.SidebarControls
             {
                 // The base directory is chosen by OS bitness, and environment variables in it are
                 // expanded.
-                path = Path.Combine(Environment.ExpandEnvironmentVariables((string)Querying.Query_KeyboardPath_x64_Value_Attribute),
-                    (string)Querying.Query_KeyboardPath_Default_Value_Attribute);
+                path = Path.Combine(Environment.ExpandEnvironmentVariables(Querying.Query_KeyboardPath_x64_Value_Attribute),
+                    Querying.Query_KeyboardPath_Default_Value_Attribute);
             }
             else
             {
-                path = Path.Combine(Environment.ExpandEnvironmentVariables((string)Querying.Query_KeyboardPath_Value_Attribute),
-                  (string)Querying.Query_KeyboardPath_Default_Value_Attribute);
+                path = Path.Combine(Environment.ExpandEnvironmentVariables(Querying.Query_KeyboardPath_Value_Attribute),
+                  Querying.Query_KeyboardPath_Default_Value_Attribute);
             }
 
             if (File.Exists(path))
@@ -417,7 +417,7 @@ namespace branolix.FrontFace.Default.SidebarControls
             }
         }
 
-        private void CollapseChildTextBox(ExpandableUpDownButton btn)
+        private void ShowBrightnessLevel(ExpandableUpDownButton btn)
         {
             // If the named Viewbox is not found, the button content is left unchanged.
             Viewbox vb = this.FindName("btnDisplayBrightness_Viewbox") as Viewbox;
@@ -433,19 +433,19 @@ namespace branolix.FrontFace.Default.SidebarControls
         private void btnDisplayBrightness_UpClick(object sender, RoutedEventArgs e)
         {
             this.brightness.IncreaseBrightness();
-            this.CollapseChildTextBox(sender as ExpandableUpDownButton);
+            this.ShowBrightnessLevel(sender as ExpandableUpDownButton);
         }
 
         private void btnDisplayBrightness_DownClick(object sender, RoutedEventArgs e)
         {
             this.brightness.DecreaseBrightness();
-            this.CollapseChildTextBox(sender as ExpandableUpDownButton);
+            this.ShowBrightnessLevel(sender as ExpandableUpDownButton);
         }
 
         private void btnDisplayBrightness_Checked(object sender, RoutedEventArgs e)
         {
             this.CheckExpandableButton(sender as ExpandableUpDownButton);
-            this.CollapseChildTextBox(sender as ExpandableUpDownButton);
+            this.ShowBrightnessLevel(sender as ExpandableUpDownButton);
         }
 
         private void btnDisplayBrightness_Unchecked(object sender, RoutedEventArgs e)
@@ -514,7 +514,7 @@ namespace branolix.FrontFace.Default.SidebarControls
             }
         }
 
-        private void CollapseChild(ExpandableUpDownButton btn)
+        private void ShowVolumeLevel(ExpandableUpDownButton btn)
         {
             Viewbox vb = this.FindName("btnVolume_Viewbox") as Viewbox;
             // The numeric volume is shown only when the volume control was created.
@@ -535,7 +535,7 @@ namespace branolix.FrontFace.Default.SidebarControls
             if (this.volumeControl != null)
             {
                 this.volumeControl.IncVol();
-                this.CollapseChild(sender as ExpandableUpDownButton);
+                this.ShowVolumeLevel(sender as ExpandableUpDownButton);
             }
 
         }
@@ -545,14 +545,14 @@ namespace branolix.FrontFace.Default.SidebarControls
             if (this.volumeControl != null)
             {
                 this.volumeControl.DecVol();
-                this.CollapseChild(sender as ExpandableUpDownButton);
+                this.ShowVolumeLevel(sender as ExpandableUpDownButton);
             }
         }
 
         private void btnVolume_Checked(object sender, RoutedEventArgs e)
         {
             this.CheckExpandableButton(sender as ExpandableUpDownButton);
-            this.CollapseChild(sender as ExpandableUpDownButton);
+            this.ShowVolumeLevel(sender as ExpandableUpDownButton);
         }
 
         private void btnVolume_Unchecked(object sender, RoutedEventArgs e)
@@ -584,10 +584,10 @@ namespace branolix.FrontFace.Default.SidebarControls
                 Win8Starter.StartWin7Mode(true, true);
             }
             // If the attribute is missing this defaults to true. It is written back as the string
-            // "True" or "False" before DetermineSwitchSettings runs.
+            // "True" or "False" before RequestShellRestore runs.
             bool AutoStart = this.mainUi.Main.Settings.UserSettings[Querying.Query_DeploymentModeSwitch_AutoStart_Disabled_Attribute].GetValue<bool>(true);
             this.mainUi.Main.Settings.UserSettings[Querying.Query_DeploymentModeSwitch_AutoStart_Disabled_Attribute].SetValue(AutoStart.ToString());
-            this.mainUi.DetermineSwitchSettings();
+            this.mainUi.RequestShellRestore();
             // The deployment mode is switched only when the value read above is true.
             if (AutoStart)
             {

@@ -200,7 +200,7 @@ namespace branolix.FrontFace.Default.SidebarControls
                 }
             }
 
-            mainUserInterface.OptionsControlMouseLeave();
+            mainUserInterface.CloseDevicesArea();
         }
         void btnAutorun_Click(object sender, RoutedEventArgs e)
         {
@@ -221,12 +221,12 @@ namespace branolix.FrontFace.Default.SidebarControls
                 }
             }
 
-            mainUserInterface.OptionsControlMouseLeave();
+            mainUserInterface.CloseDevicesArea();
         }
 
         void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            mainUserInterface.OptionsControlMouseLeave();
+            mainUserInterface.CloseDevicesArea();
         }
 
         void btnEject_Click(object sender, RoutedEventArgs e)
@@ -245,7 +245,7 @@ namespace branolix.FrontFace.Default.SidebarControls
                     {
                         tb.Text = rm.GetString(StringTable.ReadString(7111));
                         mainUserInterface.ShowMessage(rm.GetString(StringTable.ReadString(7190)), tb, branolix.m.Gui.Controls.DialogButtons.Ok, string.Empty);
-                        mainUserInterface.OptionsControlMouseLeave();
+                        mainUserInterface.CloseDevicesArea();
                     }
                     else
                     {
@@ -268,7 +268,7 @@ namespace branolix.FrontFace.Default.SidebarControls
 
             mainUserInterface.ShowMessage(StringTable.ReadString(7365), string.Format(StringTable.ReadString(7412), path), branolix.m.Gui.Controls.DialogButtons.Ok, string.Empty);
 
-            mainUserInterface.OptionsControlMouseLeave();
+            mainUserInterface.CloseDevicesArea();
         }
     }
 }

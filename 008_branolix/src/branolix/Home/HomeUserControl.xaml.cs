@@ -267,7 +267,7 @@ namespace branolix.Home
                 {
                     // Flips edit mode before the store opens. The layout is saved only if edit
                     // mode was on.
-                    saveWidgets();
+                    toggleEditMode();
                     app.StartProcess(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), @"zalmeLix AppStore\AppStore.exe"), "Widgetstore", "", false, false);
                 }
                 else if (dr == DialogResult.Add)
@@ -337,7 +337,7 @@ namespace branolix.Home
         {
             try
             {
-                saveWidgets();
+                toggleEditMode();
             }
             catch (Exception ee)
             {
@@ -348,7 +348,7 @@ namespace branolix.Home
         #endregion
 
 
-        private void saveWidgets()
+        private void toggleEditMode()
         {
             try
             {
