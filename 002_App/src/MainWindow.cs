@@ -63,7 +63,7 @@ namespace App
                Log.Verbose(LogMessages.ConfigurationSettingsOk);
 
                this.UILoader = new branolix.m.UI.UILoader();
-               this.UILoader.MessageBoxRequest += new MessageEventHandler(UILoader_MessageBoxRequest);
+               this.UILoader.MessageSent += new MessageEventHandler(UILoader_MessageSent);
                this.UILoader.ApplicationOptionsChanged += new ApplicationOptionsChangedEventHandler(UILoader_ApplicationOptionsChanged);
                this.UILoader.WindowModeChanged += new WindowModeChangedEventHandler(UILoader_WindowModeChanged);
                this.UILoader.ApplicationTitleChanged += new UserInterfaceEventHandler(UILoader_ApplicationTitleChanged);
@@ -278,7 +278,7 @@ namespace App
                this.MessageService.ProcessMessage(e.Message);
           }
 
-          private void UILoader_MessageBoxRequest(branolix.m.Sdk.MessageEventArgs e)
+          private void UILoader_MessageSent(branolix.m.Sdk.MessageEventArgs e)
           {
                this.MessageService.SendMessage(e.Message, false);
           }

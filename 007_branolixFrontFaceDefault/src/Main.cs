@@ -51,7 +51,7 @@ namespace branolix.FrontFace.Default
 			UserInterfaceHelper.OnShownEvent ( this , new EventHandler ( OnShown ) ) ;
 			MessageHelper.RegisterMessageDestination ( this , new MessageEventHandler ( OnMessageReceived ) ) ;
 			// Static, so every instance overwrites the same shared path.
-			FullAssemblyPath = SettingsHelper.getAssemblyDirectory(this) ;
+			FullAssemblyPath = SettingsHelper.getAssemblyPath(this) ;
 		}
 		#endregion // c'tor
 		#region properties
@@ -315,11 +315,11 @@ namespace branolix.FrontFace.Default
             {
                 // XOR flips the option on each open instead of setting it, so a second open
                 // restores the previous state. Which option flips depends on NaBi.
-                Commands.split_main_window_perc(this, Commands.GetCurrentSplitModeMainUI(this) ^ ApplicationOptions.AllowTaskSwitch);
+                Commands.SetApplicationOptions(this, Commands.GetApplicationOptions(this) ^ ApplicationOptions.AllowTaskSwitch);
             }
             else
             {
-                Commands.split_main_window_perc(this, Commands.GetCurrentSplitModeMainUI(this) ^ ApplicationOptions.HideTaskbar);
+                Commands.SetApplicationOptions(this, Commands.GetApplicationOptions(this) ^ ApplicationOptions.HideTaskbar);
             }
             UpdateApplicationOptions();
         }
@@ -327,7 +327,7 @@ namespace branolix.FrontFace.Default
         void OnLoaduiCompleted(object sender, EventArgs e)
         {
             // OR sets the flag while keeping the other options, so repeated calls change nothing.
-            Commands.split_main_window_perc(this, Commands.GetCurrentSplitModeMainUI(this) | ApplicationOptions.HideMouseCursor);
+            Commands.SetApplicationOptions(this, Commands.GetApplicationOptions(this) | ApplicationOptions.HideMouseCursor);
         }
 
 		private void OnQRecieveEvent(object sender, QueryEventArgs e)
@@ -637,7 +637,7 @@ namespace branolix.FrontFace.Default
 			{
 				EnumValue backgroundMode = Configuration.Settings[StringTable.ReadString(2495)].GetValue<EnumValue>(StringTable.ReadString(2317));
 				// The background path is a format string that receives the background value.
-				string backgroundFormat = Path.Combine(Path.GetDirectoryName(SettingsHelper.getAssemblyDirectory(this)), StringTable.ReadString(2854));
+				string backgroundFormat = Path.Combine(Path.GetDirectoryName(SettingsHelper.getAssemblyPath(this)), StringTable.ReadString(2854));
 				MessageHelper.SendCommand(this, StringTable.ReadString(2893), Receivers.FrontFace, string.Format(backgroundFormat, background.Value), backgroundMode.Value, false);
 			}
 		}
@@ -649,9 +649,9 @@ namespace branolix.FrontFace.Default
 			Commands.set_main_window_mode(this, WindowMode.Normal);
 			// Each option is added by reading the current mode and writing it back. One combined
 			// write built from a single earlier read would drop the flags set in between.
-			Commands.split_main_window_perc(this, Commands.GetCurrentSplitModeMainUI(this) | ApplicationOptions.TopMost);
-			Commands.split_main_window_perc(this, Commands.GetCurrentSplitModeMainUI(this) | ApplicationOptions.DisableSystemKeys);
-			Commands.split_main_window_perc(this, Commands.GetCurrentSplitModeMainUI(this) | ApplicationOptions.HideTaskbar);
+			Commands.SetApplicationOptions(this, Commands.GetApplicationOptions(this) | ApplicationOptions.TopMost);
+			Commands.SetApplicationOptions(this, Commands.GetApplicationOptions(this) | ApplicationOptions.DisableSystemKeys);
+			Commands.SetApplicationOptions(this, Commands.GetApplicationOptions(this) | ApplicationOptions.HideTaskbar);
 
 			AppList apps = Configuration.Settings[StringTable.ReadString(1580)].GetValue<AppList>(null);
 			if (apps != null)
@@ -714,7 +714,7 @@ namespace branolix.FrontFace.Default
 			ApplyBarPosition();
 
 			// The file name is appended directly to the directory, with no separator inserted.
-			string localizationPath = string.Concat(Path.GetDirectoryName(SettingsHelper.getAssemblyDirectory(this)), StringTable.ReadString(2964));
+			string localizationPath = string.Concat(Path.GetDirectoryName(SettingsHelper.getAssemblyPath(this)), StringTable.ReadString(2964));
 			Localization = LocalizationHelper.Load(localizationPath, this);
 		}
 		

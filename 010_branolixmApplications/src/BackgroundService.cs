@@ -40,8 +40,8 @@ namespace branolix.m.Applications
 
                 BackgroundTask dup = null;
                 foreach (var t in this.runningTasks) {
-                    if (((t as BackgroundTask).Action != null) && ((t as BackgroundTask).Action.Method == task.Action.Method) && ((t as BackgroundTask).GUID == task.GUID)) {
-                        dup = t as BackgroundTask;
+                    if ((t.Action != null) && (t.Action.Method == task.Action.Method) && (t.GUID == task.GUID)) {
+                        dup = t;
                         break;
                     }
                 }
@@ -63,7 +63,7 @@ namespace branolix.m.Applications
                             {
                                 if (t == task)
                                 {
-                                    this.runningTasks.Remove(t as BackgroundTask);
+                                    this.runningTasks.Remove(t);
                                     break;
                                 }
                             }
@@ -95,9 +95,9 @@ namespace branolix.m.Applications
                     {
                         foreach (var t in this.runningTasks)
                         {
-                            if ((t as BackgroundTask).Task == state)
+                            if (t.Task == state)
                             {
-                                this.runningTasks.Remove(t as BackgroundTask);
+                                this.runningTasks.Remove(t);
                                 break;
                             }
                         }
@@ -106,8 +106,8 @@ namespace branolix.m.Applications
 
                 BackgroundTask dup = null;
                 foreach(var t in this.runningTasks) {
-                    if (((t as BackgroundTask).Action2 != null) && ((t as BackgroundTask).Action2.Method == task.Action2.Method) && ((t as BackgroundTask).GUID == task.GUID)) {
-                        dup = t as BackgroundTask;
+                    if ((t.Action2 != null) && (t.Action2.Method == task.Action2.Method) && (t.GUID == task.GUID)) {
+                        dup = t;
                         break;
                     }
                 }

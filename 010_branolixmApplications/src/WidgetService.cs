@@ -137,7 +137,7 @@ namespace branolix.m.Applications
 
                 widgetProxy.Start(null);
 
-                return (WidgetProxy)widgetProxy;
+                return widgetProxy;
             }
             else
             {

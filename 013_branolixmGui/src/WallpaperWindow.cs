@@ -63,10 +63,10 @@ namespace branolix.m.Gui
 
             // Reading Handle creates the window handle, which must exist before its extended style
             // can be changed.
-            Int32 dWindowStyle = (Int32)Native.Interop.GetWindowLong(this.Handle,Native.Interop.GWLIndex.GWL_EXSTYLE);
+            Int32 dWindowStyle = Native.Interop.GetWindowLong(this.Handle,Native.Interop.GWLIndex.GWL_EXSTYLE);
             dWindowStyle |= (Int32)Utilities.ExWindowStyles.WS_EX_TOOLWINDOW; //128 = Tool window - removes strange border on window...
 
-            Int32 prevStyle = (Int32)Native.Interop.SetWindowLong(this.Handle, Native.Interop.GWLIndex.GWL_EXSTYLE, dWindowStyle);
+            Int32 prevStyle = Native.Interop.SetWindowLong(this.Handle, Native.Interop.GWLIndex.GWL_EXSTYLE, dWindowStyle);
             Native.Interop.UpdateWindow(this.Handle);
         }
 
@@ -343,7 +343,7 @@ namespace branolix.m.Gui
             int width = maxSize.Width;
             int height = maxSize.Height;
 
-            Single scaleFactor = (Single)( (Single)( sourceImage.Width ) / (Single)( sourceImage.Height ) );
+            Single scaleFactor = (Single)( sourceImage.Width ) / (Single)( sourceImage.Height );
 
             width = maxSize.Width;
             // This scales the image to cover the box. For a 1600x900 box and an 800x600 image, the

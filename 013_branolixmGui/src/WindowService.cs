@@ -385,7 +385,6 @@ namespace branolix.m.Gui
 
         public static bool SetWorkArea(int left, int top, int right, int bottom)
         {
-            bool result = false;
             ScreenRect lpvResult = new ScreenRect();
 
             bool retval1 = NativeMethods.SystemParametersInfo((int)SPI.SPI_GETWORKAREA, 0, ref lpvResult, 2);
@@ -400,9 +399,7 @@ namespace branolix.m.Gui
             lpvResult.Right = right;
             lpvResult.Bottom = bottom;
 
-            result = NativeMethods.SystemParametersInfo((int)SPI.SPI_SETWORKAREA, 0, ref lpvResult, 2);
-
-            return result;
+            return NativeMethods.SystemParametersInfo((int)SPI.SPI_SETWORKAREA, 0, ref lpvResult, 2);
         }
 
         public static Rectangle GetScreenResolution()
@@ -410,8 +407,8 @@ namespace branolix.m.Gui
             Rectangle result = new Rectangle();
             // SystemParameters reports device-independent units of 1/96 inch, so they are scaled
             // by DPI/96. For example, 1280 at 120 DPI gives 1280 * 1.25 = 1600 pixels.
-            result.Width = (int)((double)SystemParameters.PrimaryScreenWidth * ((double)WindowService.GetDPI().X / 96d));
-            result.Height = (int)((double)SystemParameters.PrimaryScreenHeight * ((double)WindowService.GetDPI().Y / 96d));
+            result.Width = (int)(SystemParameters.PrimaryScreenWidth * (WindowService.GetDPI().X / 96d));
+            result.Height = (int)(SystemParameters.PrimaryScreenHeight * (WindowService.GetDPI().Y / 96d));
 
             return result;
         }

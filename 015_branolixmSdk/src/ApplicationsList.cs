@@ -25,16 +25,16 @@ namespace branolix.m.Sdk
         {
             get
             {
-                var listView = this.FirstOrDefault(item => item.AppID == index);
-                if (listView == null)
+                var entry = this.FirstOrDefault(item => item.AppID == index);
+                if (entry == null)
                 {
-                    listView = new ApplicationSetting();
-                    listView.AppID = index;
-                    listView.UserSettings = new SettingsList(index);
-                    listView.DefaultSettings = new SettingsList(index);
-                    Add(listView);
+                    entry = new ApplicationSetting();
+                    entry.AppID = index;
+                    entry.UserSettings = new SettingsList(index);
+                    entry.DefaultSettings = new SettingsList(index);
+                    Add(entry);
                 }
-                return listView;
+                return entry;
             }
             set
             {

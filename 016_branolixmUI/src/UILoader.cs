@@ -21,7 +21,7 @@ namespace branolix.m.UI
         /// <summary>
         /// Messages the interface sends (UserInterface.MessageSent), for the shell to deliver.
         /// </summary>
-        public event MessageEventHandler MessageBoxRequest;
+        public event MessageEventHandler MessageSent;
         public event ApplicationOptionsChangedEventHandler ApplicationOptionsChanged;
         public event WindowModeChangedEventHandler WindowModeChanged;
         public event UserInterfaceEventHandler ApplicationTitleChanged;
@@ -84,7 +84,7 @@ namespace branolix.m.UI
 
         private void UserInterface_MessageSent(MessageEventArgs e)
         {
-            if (MessageBoxRequest != null) MessageBoxRequest(e);
+            if (MessageSent != null) MessageSent(e);
         }
 
         private void UserInterface_ApplicationOptionsChanged(object sender, ApplicationOptionsChangedEventArgs e)

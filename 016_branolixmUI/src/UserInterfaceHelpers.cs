@@ -56,7 +56,7 @@ namespace branolix.m.UI
         /// <summary>
         /// The interface's assembly file (callers take its folder).
         /// </summary>
-        public static string getAssemblyDirectory(UserInterface ui)
+        public static string getAssemblyPath(UserInterface ui)
         {
             return ui.AssemblyPath;
         }
@@ -92,12 +92,12 @@ namespace branolix.m.UI
             ui.WindowMode = windowMode;
         }
 
-        public static void split_main_window_perc(UserInterface ui, ApplicationOptions options)
+        public static void SetApplicationOptions(UserInterface ui, ApplicationOptions options)
         {
             ui.ApplicationOptions = options;
         }
 
-        public static ApplicationOptions GetCurrentSplitModeMainUI(UserInterface ui)
+        public static ApplicationOptions GetApplicationOptions(UserInterface ui)
         {
             return ui.ApplicationOptions;
         }

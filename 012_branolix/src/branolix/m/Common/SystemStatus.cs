@@ -12,9 +12,7 @@ namespace branolix.m.Common
         public static float GetRemainingBatteryLifeInPercent()
         {
             // BatteryLifePercent is a fraction from 0 to 1; scaling gives 0 to 100.
-            var result = SystemInformation.PowerStatus.BatteryLifePercent * 100f;
-
-            return result;
+            return SystemInformation.PowerStatus.BatteryLifePercent * 100f;
         }
 
         public static int GetRemainingBatteryLifeInBars(int maxBars)
@@ -31,9 +29,7 @@ namespace branolix.m.Common
         {
             // BatteryLifeRemaining is in seconds and is -1 when unknown, which becomes 0 here by
             // integer division.
-            var result = SystemInformation.PowerStatus.BatteryLifeRemaining / 60;
-
-            return result;
+            return SystemInformation.PowerStatus.BatteryLifeRemaining / 60;
         }
 
         public static bool IsPenWindows()
@@ -54,10 +50,7 @@ namespace branolix.m.Common
 
                 // wlanSignalQuality is already a 0 to 100 value, so it is returned as the
                 // percentage unchanged.
-                var signalQuality =
-                    connection.wlanAssociationAttributes.wlanSignalQuality;
-
-                return signalQuality;
+                return connection.wlanAssociationAttributes.wlanSignalQuality;
             }
 
             return 0f;
