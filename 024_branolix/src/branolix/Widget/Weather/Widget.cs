@@ -9,7 +9,7 @@ using Events;
 namespace branolix.Widget.Weather
 {
     /// <summary>
-    /// Dashboard gadget that holds the chosen place and single-day flag, loads them from user
+    /// Dashboard gadget that holds the chosen place and metric-units flag, loads them from user
     /// settings and pushes them to the chart.
     /// </summary>
     public class Widget : m.Sdk.Widget
@@ -19,7 +19,7 @@ namespace branolix.Widget.Weather
         private Settings settingsGui = null;
         private string Location = null;
         private string LocationName = null;
-        private bool SingleDay = false;
+        private bool UseMetricSystem = false;
 
         public Widget()
             :base()
@@ -39,8 +39,8 @@ namespace branolix.Widget.Weather
                     ChartControl = new UserControl1(this);
                     Location = base.Settings.UserSettings[StringLookup.Get(368)].GetValue<string>(StringLookup.Get(385));
                     LocationName = base.Settings.UserSettings[StringLookup.Get(412)].GetValue<string>(StringLookup.Get(437));
-                    // The single-day flag defaults to true when nothing has been saved.
-                    SingleDay = base.Settings.UserSettings[StringLookup.Get(464)].GetValue<bool>(true);
+                    // The metric-units flag defaults to true when nothing has been saved.
+                    UseMetricSystem = base.Settings.UserSettings[StringLookup.Get(464)].GetValue<bool>(true);
                     // Needs ChartControl to exist, since ApplySettings calls it directly.
                     ApplySettings();
                 }
@@ -56,7 +56,7 @@ namespace branolix.Widget.Weather
 
         public override FrameworkElement GetSettingsInterface()
         {
-            branolix.Controls.WeatherChart.LocationInfo l = null;
+            branolix.Controls.WeatherChart.LocationInfo locationInfo = null;
             try
             {
 
@@ -68,18 +68,18 @@ namespace branolix.Widget.Weather
 
                     SettingsDialogResult += SettingsInterface_SettingsDialogResult;
 
-                    settingsGui.checkBox.IsChecked = SingleDay;
-                    l = new Controls.WeatherChart.LocationInfo();
-                    l.Location = this.Location;
-                    l.Name = LocationName;
-                    settingsGui.cachebox.Value = l;
+                    settingsGui.checkBox.IsChecked = UseMetricSystem;
+                    locationInfo = new Controls.WeatherChart.LocationInfo();
+                    locationInfo.Location = this.Location;
+                    locationInfo.Name = LocationName;
+                    settingsGui.cachebox.Value = locationInfo;
                 }
 
             return settingsGui;
             }
             catch (Exception ex)
             {
-                ErrorReporter.Report(ex, this, l);
+                ErrorReporter.Report(ex, this, locationInfo);
                 throw;
             }
         }
@@ -90,7 +90,7 @@ namespace branolix.Widget.Weather
             try
             {
                 // Called before ChartControl exists, this throws.
-                ChartControl.SetProperites(Location, SingleDay);
+                ChartControl.SetProperites(Location, UseMetricSystem);
                 ChartControl.UpdateChart(false);
             }
             catch (Exception ex)
@@ -110,7 +110,7 @@ namespace branolix.Widget.Weather
 	            {
                     bValue = settingsGui.checkBox.IsChecked;
 		            // Casting a null IsChecked throws; bValue is kept so the report shows it.
-		            SingleDay = (bool)bValue; 
+		            UseMetricSystem = (bool)bValue; 
                     // If the picker holds no LocationInfo, the previous place is kept.
                     if (settingsGui.cachebox.Value is branolix.Controls.WeatherChart.LocationInfo)
                     {
@@ -125,7 +125,7 @@ namespace branolix.Widget.Weather
                     // together.
                     base.Settings.UserSettings[StringLookup.Get(368)].SetValue(Location);
                     base.Settings.UserSettings[StringLookup.Get(412)].SetValue(LocationName);
-                    base.Settings.UserSettings[StringLookup.Get(464)].SetValue(SingleDay);
+                    base.Settings.UserSettings[StringLookup.Get(464)].SetValue(UseMetricSystem);
        
                     ChartControl.UpdateChart(true);
 	            }
