@@ -113,19 +113,7 @@ namespace branolix.m.Common
                 request.Proxy = proxy;
             }
 
-            HttpWebResponse response;
-            try
-            {
-                response = (HttpWebResponse)request.GetResponse();
-            }
-            catch (WebException ex)
-            {
-                if (ex.Status != WebExceptionStatus.ProtocolError || ex.Response == null)
-                {
-                    throw;
-                }
-                response = (HttpWebResponse)ex.Response;
-            }
+            HttpWebResponse response = GetResponse(request);
             try
             {
                 // The headers stay readable after Close, so the checks below still work; the
@@ -307,19 +295,7 @@ namespace branolix.m.Common
             else
             {
                 // Deal with remote resources.
-                HttpWebResponse response;
-                try
-                {
-                    response = (HttpWebResponse)request.GetResponse();
-                }
-                catch (WebException ex)
-                {
-                    if (ex.Status != WebExceptionStatus.ProtocolError || ex.Response == null)
-                    {
-                        throw;
-                    }
-                    response = (HttpWebResponse)ex.Response;
-                }
+                HttpWebResponse response = GetResponse(request);
                 try
                 {
                     if (response.StatusCode >= HttpStatusCode.BadRequest)
@@ -359,6 +335,26 @@ namespace branolix.m.Common
                         response.Close();
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// The server's answer, also when its status is an error (4xx, 5xx): GetResponse throws for
+        /// those, and the callers read the status themselves. Other failures still throw.
+        /// </summary>
+        private static HttpWebResponse GetResponse(WebRequest request)
+        {
+            try
+            {
+                return (HttpWebResponse)request.GetResponse();
+            }
+            catch (WebException ex)
+            {
+                if (ex.Status != WebExceptionStatus.ProtocolError || ex.Response == null)
+                {
+                    throw;
+                }
+                return (HttpWebResponse)ex.Response;
             }
         }
     }
