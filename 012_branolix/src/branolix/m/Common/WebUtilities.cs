@@ -241,17 +241,15 @@ namespace branolix.m.Common
             if (resource.Scheme == Uri.UriSchemeFile)
             {
                 // Immediate return for local files.
-                if (!File.Exists(Uri.UnescapeDataString(resource.LocalPath)))
-                {
-                    return new HttpResource(resource, DateTime.MinValue, -1, String.Empty, new Byte[0]);
-                }
-                FileWebResponse response = (FileWebResponse)request.GetResponse();
+                FileWebResponse response = null;
                 try
                 {
                     // The path is unescaped so names containing %20 and the like match the file on
-                    // disk.
+                    // disk. The file is opened only once it is known to exist, since GetResponse
+                    // throws for a missing one.
                     if (File.Exists(Uri.UnescapeDataString(resource.LocalPath)))
                     {
+                        response = (FileWebResponse)request.GetResponse();
                         Stream responseStream = response.GetResponseStream();
                         MemoryStream buffer = new MemoryStream();
                         Byte[] responseStreamBuffer = new Byte[0x1000];
