@@ -46,10 +46,6 @@ namespace branolix.RunningApps
         void UserControl1_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             updateButtonsPerPage();
-            if (currentPage >= totalPages)
-            {
-                currentPage = Math.Max(totalPages - 1, 0);
-            }
             if (ourCollectionView != null)
             {
                 ourCollectionView.View.Refresh();
@@ -57,8 +53,8 @@ namespace branolix.RunningApps
         }
 
         /// <summary>
-        /// Recomputes the page size from the list's current size and recounts pages, so it must run
-        /// after listOfAppProxy changes and after any resize.
+        /// Recomputes the page size from the list's current size, recounts pages and keeps the
+        /// current page among them, so it must run after listOfAppProxy changes and after any resize.
         /// </summary>
         void updateButtonsPerPage()
         {
@@ -85,6 +81,13 @@ namespace branolix.RunningApps
             if (totalApps % buttonsPerPage != 0)
             {
                 totalPages += 1;
+            }
+
+            // When apps close or a resize fits more per page and pages disappear, the current page
+            // is clamped to the last one, or to 0 when nothing is left.
+            if (currentPage >= totalPages)
+            {
+                currentPage = Math.Max(totalPages - 1, 0); //If the current page is greater than the total it will lock
             }
 
             if (totalPages <= 1)
@@ -138,13 +141,6 @@ namespace branolix.RunningApps
             listOfAppProxy = ourCollectionView.View.Cast<AppProxy>().ToList();
 
             updateButtonsPerPage();
-
-            // When apps close and pages disappear, the current page is clamped to the last one, or
-            // to 0 when nothing is left.
-            if (currentPage >= totalPages)
-            {
-                currentPage = Math.Max(totalPages - 1, 0); //If the current page is greater than the total it will lock
-            }
 
             ourCollectionView.Filter += view_Filter;
             ourCollectionView.View.Refresh();
