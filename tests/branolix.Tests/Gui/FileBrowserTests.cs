@@ -54,6 +54,10 @@ namespace branolix.Tests.Gui
                     browser.SelectedPath = Path.Combine(root, "a.txt");
                     Assert.Same(file, browser.SelectedNode);
                     Assert.Equal(Path.Combine(root, "a.txt"), browser.SelectedPath);
+
+                    var unrooted = new FileBrowser();
+                    unrooted.FileExtensionFilter = "*.txt";
+                    Assert.Equal(0, unrooted.Nodes.Count);
                 }
             });
         }

@@ -253,7 +253,9 @@ namespace branolix.Common.Gui
             if (!this.IsHandleCreated) return;
             // -----------------------------------------------------
             this.Nodes.Clear();
-			this.eBuildTree();
+			// Without a root path there is nothing to list, so the tree stays empty.
+			if ( this.pathRoot != null )
+				this.eBuildTree();
 		}
 
 		// --------------------------------------------------------
