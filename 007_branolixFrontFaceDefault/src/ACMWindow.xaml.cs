@@ -293,8 +293,8 @@ namespace branolix.FrontFace.Default {
         /// <summary>
         /// Walks the z-order downward from the foreground window via GW_HWNDNEXT, skipping windows
         /// that are hidden, minimized, this bar or the main shell. It stops at the first remaining
-        /// window whose GetParent is non-zero and returns IntPtr.Zero if the walk runs past the
-        /// last window.
+        /// window whose GetParent is zero, an unowned top-level window, and returns IntPtr.Zero if
+        /// the walk runs past the last window.
         /// </summary>
         private IntPtr GetCurrentlyDisplayedWindow() {
 
@@ -319,7 +319,7 @@ namespace branolix.FrontFace.Default {
                         if (windowTemp != acmWindow) {
                             if (windowTemp != ackWindow) {
                                 if (!NativeMethods.IsIconic(windowTemp)) {
-                                    if (NativeMethods.GetParent(windowTemp) != IntPtr.Zero) {
+                                    if (NativeMethods.GetParent(windowTemp) == IntPtr.Zero) {
                                         checkWnds = false;
                                         continue;
                                     }
