@@ -286,7 +286,8 @@ namespace branolix.FrontFace.Default
                 double sideBarWidth = (MainUI as MainUserInterface).SideBar.ActualWidth;
                 System.Windows.Point dpi = branolix.m.Gui.WindowService.GetDPI();
                 // With the bar on the left, the work area starts after the bar in pixels (300 px
-                // in the same example), but its width stays the full virtual screen width.
+                // in the same example), but its width stays the full virtual screen width: the
+                // shell's SetWorkArea reads the rect's Width and Height as its right and bottom edges.
                 double dLeft = sideBarWidth * dpi.X / 96;
                 double dTop = 0;
                 System.Drawing.Rectangle screen = System.Windows.Forms.SystemInformation.VirtualScreen;
