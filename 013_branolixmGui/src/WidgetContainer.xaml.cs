@@ -41,7 +41,7 @@ namespace branolix.m.Gui
             this.ColSpan = colSpan;
             this.RowSpan = rowSpan;
 
-            editMode = false;
+            EditMode = false;
         }
 
         #endregion
