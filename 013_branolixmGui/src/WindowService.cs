@@ -106,6 +106,12 @@ namespace branolix.m.Gui
         IntPtr hWndFormerParent = IntPtr.Zero;
 
         /// <summary>
+        /// A field to store whether the window is attached to the desktop list view; a top-level
+        /// window's former parent is IntPtr.Zero, so the handle alone cannot tell.
+        /// </summary>
+        bool attachedToDesktop = false;
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="WindowService"/> class.
         /// </summary>
         /// <param name="window">The window.</param>
@@ -295,9 +301,9 @@ namespace branolix.m.Gui
             {
                 if (this.hWnd != IntPtr.Zero)
                 {
-                    // The former parent is stored only the first time. Without this check, a
+                    // The former parent is stored only while not attached. Without this check, a
                     // second switch to Desktop would overwrite it with the desktop list view.
-                    if (hWndFormerParent == IntPtr.Zero)
+                    if (!attachedToDesktop)
                     {
                         hWndFormerParent = NativeMethods.GetParent(hWnd);
                     }
@@ -311,6 +317,7 @@ namespace branolix.m.Gui
                     // The result of SetParent is not checked, so true means only that a handle
                     // existed.
                     IntPtr retval = NativeMethods.SetParent(hWnd, pWorkerW);
+                    attachedToDesktop = true;
 
                     return true;
                 }
@@ -318,13 +325,14 @@ namespace branolix.m.Gui
                 return false;
             }
 
-            // Restores only when a former parent was stored. Every type except Desktop calls this,
-            // so leaving Desktop mode undoes the reparenting.
-            if (hWndFormerParent != IntPtr.Zero)
+            // Restores only when the window was attached to the desktop. Every type except Desktop
+            // calls this, so leaving Desktop mode undoes the reparenting.
+            if (attachedToDesktop)
             {
                 if (this.hWnd != IntPtr.Zero)
                 {
                     IntPtr retval = NativeMethods.SetParent(hWnd, hWndFormerParent);
+                    attachedToDesktop = false;
                     return true;
                 }
             }
