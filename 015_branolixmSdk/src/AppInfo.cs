@@ -586,6 +586,7 @@ namespace branolix.m.Sdk
                 {
                     // load native icon
                     SetIcon(this.iconPath);
+                    cachedImage = this.Icon;
                 }
                 else if (System.IO.File.Exists(this.WorkingDir + @"\icon.ffcache"))
                 {
@@ -618,10 +619,12 @@ namespace branolix.m.Sdk
                 }
                 else
                 {
+                    // Not cached: a web icon shows a placeholder until its download becomes the
+                    // cache file read above.
                     this.SetIcon(this.iconPath);
                 }
 
-                return cachedImage;
+                return cachedImage ?? this.Icon;
             }
 
             set
